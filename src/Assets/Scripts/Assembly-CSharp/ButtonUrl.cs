@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ButtonUrl : Touchable
+{
+	public string url;
+
+	public override void OnTouchUp()
+	{
+		Application.OpenURL(url);
+	}
+}

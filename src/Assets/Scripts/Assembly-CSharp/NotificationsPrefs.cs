@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[Serializable]
+public class NotificationsPrefs
+{
+	public List<NotifPrefs> notifications = new List<NotifPrefs>();
+
+	public int GetEmptyID()
+	{
+		int id = 5;
+		while (notifications.Count((NotifPrefs x) => x.id == ++id) > 0)
+		{
+		}
+		return id;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MissClickEvent2 : Touchable
+{
+    public override void OnTouchDown(Vector2 touchPosition)
+    {
+        AnalyticsManager.AddMissClick();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class GarageButton : Touchable
+{
+    public TextMesh priceText;
+    public int price;
+
+    private void Start()
+    {
+        priceText.text = price.ToString();
+    }
+
+    public void ShowPrice(bool value)
+    {
+        priceText.gameObject.SetActive(value);
+    }
+}

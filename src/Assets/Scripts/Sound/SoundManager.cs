@@ -1,0 +1,311 @@
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+    public static SoundManager instance;
+
+    public AudioClip menuMusic;
+    public AudioClip buttonSound;
+    public AudioClip hornSound;
+    public AudioClip collisionSound;
+    public AudioClip crashSound;
+    public AudioClip doubleHornSound;
+    public AudioClip policeSound;
+    public AudioClip coinSound;
+    public AudioClip coin2Sound;
+    public AudioClip wheelSpinSound;
+    public AudioClip crashLandingSound;
+    public AudioClip nitro3s;
+    public AudioClip nitro2s;
+    public AudioClip[] gamePlayMusicAudioClips;
+    public AudioClip[] overtakeSounds;
+    public AudioClip[] sharpTurnSounds;
+
+    public bool changeValues;
+    [Range(0, 2)] public float menuVolume;
+    [Range(0, 2)] public float buttonVolume;
+    [Range(0, 2)] public float hornVolume;
+    [Range(0, 2)] public float collisionVolume;
+    [Range(0, 2)] public float crashVolume;
+    [Range(0, 2)] public float doubleHornVolume;
+    [Range(0, 2)] public float coinVolume;
+    [Range(0, 2)] public float gamePlayVolume;
+    [Range(0, 2)] public float overtakeVolume;
+    [Range(0, 2)] public float sharpTurnVolume;
+    [Range(0, 2)] public float coin2Volume;
+    [Range(0, 2)] public float wheelSpinVolume;
+    [Range(0, 2)] public float crashLandingVolume;
+    [Range(0, 2)] public float nitroVolume;
+
+    private AudioSource menuMusicSource;
+    private AudioSource buttonSoundSource;
+    private AudioSource hornAudioSource;
+    private AudioSource collisionAudioSource;
+    private AudioSource crashAudioSource;
+    private AudioSource doubleHornAudioSource;
+    private AudioSource overtakeAudioSource;
+    private AudioSource sharpTurnAudioSource;
+    private AudioSource coinAudioSource;
+    private AudioSource gameMusicSource;
+    private AudioSource coin2AudioSource;
+    private AudioSource wheelSpinSource;
+    private AudioSource crashLandingSource;
+    private AudioSource nitroSource;
+
+    private int gamePlayMusicIndex = -1;
+    private int overtakeSoundIndex = -1;
+    private int sharpTurnSoundIndex = -1;
+
+    private const string eventName = "V8";
+
+    private float musicVolume;
+    private float soundVolume;
+
+    void Awake()
+    {
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    private void Start()
+    {
+        musicVolume = PlayerPrefs.GetFloat("musicValue", 0.5f);
+        soundVolume = PlayerPrefs.GetFloat("soundValue", 0.5f);
+
+        menuMusicSource = gameObject.AddComponent<AudioSource>();
+        menuMusicSource.clip = menuMusic;
+        menuMusicSource.loop = true;
+
+        buttonSoundSource = gameObject.AddComponent<AudioSource>();
+        buttonSoundSource.clip = buttonSound;
+        buttonSoundSource.loop = false;
+
+        hornAudioSource = gameObject.AddComponent<AudioSource>();
+        hornAudioSource.clip = hornSound;
+        hornAudioSource.loop = true;
+
+        collisionAudioSource = gameObject.AddComponent<AudioSource>();
+        collisionAudioSource.clip = collisionSound;
+        collisionAudioSource.loop = false;
+
+        crashAudioSource = gameObject.AddComponent<AudioSource>();
+        crashAudioSource.clip = crashSound;
+        crashAudioSource.loop = false;
+
+        doubleHornAudioSource = gameObject.AddComponent<AudioSource>();
+        doubleHornAudioSource.clip = doubleHornSound;
+        doubleHornAudioSource.loop = false;
+
+        overtakeAudioSource = gameObject.AddComponent<AudioSource>();
+        overtakeAudioSource.clip = overtakeSounds[0];
+        overtakeAudioSource.loop = false;
+
+        sharpTurnAudioSource = gameObject.AddComponent<AudioSource>();
+        sharpTurnAudioSource.clip = sharpTurnSounds[0];
+        sharpTurnAudioSource.loop = false;
+
+        coinAudioSource = gameObject.AddComponent<AudioSource>();
+        coinAudioSource.clip = coinSound;
+        coinAudioSource.loop = false;
+
+        coin2AudioSource = gameObject.AddComponent<AudioSource>();
+        coin2AudioSource.clip = coin2Sound;
+        coin2AudioSource.loop = false;
+
+        gamePlayMusicIndex = UnityEngine.Random.Range(0, gamePlayMusicAudioClips.Length);
+        gameMusicSource = gameObject.AddComponent<AudioSource>();
+        gameMusicSource.clip = gamePlayMusicAudioClips[0];
+        gameMusicSource.loop = true;
+
+        wheelSpinSource = gameObject.AddComponent<AudioSource>();
+        wheelSpinSource.clip = wheelSpinSound;
+        wheelSpinSource.loop = false;
+
+        crashLandingSource = gameObject.AddComponent<AudioSource>();
+        crashLandingSource.clip = crashLandingSound;
+        crashLandingSource.loop = false;
+
+        nitroSource = gameObject.AddComponent<AudioSource>();
+        nitroSource.clip = nitro3s;
+        nitroSource.loop = false;
+
+        SetMusicVolume(PlayerPrefs.GetFloat("musicValue", 0.5f));
+        SetSoundVolume(PlayerPrefs.GetFloat("soundValue", 0.5f));
+    }
+
+    public void SetSoundVolume(float volume)
+    {
+        soundVolume = volume;
+        buttonSoundSource.volume = soundVolume * buttonVolume;
+        hornAudioSource.volume = soundVolume * hornVolume;
+        collisionAudioSource.volume = soundVolume * collisionVolume;
+        crashAudioSource.volume = soundVolume * crashVolume;
+        doubleHornAudioSource.volume = soundVolume * doubleHornVolume;
+        overtakeAudioSource.volume = soundVolume * overtakeVolume;
+        sharpTurnAudioSource.volume = soundVolume * sharpTurnVolume;
+        coinAudioSource.volume = soundVolume * coinVolume;
+        coin2AudioSource.volume = soundVolume * coin2Volume;
+        wheelSpinSource.volume = soundVolume * wheelSpinVolume;
+        crashLandingSource.volume = soundVolume * crashLandingVolume;
+        nitroSource.volume = soundVolume * nitroVolume;
+    }
+
+    public void SetMusicVolume(float volume)
+    {
+        musicVolume = volume;
+
+        menuMusicSource.volume = musicVolume * menuVolume;
+        gameMusicSource.volume = musicVolume * gamePlayVolume;
+    }
+
+    private void Update()
+    {
+        if (changeValues)
+        {
+            menuMusicSource.volume = musicVolume * menuVolume;
+            buttonSoundSource.volume = soundVolume * buttonVolume;
+            hornAudioSource.volume = soundVolume * hornVolume;
+            collisionAudioSource.volume = soundVolume * collisionVolume;
+            crashAudioSource.volume = soundVolume * crashVolume;
+            doubleHornAudioSource.volume = soundVolume * doubleHornVolume;
+            overtakeAudioSource.volume = soundVolume * overtakeVolume;
+            sharpTurnAudioSource.volume = soundVolume * sharpTurnVolume;
+            coinAudioSource.volume = soundVolume * coinVolume;
+            gameMusicSource.volume = musicVolume * gamePlayVolume;
+            coin2AudioSource.volume = soundVolume * coin2Volume;
+            crashLandingSource.volume = soundVolume * crashLandingVolume;
+            nitroSource.volume = soundVolume * nitroVolume;
+        }
+    }
+
+    public void PlayMenuMusic()
+    {
+        if (!menuMusicSource.isPlaying)
+        {
+            menuMusicSource.Play();
+        }
+    }
+
+    public void StopMenuMusic()
+    {
+        menuMusicSource.Stop();
+    }
+
+    public void PlayGamePlayMusic()
+    {
+        if (!menuMusicSource.isPlaying)
+        {
+            gameMusicSource.clip = gamePlayMusicAudioClips[gamePlayMusicIndex++ % gamePlayMusicAudioClips.Length];
+            gameMusicSource.Play();
+        }
+    }
+
+    public void StopGamePlayMusic()
+    {
+        gameMusicSource.Stop();
+    }
+
+    public void PlayButtonSound()
+    {
+        buttonSoundSource.Play();
+    }
+
+    public void PlayCollisionSound()
+    {
+        collisionAudioSource.Play();
+    }
+
+    public void PlayCrashLandingSound()
+    {
+        crashLandingSource.Play();
+    }
+
+    public void PlayHornSound()
+    {
+        if (Global.playModeType != Global.PlayModeType.daily_race)
+        {
+            hornAudioSource.Stop();
+            return;
+        } 
+        
+        if (KIllSwitch.dailyUpdate && GameController.instance.dailyQuestMissionInfo.carIndex != CarsData.instance.cars.Length - 1)
+        {
+            hornAudioSource.Stop();
+            return;
+        }
+        
+        hornAudioSource.clip = policeSound;
+        hornAudioSource.time = 0;
+        hornAudioSource.Play();
+    }
+
+    public void StopHornSound()
+    {
+        hornAudioSource.Stop();
+    }
+
+    public void PlayCrashSound()
+    {
+        crashAudioSource.Play();
+    }
+
+    public void PlayDoubleHornSound()
+    {
+        doubleHornAudioSource.Play();
+    }
+
+    public void PlayOvertakeSound()
+    {
+        overtakeAudioSource.clip = overtakeSounds[(++overtakeSoundIndex) % overtakeSounds.Length];
+        overtakeAudioSource.Play();
+    }
+
+    public void PlaySharpTurnSound()
+    {
+        if (!sharpTurnAudioSource.isPlaying)
+        {
+            sharpTurnAudioSource.clip = sharpTurnSounds[(++sharpTurnSoundIndex) % sharpTurnSounds.Length];
+            sharpTurnAudioSource.Play();
+        }
+    }
+
+    public void PlayCoinSound()
+    {
+        coinAudioSource.Play();
+    }
+
+    public void PlayCoin2Sound()
+    {
+        coin2AudioSource.Play();
+    }
+
+    public float GetCoinSoundLength()
+    {
+        return coinSound.length;
+    }
+
+    public void PlayWheelSpinSound()
+    {
+        wheelSpinSource.Play();
+    }
+
+    public void PlayNitro(float time)
+    {
+        if (time >= 3)
+        {
+            nitroSource.clip = nitro3s;
+        }
+        else
+        {
+            nitroSource.clip = nitro2s;
+        }
+
+        nitroSource.Play();
+    }
+
+    public void PlayBrakeSound()
+    {
+        sharpTurnAudioSource.clip = sharpTurnSounds[1];
+        sharpTurnAudioSource.Play();
+    }
+}

@@ -1,0 +1,41 @@
+using MIVEFEN.GoogleDriveAccess;
+using MIVEFEN.GoogleDriveAccess.Internal;
+
+public class DailyQuestesRewardData
+{
+    private static bool Init = false;
+    private static TSVData data;
+
+    public static void Initialize()
+    {
+        if (!Init)
+        {
+            data = MonoSingleton<TSVManager>.Instance.LoadTSV("dailyQuestsReward");
+            Init = true;
+        }
+    }
+
+    public static int GetSoftReward(int rewardDailyId)
+    {
+        if (!Init) Initialize();
+        return int.Parse(data[rewardDailyId]["soft_reward"]);
+    }
+
+    public static int GetHardReward(int rewardDailyId)
+    {
+        if (!Init) Initialize();
+        return int.Parse(data[rewardDailyId]["hard_reward"]);
+    }
+}
+
+public class DailyReward
+{
+    public int soft;
+    public int hard;
+
+    public DailyReward(int dailyRewardId)
+    {
+        soft = DailyQuestesRewardData.GetSoftReward(dailyRewardId);
+        hard = DailyQuestesRewardData.GetHardReward(dailyRewardId);
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class StrikethroughTextSprite : MonoBehaviour {
+    public TextMesh text;
+    private MeshRenderer textMesh;
+
+    private void Awake () {
+        textMesh = text.GetComponent<MeshRenderer> ();
+    }
+    private void OnEnable () {
+        Refresh ();
+        ShopControllerNew.initItem += Refresh;
+    }
+
+    private void OnDisable () {
+        ShopControllerNew.initItem -= Refresh;
+    }
+
+    private void Refresh () {
+        gameObject.transform.position = new Vector3 (textMesh.bounds.center.x, textMesh.bounds.center.y, -1f);
+        transform.localScale = new Vector3 (text.text.Length == 3 ? 1f : 1.2f, 1f, 1f);
+    }
+
+    private void OnDrawGizmos()
+    {
+        textMesh = text.GetComponent<MeshRenderer>();
+        Refresh();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TwoButtonsPopupController : MonoBehaviour {
+    public TextMesh text, left, right;
+
+    public GameObject normalButton, gpsButton;
+}

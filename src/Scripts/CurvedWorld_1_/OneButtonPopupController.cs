@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class OneButtonPopupController : MonoBehaviour
+{
+	public TextMesh text;
+    public TextMesh button;
+}
