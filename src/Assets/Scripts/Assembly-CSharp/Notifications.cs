@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MIVEFEN.Notifications;
 using MIVEFEN.Notifications.Internal;
-using MIVEFEN.Notifications.UI;
 using UnityEngine;
 
 public class Notifications : NotificationsBase<Notifications>

@@ -43,7 +43,7 @@ namespace MIVEFEN.Notifications.Internal
             return channels.Find(c => c.Id == id);
         }
 
-        protected void Remove(int[] id)
+        protected void Remove(params int[] id)
         {
             foreach (var i in id)
 	        {
