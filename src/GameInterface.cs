@@ -81,7 +81,7 @@ public class GameInterface : MonoBehaviour
 	public ReviveWindow reviveWindow;
 	public ShowResultsOrVideo _ShowResultsOrVideo;
 	public TextMesh DebugText;
-	public PlayerList playerList;
+	public EliminationList playerList;
 	public float CarRotationValue = 5f;
 	private float minX;
 	private float maxX;
@@ -742,7 +742,7 @@ public class GameInterface : MonoBehaviour
 		GarageController.CheckFavouriteCar ();
 		Global.IncreaseRacesPlayed();
 		ReviveWindow.CanRevive = true;
-		if (Global.sceneType == Global.SceneType.daytime)
+		if (Global.sceneType == Global.SceneType.suburbs)
 		{
 			Global.sceneToLoad = "Hawaii_Final";
 			Global.loadingOperation = SceneManager.LoadSceneAsync ("loader_scene");
@@ -840,6 +840,11 @@ public class GameInterface : MonoBehaviour
 	{
 		this.DisableInterface();
 		reviveWindow.Show();
+	}
+
+	public void ShowFloatingText(Vector3 screenPos, int count)
+	{
+		this.ShowFloatingText(screenPos, count, false);
 	}
 
 	public void ShowFloatingText(Vector3 screenPos, int count, bool point)

@@ -8,9 +8,7 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Stores.Purchasing.Products.Data;
 using UnityEngine.Purchasing;
-using Stores;
 using Extensions.Printables;
 
 ///////////////////////////////////////////////////////

@@ -10,4 +10,10 @@ public class VipModeLevel
 	public int bonus_races;
 	public bool no_ads;
 	public bool vip_mode_unlock;
+
+	// Multiplier for race earnings: bonus_races is a percent (shown as "+N%" in the VIP shop).
+	public float GetBonusRace()
+	{
+		return 1f + bonus_races / 100f;
+	}
 }

@@ -158,6 +158,12 @@ namespace GoogleMobileAds.Api
         {
         }
 
+        // A fresh device for the next test (host side).
+        internal static void ResetInstance()
+        {
+            instance = null;
+        }
+
         public static RewardBasedVideoAd Instance
         {
             get

@@ -1,4 +1,3 @@
-using TsvPlugin;
 using UnityEngine;
 
 public class PlayerCarControl : PlayerCarControlEngine {
@@ -228,7 +227,7 @@ public class PlayerCarControl : PlayerCarControlEngine {
 			ResetT = InGameTSVManager.instance.ResetT;
 
 			if (!Global.isStoryMode) {
-				if (Global.playModeType == Global.PlayModeType.challenge ||
+				if (Global.playModeType == Global.PlayModeType.one_line ||
 					Global.playModeType == Global.PlayModeType.two_line) {
 					LifeAmount = ModeManager.Instance.objectivesController.IsOneLifeAmount() ? 1 : GarageController.CurrentCarInfo.totalLives;
 				}
@@ -547,7 +546,7 @@ public class PlayerCarControl : PlayerCarControlEngine {
 			return;
 		}
 
-		if(Global.isStoryMode || (Global.playModeType!=Global.PlayModeType.challenge && Global.playModeType!=Global.PlayModeType.two_line))
+		if(Global.isStoryMode || (Global.playModeType!=Global.PlayModeType.one_line && Global.playModeType!=Global.PlayModeType.two_line))
 		{
 			GameController.instance.carCamera.Crash(direction);
 			isMoving = false;

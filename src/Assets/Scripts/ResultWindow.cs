@@ -994,6 +994,28 @@ public class ResultWindow : MonoBehaviour
         InvokeAfterCounting("Share");
 	}
 
+    const string DoubleMoneyProductID = "com.syrivex.and.best_moto_race.iap.double_cash";
+
+    void Buy()
+    {
+        ShopManager.purchaseSuccess -= DoubleMoneyPurchased;
+        ShopManager.purchaseSuccess += DoubleMoneyPurchased;
+        ShopManager.instance.BuyProductID(DoubleMoneyProductID);
+    }
+
+    void DoubleMoneyPurchased(string productId)
+    {
+        if (productId != DoubleMoneyProductID) return;
+        ShopManager.purchaseSuccess -= DoubleMoneyPurchased;
+        PlayerPrefs.SetInt("doubleMoney", 1);
+        OnPurchaseSuccesed();
+    }
+
+    void Share()
+    {
+        SharePlugin.Share(null, "Best Moto Race", "I rode " + GameController.instance.distanceTravelled + " m with " + GameController.instance.playerObj.overTaked + " near misses: " + (int)GameController.instance.score + " points!", null, false);
+    }
+
     void GoToGarage()
     {
         GameInterface.instance.OpenGarage();

@@ -88,6 +88,7 @@ namespace UnityEngine
             StandInPlatform.Reset();
             StandInSocial.Reset();
             UnityEngine.Purchasing.StandInStore.Approve = false;
+            GoogleMobileAds.Api.RewardBasedVideoAd.ResetInstance();
         }
 
         // One frame: scene loads asked for, input, Start, Update, coroutines, Invoke, LateUpdate, FixedUpdate + physics,

@@ -26,7 +26,7 @@ public class ShopManager : MonoBehaviour, IStoreListener
         vip
     } // 0 - soft currency (coins) 1 - hard currenct (diamonds)
 
-    public static event Action<string> purchaseSuccess;
+    public static Action<string> purchaseSuccess;
     public static event Action<string> purchaseFailed;
 
     public static ShopManager instance;

@@ -32,7 +32,7 @@ public class StageMenuBottom : MonoBehaviour
 
     }
 
-    public void Show(bool show, bool instant = false)
+    public void Show(bool show = true, bool instant = false)
     {
         _slidePanel.Slide(show, instant);
     }

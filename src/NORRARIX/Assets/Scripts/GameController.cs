@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RALVEBEXRacing;
-using DailyQuests;
 using UnityEngine;
 using LoggerGame;
 using MIVEFEN.Ads;

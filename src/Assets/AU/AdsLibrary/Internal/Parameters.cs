@@ -19,6 +19,18 @@ namespace MIVEFEN.Ads.Internal
 
         public static bool debugAdsEnabled;
 
+        public static bool logsEnabled;
+
+        /// <summary>
+        /// Whether the start waits for the entry interstitial; off, the config's snrTimeout is taken as 0.
+        /// </summary>
+        public static bool shouldWaitForAd = true;
+
+        /// <summary>
+        /// Set when the game's ads settings switch rewarded videos off: none is offered then.
+        /// </summary>
+        public static bool disableVideo;
+
         /// <summary>
         /// Set when the entry interstitial came too late: the next one received is thrown away.
         /// </summary>

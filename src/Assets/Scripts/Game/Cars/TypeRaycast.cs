@@ -1,0 +1,9 @@
+/// <summary>
+/// Which of an AI car's probe rays (AICarControl's ray points) a raycast is cast from.
+/// </summary>
+public enum TypeRaycast
+{
+    front,
+    left,
+    right
+}
