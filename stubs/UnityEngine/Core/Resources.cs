@@ -197,6 +197,8 @@ namespace UnityEngine
         internal static void ClearLoaded()
         {
             loaded.Clear();
+            prefabs.Clear();
+            assetNames.Clear();
         }
 
         static GameObject BuildPrefab(string path)

@@ -307,6 +307,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void ResetState()
         {
+            registry.Clear();
             pending.Clear();
             foreach (SceneData s in loaded)
             {

@@ -68,7 +68,8 @@ namespace UnityEngine
             get { return SceneManager.GetActiveScene().name; }
         }
 
-        // Fresh world for a test: all objects dropped (no messages), clock at zero, prefs empty and DataFolder unset, no scene loaded.
+        // Fresh world for a test: all objects dropped (no messages), clock at zero, prefs empty and DataFolder unset, no scene
+        // loaded and none registered (nor prefabs or asset names): the host registers them again.
         public static void Reset()
         {
             PlayerPrefs.Flush();
