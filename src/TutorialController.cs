@@ -52,6 +52,7 @@ public class TutorialController : MonoBehaviour
 	public void StartTutorial()
 	{
 		tutorialOn = true;
+		GameController.instance.gameReady = GameController.instance.GameStarted;
 		turnedLeft = false;
 		turnedRight = false;
 

@@ -65,7 +65,7 @@ namespace UnityEngine
             if (!m_Enabled || this == null)
                 return false;
             GameObject go = gameObject;
-            return go != null && go.activeInHierarchy;
+            return go != null && !go.isAsset && go.activeInHierarchy;
         }
 
         // The 8 corners of center +- size/2, scaled by the lossy scale, rotated and moved by the transform; min/max of them.

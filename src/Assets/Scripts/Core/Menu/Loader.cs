@@ -50,9 +50,7 @@ public class Loader : MonoBehaviour
 
 		string prefsLang = PlayerPrefs.GetString("lang", string.Empty);
 
-		PlayerPrefs.SetString("lang", LanguageController.systemLangShort);
-		PlayerPrefs.Save();
-		LocalizationManager.SwitchTo(LanguageController.LangVal(LanguageController.systemLangShort));
+		LocalizationManager.SwitchTo(LanguageController.LangVal(prefsLang != string.Empty ? prefsLang : LanguageController.systemLangShort));
 	}
 
     IEnumerator Start ()

@@ -1,0 +1,289 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    // The "MainMenu" scene: MenuController with its panes (which start hidden: MenuController opens them) and popups,
+    // the menu tutorial, the AIP entry, the leaderboard panel and the interface camera whose touch managers send taps
+    // to the GameButtons.
+    static void BuildMainMenu()
+    {
+        MenuKit.ResetSlots();
+        Camera cam = MenuKit.Add<Camera>("InterfaceCamera");
+        cam.gameObject.tag = "MainCamera";
+        cam.gameObject.layer = MenuKit.UiLayer;
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        cam.gameObject.AddComponent<MultiTouchManager>();
+        cam.gameObject.AddComponent<TouchManager>();
+
+        MenuController mc = MenuKit.Add<MenuController>("MenuController");
+        Transform root = mc.transform;
+
+        // Upper bar: balances, level bar and the leaderboard reset time.
+        mc.upperBar = MenuKit.Obj("UpperBar", root, false);
+        MenuKit.Add<CurrencyPanel>("CurrencyPanel", mc.upperBar.transform);
+        mc.playerLevelUpBarItem = MenuKit.Add<PlayerLevelUpBarItem>("PlayerLevelUpBarItem", mc.upperBar.transform);
+        mc.buttonBack = MenuKit.Button("ButtonBack", mc.upperBar.transform, mc, "Back", false);
+        mc.buttonShop = MenuKit.Button("ButtonShop", mc.upperBar.transform, mc, "OpenShop");
+        GameObject reset = MenuKit.Obj("LeaderboardReset", root);
+        mc.resetTime = MenuKit.Mesh("ResetTime", reset.transform);
+        mc.dailyQuestTime = MenuKit.Mesh("DailyQuestTime", root);
+        mc.starterPackTime = MenuKit.Mesh("StarterPackTime", root);
+
+        // Panes, all hidden until MenuController opens them.
+        mc.avatarPopup = BuildAvatarPopup(root);
+        mc.paneMainMenu = BuildMainMenuPane(mc, root);
+        mc.paneOptions = BuildOptionsPane(mc, root);
+        mc.paneGarage = MenuKit.Obj("Garage", root, false);
+        mc.garageController = BuildGarage(mc.paneGarage);
+        MenuKit.Button("Play", mc.paneGarage.transform, mc, "OpenStageSelect");
+        mc.paneStageSelect = MenuKit.Obj("StageSelect", root, false);
+        mc.paneStageMenu = MenuKit.Obj("StageMenu", mc.paneStageSelect.transform);
+        StageMenu stageMenu = mc.paneStageMenu.AddComponent<StageMenu>();
+        GameObject bottom = MenuKit.Obj("StageBottom", mc.paneStageMenu.transform);
+        bottom.AddComponent<RectTransform>();
+        StageMenuBottom stageBottom = bottom.AddComponent<StageMenuBottom>();
+        MenuKit.Set(stageBottom, "_slidePanel", bottom.AddComponent<SlidingPanelByPivot>());
+        MenuKit.Set(stageMenu, "_stageBottom", stageBottom);
+        mc.paneVipMode = MenuKit.Obj("VipMode", root, false);
+        mc.paneShop = MenuKit.Obj("Shop", root, false);
+        mc.shopController = mc.paneShop.AddComponent<ShopControllerNew>();
+        mc.shopController.CameraUI = cam;
+        // the item patterns the shop copies, one a kind of offer, hidden
+        foreach (string pattern in new[] { "specialPack5itemsPattern", "specialPack3itemsPattern", "casePremiumPattern", "casePattern", "standardPattern", "vipModePattern" })
+        {
+            GameObject item = MenuKit.Obj(pattern, mc.paneShop.transform, false);
+            ShopItemController controller = item.AddComponent<ShopItemController>();
+            int slots = pattern.StartsWith("specialPack5") ? 5 : 3;
+            var slotArray = System.Array.CreateInstance(typeof(ShopItemController).GetField("slots").FieldType.GetElementType(), slots);
+            typeof(ShopItemController).GetField("slots").SetValue(controller, slotArray);
+            typeof(ShopControllerNew).GetField(pattern).SetValue(mc.shopController, item);
+        }
+        mc.shopController.emptyBox = MenuKit.Obj("EmptyBox", mc.paneShop.transform, false);
+        mc.specialOffer = MenuKit.Button("SpecialOffer", root, mc, "OpenSpecialOffer", false);
+        mc.paneDaily = MenuKit.Obj("Daily", root, false);
+        DailyBonusController daily = mc.paneDaily.AddComponent<DailyBonusController>();
+        daily.buttons = new DailyBonusButton[7];
+        for (int i = 0; i < daily.buttons.Length; i++)
+        {
+            daily.buttons[i] = MenuKit.Add<DailyBonusButton>("Day" + (i + 1), mc.paneDaily.transform);
+        }
+        MenuKit.Set(daily, "rewardSprites", new Sprite[2]);
+        MenuKit.Button("Claim", mc.paneDaily.transform, daily, "ClaimReward");
+        mc.paneModeSelect = MenuKit.Obj("ModeSelect", root, false);
+        mc.paneFreeModeSelect = MenuKit.Obj("FreeModeSelect", root, false);
+        mc.paneSceneSelect = MenuKit.Obj("SceneSelect", root, false);
+        mc.paneExtraMoney = MenuKit.Obj("ExtraMoney", root, false);
+        mc.paneFreeRide = MenuKit.Obj("FreeRide", root, false);
+        mc.paneControllsSelect = MenuKit.Obj("ControllsSelect", root, false);
+        mc._spawnedCar = MenuKit.Obj("SpawnedCar", root, false);
+        mc.paneLoader = MenuKit.Obj("PaneLoader", root, false);
+        mc.blend = MenuKit.Obj("Blend", root, false);
+        mc.loadingNew = MenuKit.Obj("LoadingNew", root, false);
+        mc.colliderGO = MenuKit.Obj("Collider", root);
+        mc.AchievementsBtn = MenuKit.Obj("AchievementsBtn", root, false);
+        MenuKit.Button("Achievements", mc.AchievementsBtn.transform, mc.paneMainMenu.GetComponent<MainMenuController>(), "Achievments");
+
+        // Popups, hidden.
+        mc.popupOneButton = MenuKit.Add<OneButtonPopupController>("PopupOneButton", root, false);
+        mc.popupOneButton.text = MenuKit.Mesh("Text", mc.popupOneButton.transform);
+        mc.popupOneButton.button = MenuKit.Mesh("Button", mc.popupOneButton.transform);
+        MenuKit.Button("OK", mc.popupOneButton.transform, mc, "OneButtonPopup");
+        mc.popupTwoButtons = MenuKit.Add<TwoButtonsPopupController>("PopupTwoButtons", root, false);
+        mc.popupTwoButtons.text = MenuKit.Mesh("Text", mc.popupTwoButtons.transform);
+        mc.popupTwoButtons.normalButton = MenuKit.Obj("NormalButton", mc.popupTwoButtons.transform);
+        mc.popupTwoButtons.left = MenuKit.Button("Left", mc.popupTwoButtons.normalButton.transform, mc, "TwoButtonPopupLeft").AddComponent<TextMesh>();
+        mc.popupTwoButtons.right = MenuKit.Button("Right", mc.popupTwoButtons.normalButton.transform, mc, "TwoButtonPopupRight").AddComponent<TextMesh>();
+        mc.popupTwoButtons.gpsButton = MenuKit.Obj("GpsButton", mc.popupTwoButtons.transform, false);
+        mc.popupBuy = MenuKit.Add<BuyPopupController>("PopupBuy", root, false);
+        mc.buyMoneyPopupController = MenuKit.Add<BuyMoneyPopupController>("PopupBuyMoney", root, false);
+        mc.starterGiftPopup = MenuKit.Add<StarterGiftController>("StarterGiftPopup", root, false);
+        mc.videoClaimPopup = MenuKit.Add<VideoClaimPopup>("VideoClaimPopup", root, false);
+        mc.freeBikePopup = MenuKit.Add<FreeBikePopup>("FreeBikePopup", root, false);
+        mc.gearLockPopup = MenuKit.Add<GearLockPopup>("GearLockPopup", root, false);
+        mc.popupLangTut = BuildLanguagePopup("LanguagePopup", root, false).gameObject;
+        mc.optionsLanguage = BuildLanguagePopup("OptionsLanguage", root, true).gameObject;
+        mc.playerLevelWindow = MenuKit.Add<PlayerLevelWindow>("PlayerLevelWindow", root, false);
+        mc.caseWindows = MenuKit.Add<CaseWindows>("CaseWindows", root, false);
+
+        // The stage map: one pin a stage.
+        mc.panStageCamera = MenuKit.Add<PanStageCamera>("PanStageCamera", root);
+        mc.panStageCamera.mapStageControllers = new StageController[6];
+        for (int i = 0; i < mc.panStageCamera.mapStageControllers.Length; i++)
+        {
+            StageController pin = MenuKit.Add<StageController>("Stage" + i, mc.paneStageMenu.transform);
+            MenuKit.Set(pin, "_StageID", i);
+            StarsController stars = MenuKit.Add<StarsController>("Stars", pin.transform);
+            MenuKit.Set(stars, "_Stars", new[] { MenuKit.Add<SpriteRenderer>("Star1", stars.transform), MenuKit.Add<SpriteRenderer>("Star2", stars.transform), MenuKit.Add<SpriteRenderer>("Star3", stars.transform) });
+            MenuKit.Set(stars, "_Lock", MenuKit.Obj("Lock", stars.transform));
+            MenuKit.Set(pin, "_StarsController", stars);
+            pin.freeBike = MenuKit.Obj("FreeBike", pin.transform, i == 2);
+            mc.panStageCamera.mapStageControllers[i] = pin;
+        }
+
+        mc.menuTutorialController = MenuKit.Add<MenuTutorialControler>("MenuTutorial", root);
+        MenuKit.Add<AIPEntryController>("AIPEntry");
+        BuildLeaderboard();
+    }
+
+    // The garage: a page dot and a colour button a bike colour; the bike itself comes from the Garage/<bike> prefab.
+    static GarageController BuildGarage(GameObject pane)
+    {
+        GarageController garage = pane.AddComponent<GarageController>();
+        var pages = new SpriteRenderer[4];
+        for (int i = 0; i < pages.Length; i++)
+        {
+            pages[i] = MenuKit.Add<SpriteRenderer>("Page" + i, pane.transform);
+        }
+        MenuKit.Set(garage, "_Pages", pages);
+        garage.colorButtons = new ColorButton[6];
+        for (int i = 0; i < garage.colorButtons.Length; i++)
+        {
+            garage.colorButtons[i] = MenuKit.Add<ColorButton>("Color" + i, pane.transform);
+            garage.colorButtons[i].id = i;
+            garage.colorButtons[i].garage = garage;
+        }
+        garage.buttonDistance = 1f;
+        string[] upgrades = { "buttonSpeedUpgrade", "buttonAccelerationUpgrade", "buttonBrakingUpgrade", "buttonSteeringUpgrade", "buttonNitroUpgrade" };
+        foreach (string name in upgrades)
+        {
+            UpgradeButton button = MenuKit.Add<UpgradeButton>(name, pane.transform);
+            button.lockObjects = new[] { MenuKit.Obj("Locked", button.transform, false) };
+            button.unlockObjects = new[] { MenuKit.Obj("Unlocked", button.transform) };
+            button.paginationPrefab = MenuKit.Add<SpriteRenderer>("PaginationDot", button.transform, false).gameObject;
+            typeof(GarageController).GetField(name).SetValue(garage, button);
+        }
+        return garage;
+    }
+
+    static GameObject BuildMainMenuPane(MenuController mc, Transform root)
+    {
+        GameObject pane = MenuKit.Obj("MainMenu", root, false);
+        MainMenuController main = pane.AddComponent<MainMenuController>();
+        MenuKit.Button("Play", pane.transform, mc, "OpenGarage");
+        MenuKit.Button("Options", pane.transform, mc, "OpenOptions");
+        MenuKit.Button("Shop", pane.transform, mc, "OpenShop");
+        MenuKit.Button("Leaderboards", pane.transform, main, "LeaderBoards");
+        main.twitterButton = MenuKit.Button("Twitter", pane.transform, main, "Twitter");
+        MenuKit.Button("Avatar", pane.transform, mc.avatarPopup, "Show");
+        return pane;
+    }
+
+    static GameObject BuildOptionsPane(MenuController mc, Transform root)
+    {
+        GameObject pane = MenuKit.Obj("Options", root, false);
+        OptionsController options = pane.AddComponent<OptionsController>();
+        options.textSteering = MenuKit.Button("Steering", pane.transform, options, "ToggleSteering").AddComponent<TextMesh>();
+        options.textAcceleration = MenuKit.Button("Acceleration", pane.transform, options, "ToggleAcceleration").AddComponent<TextMesh>();
+        GameObject languageRow = MenuKit.Obj("LanguageRow", pane.transform);
+        GameObject languageButton = MenuKit.Button("Language", languageRow.transform, options, "ToggleLanguage");
+        options.lang = MenuKit.Mesh("Lang", languageButton.transform);
+        options.colliderLock = MenuKit.Obj("ColliderLock", pane.transform, false);
+        return pane;
+    }
+
+    static AvatarPopup BuildAvatarPopup(Transform root)
+    {
+        AvatarPopup popup = MenuKit.Add<AvatarPopup>("AvatarPopup", root, false);
+        popup.avatarButtons = new AvatarButton[6];
+        popup.avatarSprites = new Sprite[6];
+        for (int i = 0; i < popup.avatarButtons.Length; i++)
+        {
+            GameObject b = MenuKit.Obj("Avatar" + i, popup.transform);
+            AvatarButton button = b.AddComponent<AvatarButton>();
+            MenuKit.Tappable(b, button, "Choose");
+            button.avatar = MenuKit.Add<Image>("Image", b.transform);
+            button.selection = MenuKit.Obj("Selection", b.transform, false);
+            popup.avatarButtons[i] = button;
+        }
+        MenuKit.Button("Save", popup.transform, popup, "SaveChoosen");
+        return popup;
+    }
+
+    // The language list: 18 flag buttons; the first-launch popup chooses by SelectLanguage, the options list by ChooseLanguage.
+    static LanguagePopup BuildLanguagePopup(string name, Transform root, bool options)
+    {
+        LanguagePopup popup = MenuKit.Add<LanguagePopup>(name, root, false);
+        popup.buttons = new LanguageBtn[18];
+        popup.flags = new Sprite[18];
+        for (int i = 0; i < popup.buttons.Length; i++)
+        {
+            GameObject b = MenuKit.Obj("Lang" + i, popup.transform);
+            LanguageBtn button = b.AddComponent<LanguageBtn>();
+            button.options = options;
+            button.langPopup = popup;
+            MenuKit.Tappable(b, button, options ? "ChooseLanguage" : "SelectLanguage");
+            button.langText = MenuKit.Add<Text>("Text", b.transform);
+            button.image = MenuKit.Add<Image>("Flag", b.transform);
+            button.selection = MenuKit.Obj("Selection", b.transform, false);
+            popup.buttons[i] = button;
+        }
+        if (!options)
+        {
+            MenuKit.Button("Choose", popup.transform, popup, "ChooseLang");
+        }
+        return popup;
+    }
+
+    // The leaderboard panel: 9 score rows, the page tabs, its loader/timeout/reconnect states and the player's profile.
+    static void BuildLeaderboard()
+    {
+        LeaderboardUI board = MenuKit.Add<LeaderboardUI>("Leaderboard");
+        GameObject container = MenuKit.Obj("Container", board.transform);
+        var fields = new FieldUI[9];
+        for (int i = 0; i < fields.Length; i++)
+        {
+            GameObject row = MenuKit.Obj("Row" + i, container.transform);
+            fields[i] = row.AddComponent<FieldUI>();
+            MenuKit.Tappable(row, fields[i], "ShowPlayer");
+            MenuKit.Add<SpriteRenderer>("avatar_img", row.transform);
+            MenuKit.Add<SpriteRenderer>("leader_img", row.transform);
+            MenuKit.Mesh("name_txt", row.transform);
+            MenuKit.Mesh("position_txt", row.transform);
+            MenuKit.Obj("selection", row.transform, false);
+            MenuKit.Set(fields[i], "_PositionSprites", new Sprite[5]);
+            MenuKit.Set(fields[i], "_Colors", new[] { Color.white, Color.white });
+        }
+        MenuKit.Set(board, "_Fields", fields);
+        MenuKit.Set(board, "_Container", container);
+        MenuKit.Set(board, "_Loader", MenuKit.Obj("Loader", board.transform, false));
+        MenuKit.Set(board, "_Timeout", MenuKit.Obj("Timeout", board.transform, false));
+        MenuKit.Set(board, "_Reconnect", MenuKit.Obj("Reconnect", board.transform, false));
+        Tabs tabs = MenuKit.Add<Tabs>("Tabs", board.transform);
+        MenuKit.Set(tabs, "_TabTexts", new[] { MenuKit.Mesh("Week", tabs.transform, "THIS WEEK"), MenuKit.Mesh("Best", tabs.transform, "BEST OF WEEK") });
+        MenuKit.Set(tabs, "_ActiveTabColor", Color.white);
+        MenuKit.Set(tabs, "_InactiveTabColor", Color.black);
+        MenuKit.Set(board, "_Tabs", tabs);
+
+        PlayerProfile profile = MenuKit.Add<PlayerProfile>("PlayerProfile", board.transform, false);
+        string[] rows = { "_Nickname", "_OneWayScore", "_TwoWayScore", "_TimeScore", "_TotalDistance", "_HighestSpeed", "_HighestNearMiss", "_FavouriteCar", "_TotalCrashes" };
+        foreach (string row in rows)
+        {
+            MenuKit.Set(profile, row, MenuKit.Mesh(row.Substring(1), profile.transform));
+        }
+        MenuKit.Set(board, "_PlayerProfile", profile);
+    }
+
+    static partial void RegisterMenuPrefabs()
+    {
+        foreach (string bike in new[] { "Car1", "Car2", "Car3", "Car4" })
+        {
+            StandIn.RegisterPrefab("Garage/" + bike, () => GarageBike(bike));
+        }
+    }
+
+    // A bike on the garage stand: its body renderer and its four wheels.
+    static GameObject GarageBike(string name)
+    {
+        GameObject bike = new GameObject(name);
+        GarageCar car = bike.AddComponent<GarageCar>();
+        car.renderer = MenuKit.Add<MeshRenderer>("Body", bike.transform);
+        car.tears = new GameObject[4];
+        string[] wheels = { "Wheel_L", "Wheel_R", "Wheel_BL", "Wheel_BR" };
+        for (int i = 0; i < wheels.Length; i++)
+        {
+            car.tears[i] = MenuKit.Add<MeshRenderer>(wheels[i], bike.transform).gameObject;
+        }
+        return bike;
+    }
+}

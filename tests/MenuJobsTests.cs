@@ -1,0 +1,191 @@
+using UnityEngine;
+using Xunit;
+
+// The menu's jobs (issue 5) played through the player's scenes.
+public class MenuJobsTests : PlayerTest
+{
+    // 1. Boot: the first launch downloads the kill switch from the content server, opens the main menu with the balances and
+    // the level bar, and the loader goes; a later launch reads the kill switch from PlayerPrefs.
+    [Fact]
+    public void Boot_OpensTheMainMenuAndDownloadsTheKillSwitchOnce()
+    {
+        LaunchToMenu();
+
+        Assert.Equal(0, PlayerPrefs.GetInt("KIllSwitchFirstSesion", 1));
+        Assert.Equal(0, PlayerPrefs.GetInt("kill_switchstarterGift", -1));
+        string screen = Screen();
+        Assert.Contains("CurrencyPanel/_SoftText: 0", screen);
+        Assert.Contains("PlayerLevelUpBarItem/lvlLabel: LV. 1", screen);
+        NoErrors();
+
+        PlayerPrefs.SetInt("kill_switchstarterGift", 2);
+        Relaunch();
+        WaitUntil(() => MenuController.instance != null);
+        Assert.Equal(2, PlayerPrefs.GetInt("kill_switchstarterGift", -1));
+    }
+
+    // 2. Privacy: from the second session the privacy panel shows until PPPlay hides it and records the choice.
+    [Fact]
+    public void Privacy_PanelShowsAndPlayRecordsTheChoice()
+    {
+        PlayedBefore();
+        PlayerPrefs.SetInt("PrivacyPolicy", 0);
+        Launch();
+        WaitUntil(() => Shown("Loader/PrivacyPolicy"));
+
+        Do("press Loader.PPPlay");
+
+        Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy", 0));
+        WaitUntil(() => Object.FindObjectOfType<Loader>() == null);
+        NoErrors();
+    }
+
+    // 3. Navigation: each pane opens by its method and Back (Escape) returns; Back on the main menu asks to quit.
+    [Fact]
+    public void Navigation_PanesOpenAndBackReturnsThenAsksToQuit()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        Do("wait 1");
+        Assert.True(Shown("MenuController/MainMenu"));
+
+        Do("press MenuController.OpenOptions");
+        Assert.True(Shown("MenuController/Options"));
+        Do("key Escape");
+        Assert.True(Shown("MenuController/MainMenu"));
+
+        Do("press MenuController.OpenShop");
+        Assert.True(Shown("MenuController/Shop"));
+        Do("key Escape");
+        Do("press MenuController.OpenSpecialOffer");
+        Assert.True(Shown("MenuController/Shop"));
+        Do("key Escape");
+        Assert.True(Shown("MenuController/MainMenu"));
+
+        Do("press MenuController.OpenGarage");
+        Do("wait 1");
+        Assert.True(Shown("MenuController/Garage"));
+        Do("press MenuController.OpenStageSelect");
+        Assert.True(Shown("MenuController/StageSelect"));
+        Do("press MenuController.OpenVipMode");
+        Assert.True(Shown("MenuController/VipMode"));
+        Do("key Escape");
+        Assert.True(Shown("MenuController/StageSelect"));
+        Do("key Escape");
+        Assert.True(Shown("MenuController/Garage"));
+        Do("key Escape");
+        Assert.True(Shown("MenuController/MainMenu"));
+
+        Do("key Escape");
+        Assert.Contains("PopupTwoButtons/Text: Do you want to quit the game?", Screen());
+        Do("tap MenuController/PopupTwoButtons/NormalButton/Right");
+        Assert.False(Shown("MenuController/PopupTwoButtons"));
+        NoErrors();
+    }
+
+    // 4. Options: the steering and acceleration toggles show the new value and are saved when the pane closes.
+    [Fact]
+    public void Options_TogglesShowAndSaveTheirValues()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        Do("press MenuController.OpenOptions");
+        Assert.Contains("Options/Steering: TILT", Screen());
+
+        Do("press OptionsController.ToggleSteering");
+        Do("press OptionsController.ToggleAcceleration");
+        string screen = Screen();
+        Assert.Contains("Options/Steering: BUTTONS", screen);
+        Assert.Contains("Options/Acceleration: MANUAL", screen);
+        Do("key Escape");
+
+        Assert.Equal(1, PlayerPrefs.GetInt("steering", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt("acceleration", 0));
+        NoErrors();
+    }
+
+    // 5. Language: the first launch asks for it; the choice changes the labels and survives a restart; the options list switches it.
+    [Fact]
+    public void Language_ChosenOnFirstLaunchSurvivesARestartAndSwitchesFromOptions()
+    {
+        Launch();
+        WaitUntil(() => Shown("MenuController/LanguagePopup"));
+        Assert.Equal("", PlayerPrefs.GetString("lang", ""));
+
+        Do("tap MenuController/LanguagePopup/Lang4");
+        Do("press LanguagePopup.ChooseLang");
+        Assert.Equal("pl", PlayerPrefs.GetString("lang", ""));
+        Assert.Contains("Day1/dayText: DZIEŃ 1", Screen());
+
+        Relaunch();
+        WaitUntil(() => Shown("Loader/PrivacyPolicy"));
+        Do("press Loader.PPPlay");
+        WaitUntil(() => Global.loaderDone);
+        Do("wait 1");
+        Assert.Equal("pl", PlayerPrefs.GetString("lang", ""));
+        Assert.Contains("RESET ZA", Screen());
+        Assert.False(Shown("MenuController/LanguagePopup"));
+
+        Do("press MenuController.OpenOptions");
+        Do("press OptionsController.ToggleLanguage");
+        Assert.True(Shown("MenuController/OptionsLanguage"));
+        Do("tap MenuController/OptionsLanguage/Lang0");
+        Assert.Equal("en", PlayerPrefs.GetString("lang", ""));
+        Assert.Contains("Options/Steering: TILT", Screen());
+        NoErrors();
+    }
+
+    // 7. Avatar: the chosen avatar is saved and marked.
+    [Fact]
+    public void Avatar_ChoiceIsSavedAndMarked()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        Do("tap MenuController/MainMenu/Avatar");
+        Do("tap MenuController/AvatarPopup/Avatar3");
+
+        Assert.Equal(3, PlayerPrefs.GetInt("PlayerAvatarID", 0));
+        Assert.True(Shown("MenuController/AvatarPopup/Avatar3/Selection"));
+        Assert.False(Shown("MenuController/AvatarPopup/Avatar0/Selection"));
+        Do("tap MenuController/AvatarPopup/Save");
+        Assert.False(Shown("MenuController/AvatarPopup"));
+        NoErrors();
+    }
+
+    // 9. Leaderboards: signed in on the Social stand-in, the panel shows its rows; with no connection, the no-internet popup.
+    [Fact]
+    public void Leaderboards_ShowRowsWhenSignedInAndNoInternetPopupOffline()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        Do("press MainMenuController.LeaderBoards");
+        Assert.True(Social.localUser.authenticated);
+        Assert.Contains("Leaderboard/Container/Row0/name_txt:", Screen());
+
+        StandInPlatform.Reachable = false;
+        Do("press MainMenuController.LeaderBoards");
+        Assert.Contains("PopupOneButton/Text: No internet connection", Screen());
+        NoErrors();
+    }
+
+    // 10. Twitter: opening the link and coming back credits 1000 once.
+    [Fact]
+    public void Twitter_ComingBackFromTheLinkCredits1000Once()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        decimal soft = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
+
+        Do("press MainMenuController.Twitter");
+        Do("pause on");
+        Do("pause off");
+        Do("pause on");
+        Do("pause off");
+
+        Assert.Equal(soft + 1000, ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft));
+        Assert.Equal(1, PlayerPrefs.GetInt("twitter", 0));
+        Assert.Contains("YOU HAVE WON 1000 CASH", Screen());
+        Assert.False(Shown("MenuController/MainMenu/Twitter"));
+        NoErrors();
+    }
+}
