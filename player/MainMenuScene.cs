@@ -46,30 +46,8 @@ public static partial class Scenes
         MenuKit.Set(stageBottom, "_slidePanel", bottom.AddComponent<SlidingPanelByPivot>());
         MenuKit.Set(stageMenu, "_stageBottom", stageBottom);
         mc.paneVipMode = MenuKit.Obj("VipMode", root, false);
-        mc.paneShop = MenuKit.Obj("Shop", root, false);
-        mc.shopController = mc.paneShop.AddComponent<ShopControllerNew>();
-        mc.shopController.CameraUI = cam;
-        // the item patterns the shop copies, one a kind of offer, hidden
-        foreach (string pattern in new[] { "specialPack5itemsPattern", "specialPack3itemsPattern", "casePremiumPattern", "casePattern", "standardPattern", "vipModePattern" })
-        {
-            GameObject item = MenuKit.Obj(pattern, mc.paneShop.transform, false);
-            ShopItemController controller = item.AddComponent<ShopItemController>();
-            int slots = pattern.StartsWith("specialPack5") ? 5 : 3;
-            var slotArray = System.Array.CreateInstance(typeof(ShopItemController).GetField("slots").FieldType.GetElementType(), slots);
-            typeof(ShopItemController).GetField("slots").SetValue(controller, slotArray);
-            typeof(ShopControllerNew).GetField(pattern).SetValue(mc.shopController, item);
-        }
-        mc.shopController.emptyBox = MenuKit.Obj("EmptyBox", mc.paneShop.transform, false);
-        mc.specialOffer = MenuKit.Button("SpecialOffer", root, mc, "OpenSpecialOffer", false);
-        mc.paneDaily = MenuKit.Obj("Daily", root, false);
-        DailyBonusController daily = mc.paneDaily.AddComponent<DailyBonusController>();
-        daily.buttons = new DailyBonusButton[7];
-        for (int i = 0; i < daily.buttons.Length; i++)
-        {
-            daily.buttons[i] = MenuKit.Add<DailyBonusButton>("Day" + (i + 1), mc.paneDaily.transform);
-        }
-        MenuKit.Set(daily, "rewardSprites", new Sprite[2]);
-        MenuKit.Button("Claim", mc.paneDaily.transform, daily, "ClaimReward");
+        BuildShop(mc, cam, root);
+        BuildDaily(mc, root);
         mc.paneModeSelect = MenuKit.Obj("ModeSelect", root, false);
         mc.paneFreeModeSelect = MenuKit.Obj("FreeModeSelect", root, false);
         mc.paneSceneSelect = MenuKit.Obj("SceneSelect", root, false);
@@ -106,54 +84,11 @@ public static partial class Scenes
         mc.playerLevelWindow = MenuKit.Add<PlayerLevelWindow>("PlayerLevelWindow", root, false);
         mc.caseWindows = MenuKit.Add<CaseWindows>("CaseWindows", root, false);
 
-        // The stage map: one pin a stage.
-        mc.panStageCamera = MenuKit.Add<PanStageCamera>("PanStageCamera", root);
-        mc.panStageCamera.mapStageControllers = new StageController[6];
-        for (int i = 0; i < mc.panStageCamera.mapStageControllers.Length; i++)
-        {
-            StageController pin = MenuKit.Add<StageController>("Stage" + i, mc.paneStageMenu.transform);
-            MenuKit.Set(pin, "_StageID", i);
-            StarsController stars = MenuKit.Add<StarsController>("Stars", pin.transform);
-            MenuKit.Set(stars, "_Stars", new[] { MenuKit.Add<SpriteRenderer>("Star1", stars.transform), MenuKit.Add<SpriteRenderer>("Star2", stars.transform), MenuKit.Add<SpriteRenderer>("Star3", stars.transform) });
-            MenuKit.Set(stars, "_Lock", MenuKit.Obj("Lock", stars.transform));
-            MenuKit.Set(pin, "_StarsController", stars);
-            pin.freeBike = MenuKit.Obj("FreeBike", pin.transform, i == 2);
-            mc.panStageCamera.mapStageControllers[i] = pin;
-        }
+        BuildStageMap(mc, root);
 
         mc.menuTutorialController = MenuKit.Add<MenuTutorialControler>("MenuTutorial", root);
         MenuKit.Add<AIPEntryController>("AIPEntry");
         BuildLeaderboard();
-    }
-
-    // The garage: a page dot and a colour button a bike colour; the bike itself comes from the Garage/<bike> prefab.
-    static GarageController BuildGarage(GameObject pane)
-    {
-        GarageController garage = pane.AddComponent<GarageController>();
-        var pages = new SpriteRenderer[4];
-        for (int i = 0; i < pages.Length; i++)
-        {
-            pages[i] = MenuKit.Add<SpriteRenderer>("Page" + i, pane.transform);
-        }
-        MenuKit.Set(garage, "_Pages", pages);
-        garage.colorButtons = new ColorButton[6];
-        for (int i = 0; i < garage.colorButtons.Length; i++)
-        {
-            garage.colorButtons[i] = MenuKit.Add<ColorButton>("Color" + i, pane.transform);
-            garage.colorButtons[i].id = i;
-            garage.colorButtons[i].garage = garage;
-        }
-        garage.buttonDistance = 1f;
-        string[] upgrades = { "buttonSpeedUpgrade", "buttonAccelerationUpgrade", "buttonBrakingUpgrade", "buttonSteeringUpgrade", "buttonNitroUpgrade" };
-        foreach (string name in upgrades)
-        {
-            UpgradeButton button = MenuKit.Add<UpgradeButton>(name, pane.transform);
-            button.lockObjects = new[] { MenuKit.Obj("Locked", button.transform, false) };
-            button.unlockObjects = new[] { MenuKit.Obj("Unlocked", button.transform) };
-            button.paginationPrefab = MenuKit.Add<SpriteRenderer>("PaginationDot", button.transform, false).gameObject;
-            typeof(GarageController).GetField(name).SetValue(garage, button);
-        }
-        return garage;
     }
 
     static GameObject BuildMainMenuPane(MenuController mc, Transform root)
