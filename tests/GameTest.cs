@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,8 @@ public abstract class GameTest : IDisposable
     {
         StandIn.Reset();
         StandIn.ResourcesFolder = shippedResources;
+        // the translations a test loaded stay cached: the next test loads its own
+        typeof(LocalizationManager).GetField("langResource", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
 }
