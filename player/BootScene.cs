@@ -21,6 +21,14 @@ public static partial class Scenes
         sound.gamePlayMusicAudioClips = new AudioClip[3];
         sound.overtakeSounds = new AudioClip[3];
         sound.sharpTurnSounds = new AudioClip[2];
+        // the mix levels (0 to 2), each at full
+        foreach (System.Reflection.FieldInfo level in typeof(SoundManager).GetFields())
+        {
+            if (level.FieldType == typeof(float) && level.Name.EndsWith("Volume"))
+            {
+                level.SetValue(sound, 1f);
+            }
+        }
         MenuKit.Add<TimeManager>("TimeManager");
         SpriteManager sprites = MenuKit.Add<SpriteManager>("SpriteManager");
         sprites.softSprite = new Sprite[3];
@@ -38,6 +46,7 @@ public static partial class Scenes
         RaterManager rater = MenuKit.Add<RaterManager>("RaterManager");
         rater.raterWindowOld = MenuKit.Add<RaterWindow>("RaterWindow", rater.transform, false);
         rater.raterWindowNew = MenuKit.Add<NewRaterWindow>("NewRaterWindow", rater.transform, false);
+        BuildRaterWindow(rater.raterWindowNew);
     }
 
     // The bikes in the order of the tables (index = motorcycles ID), the police bike last.

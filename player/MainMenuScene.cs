@@ -40,11 +40,14 @@ public static partial class Scenes
         mc.paneStageSelect = MenuKit.Obj("StageSelect", root, false);
         mc.paneStageMenu = MenuKit.Obj("StageMenu", mc.paneStageSelect.transform);
         StageMenu stageMenu = mc.paneStageMenu.AddComponent<StageMenu>();
+        MenuKit.Set(stageMenu, "_ModesIcons", new Sprite[5]);
+        MenuKit.Set(stageMenu, "_MapImages", new Sprite[4]);
         GameObject bottom = MenuKit.Obj("StageBottom", mc.paneStageMenu.transform);
         bottom.AddComponent<RectTransform>();
         StageMenuBottom stageBottom = bottom.AddComponent<StageMenuBottom>();
         MenuKit.Set(stageBottom, "_slidePanel", bottom.AddComponent<SlidingPanelByPivot>());
         MenuKit.Set(stageMenu, "_stageBottom", stageBottom);
+        stageBottom.multiplayer = Tiers(bottom).gameObject; // the multiplayer reward tiers (RaceScenes.cs)
         mc.paneVipMode = MenuKit.Obj("VipMode", root, false);
         BuildShop(mc, cam, root);
         BuildDaily(mc, root);
@@ -83,11 +86,12 @@ public static partial class Scenes
         mc.optionsLanguage = BuildLanguagePopup("OptionsLanguage", root, true).gameObject;
         mc.playerLevelWindow = MenuKit.Add<PlayerLevelWindow>("PlayerLevelWindow", root, false);
         mc.caseWindows = MenuKit.Add<CaseWindows>("CaseWindows", root, false);
+        BuildEconomyPopups(mc, root);
 
         BuildStageMap(mc, root);
 
-        mc.menuTutorialController = MenuKit.Add<MenuTutorialControler>("MenuTutorial", root);
-        MenuKit.Add<AIPEntryController>("AIPEntry");
+        mc.menuTutorialController = BuildMenuTutorial(mc, root, stageMenu);
+        BuildAIPEntry(mc);
         BuildLeaderboard();
     }
 
@@ -114,7 +118,54 @@ public static partial class Scenes
         GameObject languageButton = MenuKit.Button("Language", languageRow.transform, options, "ToggleLanguage");
         options.lang = MenuKit.Mesh("Lang", languageButton.transform);
         options.colliderLock = MenuKit.Obj("ColliderLock", pane.transform, false);
+        BuildSlider("Sound", pane.transform, Slider.SliderMode.sound, -1.5f);
+        BuildSlider("Music", pane.transform, Slider.SliderMode.music, -2.5f);
+        BuildSlider("Graphics", pane.transform, Slider.SliderMode.graphics, -3.5f);
         return pane;
+    }
+
+    // A settings slider: its bar, and the handle that a finger drags (GameSliderButton) whose touch box spans the whole bar, so
+    // a finger put down anywhere on the bar takes the handle along to it and the value is set where the finger lifts. Named
+    // points on the bar (0, 25, 50, 75, 100 per cent) are where a finger can be put: `hold .../Sound/Bar/100`, then `release` it.
+    static void BuildSlider(string name, Transform parent, Slider.SliderMode mode, float y)
+    {
+        Slider slider = MenuKit.Add<Slider>(name, parent);
+        slider.sliderMode = mode;
+        slider.sliderBar = MenuKit.Add<MeshRenderer>("Bar", slider.transform).gameObject;
+        slider.sliderBar.transform.position = new Vector3(0f, y, 0f);
+        slider.sliderBar.transform.localScale = new Vector3(4f, 0.2f, 1f);
+        foreach (int percent in new[] { 0, 25, 50, 75, 100 })
+        {
+            GameObject point = MenuKit.Obj(percent.ToString(), slider.sliderBar.transform);
+            point.transform.localPosition = new Vector3(percent / 100f - 0.5f, 0f, 0f);
+        }
+        slider.sliderButton = MenuKit.Obj("Handle", slider.transform);
+        slider.sliderButton.layer = MenuKit.UiLayer;
+        slider.sliderButton.transform.position = new Vector3(0f, y, -0.1f);
+        slider.sliderButton.AddComponent<BoxCollider>().size = new Vector3(9f, 0.4f, 0.2f);
+        slider.sliderButton.AddComponent<GameSliderButton>().slider = slider;
+    }
+
+    // The menu tutorial: the hands and blends that it shows step by step, hidden until then; it plays the stage map's
+    // content animation and picks the first stage pin.
+    static MenuTutorialControler BuildMenuTutorial(MenuController mc, Transform root, StageMenu stageMenu)
+    {
+        MenuTutorialControler tutorial = MenuKit.Add<MenuTutorialControler>("MenuTutorial", root);
+        Transform stage = mc.paneStageMenu.transform;
+        var hidden = new[] { ("handPlayMenu", mc.paneMainMenu.transform), ("handGarage", mc.paneGarage.transform), ("blendSelectStageUI", stage),
+            ("handStageMode", stage), ("handPlay", stage), ("privacyPolicy", stage), ("handGarageSpeed", mc.paneGarage.transform),
+            ("handGarageSpeedBuy", mc.paneGarage.transform), ("shop", tutorial.transform), ("multiplayer", tutorial.transform), ("daily", tutorial.transform) };
+        foreach (var (field, parent) in hidden)
+        {
+            MenuKit.Set(tutorial, field, MenuKit.Obj(field, parent, false));
+        }
+        mc.paneStageMenu.AddComponent<Animation>();
+        MenuKit.Set(tutorial, "stageMenuContent", mc.paneStageMenu);
+        MenuKit.Set(tutorial, "stageSidePanels", stageMenu);
+        MenuKit.Set(tutorial, "pinStage0", mc.panStageCamera.mapStageControllers[0]);
+        MenuKit.Set(tutorial, "buyPopup", mc.popupBuy.gameObject);
+        MenuKit.Set(tutorial, "starterGiftPopup", mc.starterGiftPopup);
+        return tutorial;
     }
 
     static AvatarPopup BuildAvatarPopup(Transform root)
@@ -201,6 +252,7 @@ public static partial class Scenes
 
     static partial void RegisterMenuPrefabs()
     {
+        RegisterDailyPrefabs();
         foreach (string bike in new[] { "Car1", "Car2", "Car3", "Car4" })
         {
             StandIn.RegisterPrefab("Garage/" + bike, () => GarageBike(bike));

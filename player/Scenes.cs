@@ -21,6 +21,7 @@ public static partial class Scenes
             StandIn.RegisterScene(name, () => BuildRace(name));
         }
         RegisterMenuPrefabs();
+        RegisterStore();
         RegisterRacePrefabs();
     }
 

@@ -54,4 +54,9 @@ public class AIPin : MonoBehaviour
         crash.transform.localPosition = new Vector3(0, 0, -1);
         CancelInvoke("CrashIEEnd");
     }
+
+    void CrashIEEnd()
+    {
+        crash.SetActive(false);
+    }
 }

@@ -195,7 +195,7 @@ public class DataTests : GameTest
         Assert.Equal(7, tables.GetAllItemsShop().Count);
         Assert.Equal(1, tables.GetFreeCase().case_id);
         Assert.Equal(5000, tables.GetItemBundle("soft_1").soft_amount);
-        Assert.Equal(1, tables.GetItemBundle("pack1").entry_iap ? 1 : 0);
+        Assert.Equal(1, tables.GetItemBundle("com.syrivex.and.best_moto_race.iap.pack1").entry_iap ? 1 : 0);
         Assert.Equal(1, tables.GetBoxType(tables.GetItemBundle("case_1").case_id - 1));
 
         // player level, VIP options, tutorial
@@ -238,6 +238,7 @@ public class DataTests : GameTest
     [Fact]
     public void LanguagesSettingsAndRaterParametersLoadThroughTheirLoaders()
     {
+        typeof(LocalizationManager).GetField("langResource", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);   // another test's translations may be cached
         LocalizationManager.Init();
         Assert.Equal(new[] { "en", "pl" }, LocalizationManager.GetAllDefinedLanguages().OrderBy(l => l));
         LocalizationManager.SwitchTo("en");
@@ -294,7 +295,7 @@ public class DataTests : GameTest
         StandIn.Run(1f);
         Assert.Equal(2, PlayerPrefs.GetInt("kill_switchdailyUpdate"));
         Assert.Equal(2, PlayerPrefs.GetInt("multiplayerAvailableServer"));
-        Assert.Equal("pack1", PlayerPrefs.GetString("iap_entry_sku_s3"));
+        Assert.Equal("com.syrivex.and.best_moto_race.iap.pack1", PlayerPrefs.GetString("iap_entry_sku_s3"));
         Assert.True(KIllSwitch.dailyUpdate);
 
         // rater: local parameters first, then the remote config from apprater_config_url

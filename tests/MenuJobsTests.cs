@@ -4,12 +4,17 @@ using Xunit;
 // The menu's jobs (issue 5) played through the player's scenes.
 public class MenuJobsTests : PlayerTest
 {
-    // 1. Boot: the first launch downloads the kill switch from the content server, opens the main menu with the balances and
-    // the level bar, and the loader goes; a later launch reads the kill switch from PlayerPrefs.
+    // 1. Boot: the first launch downloads the kill switch from the content server, shows the entry interstitial on the ad
+    // stand-in, opens the main menu with the balances and the level bar, and the loader goes; a later launch reads the kill
+    // switch from PlayerPrefs.
     [Fact]
     public void Boot_OpensTheMainMenuAndDownloadsTheKillSwitchOnce()
     {
+        var log = CaptureLog();
         LaunchToMenu();
+
+        Assert.Contains(log, l => l.Contains("Showing interstitial"));
+        Assert.Contains(log, l => l.Contains("Interstitial Ad closed"));
 
         Assert.Equal(0, PlayerPrefs.GetInt("KIllSwitchFirstSesion", 1));
         Assert.Equal(0, PlayerPrefs.GetInt("kill_switchstarterGift", -1));
@@ -83,9 +88,10 @@ public class MenuJobsTests : PlayerTest
         NoErrors();
     }
 
-    // 4. Options: the steering and acceleration toggles show the new value and are saved when the pane closes.
+    // 4. Options: the steering and acceleration toggles show the new value and are saved when the pane closes; a finger put on
+    // a point of the sound, music or graphics slider takes the handle there, and the value is saved and applied when it lifts.
     [Fact]
-    public void Options_TogglesShowAndSaveTheirValues()
+    public void Options_TogglesAndSlidersSaveTheirValues()
     {
         PlayedBefore();
         LaunchToMenu();
@@ -101,6 +107,18 @@ public class MenuJobsTests : PlayerTest
 
         Assert.Equal(1, PlayerPrefs.GetInt("steering", 0));
         Assert.Equal(1, PlayerPrefs.GetInt("acceleration", 0));
+
+        Do("press MenuController.OpenOptions");
+        foreach (string point in new[] { "Sound/Bar/100", "Music/Bar/25", "Graphics/Bar/50" })
+        {
+            Do("hold MenuController/Options/" + point);
+            Do("release MenuController/Options/" + point);
+        }
+        Assert.Equal(1f, PlayerPrefs.GetFloat("soundValue", 0f), 3);
+        Assert.Equal(0.25f, PlayerPrefs.GetFloat("musicValue", 0f), 3);
+        Assert.Equal(0.25f, SoundManager.instance.GetComponents<AudioSource>()[0].volume, 3);   // the menu music
+        Assert.Equal(1, PlayerPrefs.GetInt("graphics", 0));
+        Assert.Equal(2, QualitySettings.GetQualityLevel());
         NoErrors();
     }
 
@@ -135,6 +153,32 @@ public class MenuJobsTests : PlayerTest
         NoErrors();
     }
 
+    // 6. Menu tutorial: on the first launch (MenuTutorialProgress 0), after the daily bonus, hands lead from the main menu to the
+    // garage and the stage map, whose animation plays; the tutorial picks story mode and the first stage, shows the hand on Play
+    // and moves MenuTutorialProgress to 1.
+    [Fact]
+    public void MenuTutorial_FirstLaunchLeadsToTheFirstStage()
+    {
+        PlayerPrefs.SetString("lang", "en");
+        LaunchToMenu();
+        Do("tap MenuController/Daily/Claim");
+        Do("wait 1");
+        Assert.True(Shown("MenuController/MainMenu/handPlayMenu"));
+        Assert.True(Global.menuTutorialRunning);
+
+        Do("tap MenuController/MainMenu/Play");
+        Assert.False(Shown("MenuController/MainMenu/handPlayMenu"));
+        Assert.True(Shown("MenuController/Garage/handGarage"));
+        Do("tap MenuController/Garage/Play");
+        Do("wait 2");
+
+        Assert.True(Shown("MenuController/StageSelect/StageMenu/handPlay"));
+        Assert.True(Global.isStoryMode);
+        Assert.Equal(0, StageController.s_currentStageID);
+        Assert.Equal(1, PlayerPrefs.GetInt("MenuTutorialProgress", 0));
+        NoErrors();
+    }
+
     // 7. Avatar: the chosen avatar is saved and marked.
     [Fact]
     public void Avatar_ChoiceIsSavedAndMarked()
@@ -152,15 +196,52 @@ public class MenuJobsTests : PlayerTest
         NoErrors();
     }
 
-    // 9. Leaderboards: signed in on the Social stand-in, the panel shows its rows; with no connection, the no-internet popup.
+    // 8. Player profile: the player's own row opens the profile with the saved statistics and the favourite bike; Back closes it.
+    [Fact]
+    public void PlayerProfile_ShowsTheSavedStatisticsAndFavouriteBike()
+    {
+        PlayedBefore();
+        PlayerPrefs.SetInt("scoreOneWay", 1200);
+        PlayerPrefs.SetInt("nearMisses", 40);
+        PlayerPrefs.SetInt("crashesTotal", 3);
+        PlayerPrefs.SetInt("favouriteCarIndex", 2);
+        LaunchToMenu();
+        Do("press GPSManager.AddScoreMultiplayer");
+        Do("press MainMenuController.LeaderBoards");
+
+        Do("tap Leaderboard/Container/Row0");
+        string screen = Screen();
+        Assert.Contains("PlayerProfile/Nickname: Player", screen);
+        Assert.Contains("PlayerProfile/OneWayScore: 1200", screen);
+        Assert.Contains("PlayerProfile/HighestNearMiss: 40", screen);
+        Assert.Contains("PlayerProfile/TotalCrashes: 3", screen);
+        Assert.Contains("PlayerProfile/FavouriteCar: Raptor 600", screen);
+
+        Do("key Escape");
+        Assert.False(Shown("Leaderboard/PlayerProfile"));
+        NoErrors();
+    }
+
+    // 9. Leaderboards and achievements: signed in on the Social stand-in, a reported score shows as the player's row and the
+    // achievements open; with no connection, the no-internet popup.
     [Fact]
     public void Leaderboards_ShowRowsWhenSignedInAndNoInternetPopupOffline()
     {
         PlayedBefore();
+        var log = CaptureLog();
         LaunchToMenu();
-        Do("press MainMenuController.LeaderBoards");
         Assert.True(Social.localUser.authenticated);
-        Assert.Contains("Leaderboard/Container/Row0/name_txt:", Screen());
+        Do("press GPSManager.AddScoreMultiplayer");
+        Do("press GPSManager.AddScoreMultiplayer");
+        Do("press MainMenuController.LeaderBoards");
+        string screen = Screen();
+        Assert.Contains("Leaderboard/Container/Row0/name_txt: PLAYER - 2", screen);
+        Assert.Contains("Leaderboard/Container/Row0/position_txt: 1", screen);
+        Assert.Contains("Leaderboard/Container/Row1/name_txt: NONE", screen);
+        Assert.True(Shown("Leaderboard/Container/Row0/selection"));
+
+        Do("press MainMenuController.Achievments");
+        Assert.Contains(log, l => l.Contains("ShowAchievementsUI"));
 
         StandInPlatform.Reachable = false;
         Do("press MainMenuController.LeaderBoards");

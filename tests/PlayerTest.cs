@@ -9,6 +9,8 @@ public abstract class PlayerTest : GameTest
     // Frames are 1/30 s: a wait of 20 s is 600 frames.
     protected const float Patience = 20f;
 
+    static readonly Action<string> defaultLog = StandIn.Log;
+
     // A phone that launches the game: the game's static state is that of a fresh process; the data folder keeps what earlier
     // launches saved.
     protected void Launch()
@@ -43,6 +45,14 @@ public abstract class PlayerTest : GameTest
         PlayerPrefs.SetInt("FinishMultiplayerTutorial", 1);
         PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
         PlayerPrefs.SetInt("dailyRewardCount", 1);
+    }
+
+    // From now on the game's log lines (Debug.Log and the recorded device calls) are kept here instead of going to stderr.
+    protected System.Collections.Generic.List<string> CaptureLog()
+    {
+        var lines = new System.Collections.Generic.List<string>();
+        StandIn.Log = lines.Add;
+        return lines;
     }
 
     protected void WaitUntil(Func<bool> condition, float seconds = Patience)
@@ -84,6 +94,7 @@ public abstract class PlayerTest : GameTest
     public override void Dispose()
     {
         base.Dispose();
+        StandIn.Log = defaultLog;
         SetStatic(typeof(StarterGiftData), "Init", false);
     }
 
@@ -93,6 +104,10 @@ public abstract class PlayerTest : GameTest
         SetStatic(typeof(MenuController), "firstTime", true);
         SetStatic(typeof(MenuController), "instance", null);
         SetStatic(typeof(Global), "playerAvatarId", -1);
+        SetStatic(typeof(MIVEFEN.Rater.Controller.AppRaterController), "ShownInSession", false); SessionInfo.GameCounter = 0;
+        foreach (Type t in new[] { typeof(DailyQuestsData), typeof(DailyQuestRaceData), typeof(DailyQuestesRewardData), typeof(DailyMaxRewardData), typeof(FreeBikeData) }) SetStatic(t, "Init", false);
+        SetStatic(typeof(DailyQuestsManager), "currentMissionInfo", null);
+        SetStatic(typeof(MIVEFEN.Ads.AdManagerBase<AdManager>), "RewardedVideoReceivedRewardEvent", null);
         // the translations as the static constructor loads them from the shipped Resources
         SetStatic(typeof(LocalizationManager), "langResource", null);
         LocalizationManager.Init();
@@ -100,6 +115,15 @@ public abstract class PlayerTest : GameTest
         MenuController.exitIAPEntry = null;
         StageMenu.selectMode = null;
         StageMenu.selectStage = null;
+        ModesGameBase<ObjectivesController>.StartAI = ModesGameBase<MultiplayerController>.StartAI = ModesGameBase<VipModeController>.StartAI = null;
+        // the economy's static events, the store connection and the entry offer's once-a-process flag
+        foreach (var (type, name) in new[] { (typeof(ShopManager), "purchaseSuccess"), (typeof(ShopManager), "purchaseFailed"), (typeof(ShopManager), "m_StoreController"),
+            (typeof(ShopManager), "m_StoreExtensionProvider"), (typeof(ShopControllerNew), "buyItem"), (typeof(ShopControllerNew), "endTutorial"), (typeof(ShopControllerNew), "initItem"),
+            (typeof(StarterPackManager), "purchaseSuccess"), (typeof(StarterPackManager), "purchaseFailed"), (typeof(StarterPackManager), "currentPack") })
+        {
+            SetStatic(type, name, null);
+        }
+        AIPEntryController.showEntry = true;
         foreach (string flag in new[] { "loaderDone", "garageFirst", "shopFirst", "StageSelectFirst", "noAds", "menuTutorialRunning",
             "menuMultiplayerRunning", "menuDayliRunning", "menuCaseRunning" })
         {

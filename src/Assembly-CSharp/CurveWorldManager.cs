@@ -8,10 +8,10 @@ public class CurveWorldManager : MonoBehaviour
 {
 	private void Awake()
 	{
+		this._CurvedWorldController = base.GetComponent<CurvedWorld_Controller>();
 		if (CurveWorldManager._Instance == null)
 		{
 			CurveWorldManager._Instance = this;
-			this._CurvedWorldController = base.GetComponent<CurvedWorld_Controller>();
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
 		}
 	}

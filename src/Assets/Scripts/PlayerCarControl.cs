@@ -394,7 +394,7 @@ public class PlayerCarControl : PlayerCarControlEngine {
 				overTakingTime = ResetT;
 				}
 			}
-			if(overTakingCar==null)
+			if(overTakingCar as UnityEngine.Object==null)
 			{
 				overTaking = false;
 			}

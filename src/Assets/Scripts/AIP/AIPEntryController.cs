@@ -36,7 +36,7 @@ public class AIPEntryController : MonoBehaviour
         if (showEntry)
         {
             if (KIllSwitch.iapEntrySku != string.Empty)
-                item = allItems.Where(x => x.shop_bookmark == ShopItemTabs.special_pack && x.iap_id == KIllSwitch.iapEntrySku && !x.Purchased()).FirstOrDefault();
+                item = allItems.Where(x => x.shop_bookmark == ShopItemTabs.special_pack && x.bundleID == KIllSwitch.iapEntrySku && !x.Purchased()).FirstOrDefault();
             else
                 item = allItems.Where(x => x.shop_bookmark == ShopItemTabs.special_pack && x.IsAvailableEntry(ShopControllerNew.GetTimeInit())
             && !x.Purchased() && x.entry_iap).FirstOrDefault();

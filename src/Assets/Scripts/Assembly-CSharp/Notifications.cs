@@ -43,7 +43,7 @@ public class Notifications : NotificationsBase<Notifications>
 	private void Init()
 	{
 		InitInternal(nativeLogsEnabled);
-		Remove(0, 1, 2);
+		Remove(1, 2);
 		notificationsPrefs = LoadNotificationsPrefs();
 		RemoveOldNotification();
 	}

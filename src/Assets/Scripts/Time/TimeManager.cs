@@ -61,7 +61,7 @@ public class TimeManager : MonoBehaviour
 
             var current = DateTime.FromBinary(currentBinary);
 
-            if (Mathf.Abs((int)DateTime.Now.Subtract(current).TotalMinutes) < 59)
+            if ((int)current.Subtract(DateTime.Now).TotalMinutes < 59)
             {
                 Notifications.instance.RemoveNotification(0);
 

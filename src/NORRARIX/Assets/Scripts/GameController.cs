@@ -958,7 +958,7 @@ public class GameController : MonoBehaviour
                     {
                         if (Global.isVipMode && VipModeController.availableAI)
                         {
-                            result = gameTime < 0;
+                            result = gameTime >= 0;
                         }
                         else
                         {

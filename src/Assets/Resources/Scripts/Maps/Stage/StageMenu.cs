@@ -566,7 +566,7 @@ public class StarterPack : MonoBehaviour
         if (MenuController.instance.paneGarage.activeInHierarchy)
         {
             MenuController.instance.specialOffer.SetActive(false);
-            MenuController.instance.paneGarage.GetComponent<GarageController>().SelectCar(CurrentPack.CarOrder);
+            MenuController.instance.paneGarage.GetComponent<GarageController>().SelectCar(StarterPackManager.CurrentPack.CarOrder);
         }
     }
 }

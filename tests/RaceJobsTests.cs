@@ -1,0 +1,236 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Races through the player's scenes: from a stage pin through loader_scene and the race scene to the results and back,
+// by typed commands as the player takes them; plus the rules of ranking, near misses, lives and reward sums.
+public class RaceJobsTests : PlayerTest
+{
+    // The stage menu of the first pin, as the player opens it.
+    private void ToStage(bool pedal = false, int steering = 0)
+    {
+        PlayedBefore();
+        PlayerPrefs.SetInt("acceleration", pedal ? 1 : 0);
+        PlayerPrefs.SetInt("steering", steering);
+        LaunchToMenu();
+        Do("press MenuController.OpenGarage");
+        Do("press MenuController.OpenStageSelect");
+        Do("wait 1"); // a pin tapped within 0.5 s of the map opening plays at once (StageController.SelectStage)
+        Do("press StageController.SelectStage");
+    }
+
+    // Play: the briefing in loader_scene, then the race scene; the riding tutorial is passed by steering both ways.
+    private string Play(string play = "press StageMenu.PlayStage")
+    {
+        errorsBefore = StandIn.Errors.Count;
+        Host.Press(play.Substring("press ".Length));
+        WaitUntil(() => StandIn.ActiveSceneName == "loader_scene");
+        string briefing = Screen();
+        WaitUntil(() => GameController.instance != null && StandIn.ActiveSceneName != "loader_scene");
+        WaitUntil(() => TutorialController.tutorialOn || GameController.instance.GameStarted);
+        if (TutorialController.tutorialOn)
+        {
+            if (PlayerPrefs.GetInt("acceleration") == 1)
+            {
+                Do("hold Throttle");
+                Do("wait 4");
+            }
+            string[] steer = PlayerPrefs.GetInt("steering") == 1
+                ? new[] { "hold LeftArrow", "release LeftArrow", "hold RightArrow", "release RightArrow" }
+                : new[] { "tilt -1", "tilt 1", "tilt 0" };
+            foreach (string command in steer)
+            {
+                Do(command);
+                Do("wait 0.3");
+            }
+        }
+        WaitUntil(() => GameController.instance.GameStarted);
+        return briefing;
+    }
+
+    private void ToTheEnd()
+    {
+        WaitUntil(() => GameController.instance.gameOver, 150f);
+    }
+
+    private static int Soft()
+    {
+        return (int)ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
+    }
+
+    private static int Number(string path, string prefix = "")
+    {
+        string text = StandIn.FindActive(path).GetComponent<TextMesh>().text;
+        return int.Parse(text.Substring(prefix.Length).Trim());
+    }
+
+    [Fact]
+    public void StoryRaceFromThePinThroughTheBriefingToTheSummaryAndBackToTheMenu()
+    {
+        ToStage();
+        int before = Soft();
+        string briefing = Play();
+        Assert.Contains("gameplay/title", briefing); // the objective's title and description
+        ToTheEnd();
+        WaitUntil(() => Shown("StageSummary") && Shown("distanceRow"), 10f);
+        string screen = Screen();
+        Assert.Contains("StageSummary/message: SUCCESS!", screen);
+        Assert.Contains("distanceRow/overallDistance: 15", screen);
+        Assert.Equal(3, PlayerPrefs.GetInt("stage0"));
+        Assert.Equal(0, PlayerPrefs.GetInt("stage1", -1));
+        // what the summary shows in all is what was credited: stage reward, driving cash, bonus objective
+        Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
+        NoErrorsSinceMenu();
+
+        Do("press ResultWindow.StageSelect");
+        WaitUntil(() => StandIn.ActiveSceneName == "MainMenu" && MenuController.instance != null);
+        Assert.Equal(1, StageController.s_currentStageID); // the next stage is the current one
+    }
+
+    [Fact]
+    public void DrivingThrottleBrakeArrowsAndTheHud()
+    {
+        ToStage(pedal: true, steering: 1);
+        Play();
+        PlayerCarControl bike = GameController.instance.playerObj;
+        Do("hold Throttle");
+        Do("wait 4");
+        float fast = bike.currentSpeed;
+        Assert.True(fast > 60f, "throttle: " + fast);
+        Assert.Contains("Indicators/speed: " + ((int)fast).ToString("000"), Screen());
+        Do("release Throttle");
+        Do("hold Brake");
+        Do("wait 1");
+        Do("release Brake");
+        Assert.True(bike.currentSpeed < fast - 10f, "brake: " + bike.currentSpeed);
+        Do("hold LeftArrow");
+        Assert.True(bike.turnValue < 0f);
+        Do("release LeftArrow");
+        Do("hold RightArrow");
+        Assert.True(bike.turnValue > 0f);
+        Do("release RightArrow");
+        NoErrorsSinceMenu();
+    }
+
+    [Fact]
+    public void MultiplayerRaceAgainstAiRidersShowsTheRankingAndTheRewardTiers()
+    {
+        ToStage();
+        Do("press StageMenu.SelectMultiplayer");
+        string briefing = Play();
+        Assert.Contains("titleBig/display: MULTIPLAYER", briefing);
+        Assert.Contains("opponent1/name", briefing);
+        Assert.True(ModeManager.Instance.multiplayerController.AICount() > 0);
+        Assert.Contains("PlayerList/list/item(Clone)/nameText: YOU", Screen());
+        Assert.True(FindObjects<AICarControl>().Length > 1, "the riders race with the player");
+        int before = Soft();
+        ToTheEnd();
+        WaitUntil(() => Shown("ResultWindow") && Shown("distanceRow"), 10f);
+        string screen = Screen();
+        Assert.Contains("Tiers/Tier(Clone)/amount/amountMesh", screen);
+        Assert.Equal(Soft() - before, Number("ResultWindow/endMoney"));
+        NoErrorsSinceMenu();
+    }
+
+    [Fact]
+    public void VipRaceAgainstAiRidersCanBeWon()
+    {
+        ToStage();
+        VipModeWindows.playerAmountLvl = 1; // the VIP pane's riders button
+        Do("press StageMenu.SelectVipMode");
+        Do("press StageMenu.PlayStage");
+        Play("press StageMenu.PlayStageVipMode");
+        Assert.True(VipModeController.availableAI);
+        // the riders finish first; the player who beats their time wins
+        foreach (AICarControl ai in FindObjects<AICarControl>())
+        {
+            SetField(ai, "raceTime", 1000f);
+        }
+        GameController.instance.playerObj.transform.position += new Vector3(VipModeController.distance * 1.33f, 0f, 0f);
+        ToTheEnd();
+        Assert.True(GameController.instance.StageWon);
+    }
+
+    [Fact]
+    public void PauseResumeRestartAndQuitToTheMenu()
+    {
+        ToStage();
+        Play();
+        Do("tap PauseButton");
+        Assert.True(Shown("PauseWindow"));
+        float distance = GameController.instance.distanceTravelled;
+        Do("wait 2");
+        Assert.Equal(distance, GameController.instance.distanceTravelled);
+        Do("tap Resume");
+        Do("wait 4");
+        Assert.True(GameController.instance.distanceTravelled > distance);
+        Do("tap PauseButton");
+        GameController first = GameController.instance;
+        Do("tap Restart");
+        WaitUntil(() => GameController.instance != null && GameController.instance != first && GameController.instance.GameStarted);
+        Assert.True(GameController.instance.distanceTravelled < distance);
+        Do("tap PauseButton");
+        Do("tap MainMenu");
+        WaitUntil(() => StandIn.ActiveSceneName == "MainMenu" && MenuController.instance != null);
+        NoErrorsSinceMenu();
+    }
+
+    [Fact]
+    public void DailyRaceFromTheDailyQuestToItsSummary()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        int before = Soft();
+        // what the daily quest tile's Play does (DailyQuest.PlayDailyQuest)
+        Global.playModeType = Global.PlayModeType.daily_race;
+        Global.raceMode = Global.RaceTypeEnum.dailyRace;
+        errorsBefore = StandIn.Errors.Count;
+        MenuController.instance.StartGame();
+        WaitUntil(() => GameController.instance != null && GameController.instance.GameStarted);
+        ToTheEnd();
+        WaitUntil(() => Shown("DailyQuestSummary"));
+        string screen = Screen();
+        Assert.Contains("DailyQuestSummary/overallDistance: ", screen);
+        Assert.Contains("DailyRewards/DailyReward(Clone)/amount/rewardAmount", screen);
+        Assert.True(Soft() > before);
+        NoErrorsSinceMenu();
+    }
+
+    // Near misses go on counting after the car being passed is destroyed (driving.md G3).
+    [Fact]
+    public void NearMissesCountAfterTheCarBeingPassedIsDestroyed()
+    {
+        ToStage();
+        Play();
+        PlayerCarControl bike = GameController.instance.playerObj;
+        WaitUntil(() => (bool)GetField(bike, "overTaking"), 60f);
+        UnityEngine.Object.Destroy(((Component)GetField(bike, "overTakingCar")).gameObject);
+        Do("wait 0.2");
+        Assert.False((bool)GetField(bike, "overTaking"));
+    }
+
+    private static T[] FindObjects<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>();
+    }
+
+    private static object GetField(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    // Errors logged before the race are the menu's business.
+    private int errorsBefore;
+
+    private void NoErrorsSinceMenu()
+    {
+        Assert.True(StandIn.Errors.Count == errorsBefore, string.Join("\n---\n", StandIn.Errors.Skip(errorsBefore).Select(e => string.Join("\n", e.Split('\n').Take(6))).Distinct()));
+    }
+}
