@@ -68,9 +68,10 @@ public static partial class Scenes
             car.brakeController = new BreakController { curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)) };
             car.paintColors = new[] { Color.white, Color.red, Color.blue, new Color(0f, 1f, 0f), Color.yellow, Color.black };
             car.specularColors = new[] { Color.white, Color.white, Color.white, Color.white, Color.white, Color.white };
-            car.decals = new[] { new Decal() };
-            car.decalsOrder = new[] { 0 };
-            car.decalsColors = new[] { Color.white };
+            // no decal (free) and a stripe bought with coins; the decal colours are free
+            car.decals = new[] { new Decal(), new Decal { DecalTexture = new Texture2D(64, 64), Price = 300 } };
+            car.decalsOrder = new[] { 0, 1 };
+            car.decalsColors = new[] { Color.white, Color.black };
             data.cars[i] = car;
         }
     }

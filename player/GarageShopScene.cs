@@ -260,6 +260,13 @@ public static partial class Scenes
         vip.turnnsAmountTransform = MenuKit.Obj("Turns", vip.transform).transform;
         vip.playerAmountTransform = MenuKit.Obj("Riders", vip.transform).transform;
         vip.playersDifficultyTransform = MenuKit.Obj("Skill", vip.transform).transform;
+        // the rows side by side in a corner of the screen, off the touch targets' grid, so no option stands on another target
+        Transform[] rows = { vip.stageLenghtTransform, vip.turnnsAmountTransform, vip.playerAmountTransform, vip.playersDifficultyTransform };
+        for (int i = 0; i < rows.Length; i++)
+        {
+            rows[i].position = new Vector3(6.25f + i * 0.5f, -4.25f, 0f);
+        }
+        vip.gameObject.AddComponent<VipOptionNames>().rows = rows;
         VipModeWindowsButton option = MenuKit.Add<VipModeWindowsButton>("Option", vip.transform, false);
         option.gameObject.AddComponent<SpriteRenderer>();
         MenuKit.Touchable(option.gameObject);
@@ -329,5 +336,24 @@ public static partial class Scenes
         UnityEngine.Purchasing.StandInStore.SetPrice("hard_2", 4.99m, "USD");
         UnityEngine.Purchasing.StandInStore.SetPrice("case_1", 1.99m, "USD");
         UnityEngine.Purchasing.StandInStore.SetPrice("com.syrivex.and.best_moto_race.iap.pack1", 4.99m, "USD");
+        UnityEngine.Purchasing.StandInStore.SetPrice("com.syrivex.and.best_moto_race.iap.pack2", 9.99m, "USD");
+    }
+}
+
+// The player's part of the VIP race window: the window copies every option button from one pattern, so each would be called
+// "Option(Clone)"; this names them after their level (Option0, Option1 ...) so that a player's tap can tell them apart.
+public class VipOptionNames : MonoBehaviour
+{
+    public Transform[] rows;
+
+    void Update()
+    {
+        foreach (Transform row in rows)
+        {
+            for (int i = 0; i < row.childCount; i++)
+            {
+                row.GetChild(i).name = "Option" + i;
+            }
+        }
     }
 }

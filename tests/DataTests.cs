@@ -192,7 +192,7 @@ public class DataTests : GameTest
         Assert.Equal(new[] { 0, 0, 2000, 4000 }, Enumerable.Range(0, 4).Select(tables.MapPrice));
 
         // shop: the free case and the products the code names
-        Assert.Equal(7, tables.GetAllItemsShop().Count);
+        Assert.Equal(8, tables.GetAllItemsShop().Count);
         Assert.Equal(1, tables.GetFreeCase().case_id);
         Assert.Equal(5000, tables.GetItemBundle("soft_1").soft_amount);
         Assert.Equal(1, tables.GetItemBundle("com.syrivex.and.best_moto_race.iap.pack1").entry_iap ? 1 : 0);

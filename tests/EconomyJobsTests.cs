@@ -175,6 +175,7 @@ public class EconomyJobsTests : PlayerTest
     }
 
     // 4. Paint: the first tap previews a colour, the second asks to buy it; the bought colour stays on the bike and is selected.
+    // Decals: the next decal is previewed on the bike with its price, bought with the buy button, and stays with a chosen colour.
     [Fact]
     public void Paint_PreviewBuyAndTheColourStays()
     {
@@ -198,6 +199,23 @@ public class EconomyJobsTests : PlayerTest
         Assert.True(saved.colors[1]);
         Assert.Equal(1, saved.color);
         Assert.False(Shown("MenuController/Garage/Colors/Color1/priceText"));
+
+        Do("tap MenuController/Garage/PurchaseBar/Decals");
+        Do("tap MenuController/Garage/DecalsPanel/NextDecal");
+        Assert.Contains("DecalsPanel/DecalLock/decalPrice: 300", Screen());
+        Assert.NotNull(bike.renderer.material.GetTexture("_Decal"));
+        Do("tap MenuController/Garage/BuyPaint");
+        Assert.Contains("PopupBuy/Title: Buy this decal?", Screen());
+        Do("tap MenuController/PopupBuy/Confirm");
+        Do("tap MenuController/Garage/DecalsPanel/NextDecalColor");
+        Assert.Equal(500, PlayerPrefs.GetInt(Soft, 0));
+        Assert.False(Shown("MenuController/Garage/DecalsPanel/DecalLock"));
+        Assert.NotNull(bike.renderer.material.GetTexture("_Decal"));
+        saved = CarInfo.Load(CarsData.instance.cars[0]);
+        Assert.True(saved.decals[1]);
+        Assert.Equal(1, saved.decal);
+        Assert.Equal(1, saved.decalColor);
+        Assert.Equal(1, saved.color);
         NoErrors();
     }
 
@@ -242,14 +260,13 @@ public class EconomyJobsTests : PlayerTest
         NoErrors();
     }
 
-    // Error path: a product the store does not sell (the second starter pack is not in the catalogue) fails and credits nothing,
-    // even with an approving store.
+    // Error path: a product the store does not sell fails and credits nothing, even with an approving store.
     [Fact]
     public void UnknownProduct_FailsAndCreditsNothing()
     {
         MenuWith();
         StandInStore.Approve = true;
-        StarterPackManager.TryBuying(2);
+        ShopManager.instance.BuyProductID("com.syrivex.and.best_moto_race.iap.pack9");
         Do("wait 1");
         Assert.Contains("PopupOneButton/Text: Purchase failed", Screen());
         Assert.Equal(0, PlayerPrefs.GetInt(Soft, 0));
@@ -363,14 +380,15 @@ public class EconomyJobsTests : PlayerTest
         Do("wait 1");
         string before = Screen();
         Assert.Contains("VipModeWindows/rewardAmount: ", before);
+        Do("tap MenuController/VipMode/VipModeWindows/Length/Option2");
+        Do("tap MenuController/VipMode/VipModeWindows/Turns/Option1");
+        Do("tap MenuController/VipMode/VipModeWindows/Riders/Option3");
+        Do("tap MenuController/VipMode/VipModeWindows/Skill/Option1");
         Do("tap MenuController/VipMode/VipModeWindows/Map2");
         Do("tap MenuController/VipMode/VipModeWindows/Weather1");
+        Assert.Equal(new[] { 2, 1, 3, 1 }, new[] { VipModeWindows.stageLenghtLvl, VipModeWindows.turnnsAmountLvl, VipModeWindows.playerAmountLvl, VipModeWindows.playersDifficultyLvl });
         Assert.Equal(2, VipModeWindows.mapLvl);
         Assert.Equal(1, VipModeWindows.WeatherLvl);
-        VipModeWindows window = Object.FindObjectOfType<VipModeWindows>();
-        window.stageLenghtButtonList[2].OnTouchUp();
-        Do("wait 1");
-        Assert.Equal(2, VipModeWindows.stageLenghtLvl);
         Assert.Contains("VipModeWindows/rewardAmount: " + VipModeWindows.rewardWin, Screen());
         Assert.NotEqual(before, Screen());
         NoErrors();

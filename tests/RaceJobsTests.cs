@@ -9,12 +9,19 @@ using Xunit;
 public class RaceJobsTests : PlayerTest
 {
     // The stage menu of the first pin, as the player opens it.
-    private void ToStage(bool pedal = false, int steering = 0)
+    private void ToStage(bool pedal = false, int steering = 0, int bike = 0)
     {
         PlayedBefore();
         PlayerPrefs.SetInt("acceleration", pedal ? 1 : 0);
         PlayerPrefs.SetInt("steering", steering);
+        PlayerPrefs.SetInt("car", bike);
         LaunchToMenu();
+        if (bike > 0)
+        {
+            // bought, with its nitro upgraded once (bike 0 has no nitro: motorcycles.tsv nitro_avaible)
+            CarsData.carsInfo[bike].available = true;
+            CarsData.carsInfo[bike].nitro = 1;
+        }
         Do("press MenuController.OpenGarage");
         Do("press MenuController.OpenStageSelect");
         Do("wait 1"); // a pin tapped within 0.5 s of the map opening plays at once (StageController.SelectStage)
@@ -25,6 +32,7 @@ public class RaceJobsTests : PlayerTest
     private string Play(string play = "press StageMenu.PlayStage")
     {
         errorsBefore = StandIn.Errors.Count;
+        UnityEngine.Random.InitState(8); // the same traffic every run
         Host.Press(play.Substring("press ".Length));
         WaitUntil(() => StandIn.ActiveSceneName == "loader_scene");
         string briefing = Screen();
@@ -82,6 +90,15 @@ public class RaceJobsTests : PlayerTest
         Assert.Equal(0, PlayerPrefs.GetInt("stage1", -1));
         // what the summary shows in all is what was credited: stage reward, driving cash, bonus objective
         Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
+        // the double-cash video pays the stage's reward (with its missions) again; the total shown stays what was credited
+        int reward = Number("StageSummary/ResultWindow/stageRewardText", "+ ");
+        Assert.True(reward > 0);
+        int total = Soft() - before;
+        Do("press ResultWindow.WatchDoubleMoney");
+        WaitUntil(() => Soft() - before > total);
+        Do("wait 1");
+        Assert.InRange(Soft() - before - total, reward, total - 1);
+        Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
         NoErrorsSinceMenu();
 
         Do("press ResultWindow.StageSelect");
@@ -92,7 +109,7 @@ public class RaceJobsTests : PlayerTest
     [Fact]
     public void DrivingThrottleBrakeArrowsAndTheHud()
     {
-        ToStage(pedal: true, steering: 1);
+        ToStage(pedal: true, steering: 1, bike: 1);
         Play();
         PlayerCarControl bike = GameController.instance.playerObj;
         Do("hold Throttle");
@@ -111,6 +128,14 @@ public class RaceJobsTests : PlayerTest
         Do("hold RightArrow");
         Assert.True(bike.turnValue > 0f);
         Do("release RightArrow");
+        // the nitro and one-wheel stunt (also key N) once the bike is fast enough
+        Assert.True(bike.nitroAvailable);
+        Do("hold Throttle");
+        WaitUntil(() => bike.currentSpeed > 70f);
+        Do("tap Nitro");
+        Assert.True(OneWheelDrivingButton.IsOnOneWheel);
+        WaitUntil(() => !OneWheelDrivingButton.IsOnOneWheel, 10f);
+        Assert.True(OneWheelDrivingButton.s_DistanceTravelled > 10f, "stunt: " + OneWheelDrivingButton.s_DistanceTravelled);
         NoErrorsSinceMenu();
     }
 
@@ -130,7 +155,14 @@ public class RaceJobsTests : PlayerTest
         WaitUntil(() => Shown("ResultWindow") && Shown("distanceRow"), 10f);
         string screen = Screen();
         Assert.Contains("Tiers/Tier(Clone)/amount/amountMesh", screen);
-        Assert.Equal(Soft() - before, Number("ResultWindow/endMoney"));
+        int total = Soft() - before;
+        Assert.Equal(total, Number("ResultWindow/endMoney"));
+        // the double-cash video pays the total once more (and not the free video's bonus too); shown is credited
+        Do("press ResultWindow.WatchDoubleMoney");
+        WaitUntil(() => Soft() - before > total);
+        Do("wait 1");
+        Assert.Equal(2 * total, Soft() - before);
+        Assert.Equal(2 * total, Number("ResultWindow/endMoney"));
         NoErrorsSinceMenu();
     }
 
@@ -183,19 +215,77 @@ public class RaceJobsTests : PlayerTest
         PlayedBefore();
         LaunchToMenu();
         int before = Soft();
-        // what the daily quest tile's Play does (DailyQuest.PlayDailyQuest)
-        Global.playModeType = Global.PlayModeType.daily_race;
-        Global.raceMode = Global.RaceTypeEnum.dailyRace;
         errorsBefore = StandIn.Errors.Count;
-        MenuController.instance.StartGame();
+        UnityEngine.Random.InitState(8);
+        Do("press DailyQuest.PlayDailyQuest");
         WaitUntil(() => GameController.instance != null && GameController.instance.GameStarted);
-        ToTheEnd();
+        // the clock runs down and each time gate passed adds time
+        float last = GameController.instance.gameTime;
+        bool gate = false;
+        WaitUntil(() =>
+        {
+            float now = GameController.instance.gameTime;
+            gate |= now > last + 1f;
+            last = now;
+            return GameController.instance.gameOver;
+        }, 150f);
+        Assert.True(gate, "no time gate added time");
         WaitUntil(() => Shown("DailyQuestSummary"));
         string screen = Screen();
         Assert.Contains("DailyQuestSummary/overallDistance: ", screen);
         Assert.Contains("DailyRewards/DailyReward(Clone)/amount/rewardAmount", screen);
         Assert.True(Soft() > before);
+        Assert.DoesNotContain("livesText: -", screen);
         NoErrorsSinceMenu();
+    }
+
+    // 3 + 7. A crash at speed costs a life; on the last life it ends the race; the revive window offers a video, hard
+    // currency or skip; the video restores the race once, so the next game-over crash goes to the results.
+    [Fact]
+    public void CrashesCostLivesTheLastEndsTheRaceAndOneReviveRestoresIt()
+    {
+        ToStage();
+        VipModeWindows.playerAmountLvl = 1;
+        Do("press StageMenu.SelectVipMode");
+        Do("press StageMenu.PlayStage");
+        Play("press StageMenu.PlayStageVipMode");
+        Assert.True(PlayerCarControl.LifeAmount >= 1);
+        while (PlayerCarControl.LifeAmount > 1)
+        {
+            int lives = PlayerCarControl.LifeAmount;
+            CrashIntoTraffic();
+            Assert.Equal(lives - 1, PlayerCarControl.LifeAmount);
+            Assert.False(GameController.instance.gameOver);
+            Do("wait 2");
+            Assert.Contains("livesText: " + (lives - 1), Screen());
+        }
+        CrashIntoTraffic();
+        Assert.True(GameController.instance.gameOver);
+        WaitUntil(() => Shown("ReviveWindow"), 3f);
+        Assert.True(Shown("ReviveWindow/VideoRevive") && Shown("ReviveWindow/HardRevive") && Shown("ReviveWindow/Skip"));
+        Assert.Contains("ReviveWindow/HardRevive/price: " + InGameTSVManager.instance.ReviveHardCost(StageController.s_currentStageID), Screen());
+        float distance = GameController.instance.distanceTravelled;
+        Do("tap VideoRevive");
+        WaitUntil(() => !GameController.instance.gameOver && !GameController.instance.isPaused && GameController.instance.playerObj.isMoving, 10f);
+        Assert.False(Shown("ReviveWindow"));
+        Do("wait 2");
+        Assert.True(GameController.instance.distanceTravelled > distance);
+        CrashIntoTraffic();
+        Assert.True(GameController.instance.gameOver);
+        WaitUntil(() => Shown("ResultWindow"), 5f);
+        Assert.False(Shown("ReviveWindow"));
+        NoErrorsSinceMenu();
+    }
+
+    // Puts a traffic car on the bike once it rides fast and is no longer blinking from an earlier crash.
+    private void CrashIntoTraffic()
+    {
+        PlayerCarControl bike = GameController.instance.playerObj;
+        int lives = PlayerCarControl.LifeAmount;
+        WaitUntil(() => bike.isMoving && bike.currentSpeed > 90f && !bike.CarBlink() && FindObjects<TrafficCar>().Any(c => !c.CarBlink()), 30f);
+        TrafficCar car = FindObjects<TrafficCar>().First(c => !c.CarBlink());
+        car.transform.position = bike.transform.position + new Vector3(1f, 0f, 0f);
+        WaitUntil(() => PlayerCarControl.LifeAmount < lives || GameController.instance.gameOver, 2f);
     }
 
     // Near misses go on counting after the car being passed is destroyed (driving.md G3).

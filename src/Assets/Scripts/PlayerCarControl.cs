@@ -274,7 +274,7 @@ public class PlayerCarControl : PlayerCarControlEngine {
 
 	void CheckCloseOverTake()
 	{
-		if(currentSpeed < 100)
+		if(currentSpeed < 100 || GameController.instance.gameOver)
 		{
 			overTaking = false;
 			overTakingTime = 0;
@@ -474,7 +474,7 @@ public class PlayerCarControl : PlayerCarControlEngine {
 		(GameInterface.instance.hornButton as OneWheelDrivingButton).Deactivate();
 		// life system
 		if(Global.isStoryMode || Global.playModeType == Global.PlayModeType.free_mode || Global.playModeType == Global.PlayModeType.time_challenge || Global.playModeType == Global.PlayModeType.daily_race || LifeAmount > 1) {
-			LifeAmount--;
+			if(LifeAmount > 0) LifeAmount--;
 			GameController.instance.carCamera.Crash((turnValue > 0)?(CarCamera.CrashDirection.Crash_Left):(CarCamera.CrashDirection.Crash_Right));
 			CarCollision(trafficCar);
 			if(Global.isStoryMode)

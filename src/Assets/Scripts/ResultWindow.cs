@@ -548,7 +548,6 @@ public class ResultWindow : MonoBehaviour
 
         InvokeRepeating("checkInetStuff", 0.1f, 5f);
 
-        totalMoney = (int)(totalMoney*InGameTSVManager.instance.GetVipModeLevelCap().GetBonusRace());
         endMoney.text = totalMoney.ToString();
         buttonVideoAdSoftStory.text = InGameTSVManager.instance.VideoAdSoftStory(StageController.s_currentStageID).ToString();
 	}
@@ -642,7 +641,7 @@ public class ResultWindow : MonoBehaviour
             FindObjectOfType<StageSummary>().DoubleMoney();
             return;
         }
-        
+        totalMoney += money; // the total shown grows by what is credited
         addingMoney = true;
 		addingFrameCount = 16;
 		moneyCount = money;
@@ -968,6 +967,7 @@ public class ResultWindow : MonoBehaviour
 
     void afterWatch2Success()
     {
+        if (!clickWatchWideo) return; clickWatchWideo = false; // only the free bonus video's reward, not the double-cash one's
         int money = InGameTSVManager.instance.VideoAdSoftStory(StageController.s_currentStageID);
 
         AddToTotalMoney(money);

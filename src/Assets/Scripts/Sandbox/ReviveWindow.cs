@@ -109,6 +109,7 @@ public class ReviveWindow : MonoBehaviour
 
             _TimeScale = duration / 5.0f;
             _HardPrice.gameObject.SetActive(true);
+            _HardPrice.text = InGameTSVManager.instance.ReviveHardCost(StageController.s_currentStageID).ToString(); // the price HardRevive charges
             _VideoRevive.gameObject.SetActive(!Global.isMultiplayerMode && Application.internetReachability != NetworkReachability.NotReachable &&
                     AdManager.Instance.IsRewardedVideoCached() && (!Global.isStoryMode || (Global.isStoryMode && InGameTSVManager.instance.CanVideoRevive(StageController.s_currentStageID)))
                 );

@@ -164,7 +164,7 @@ public class StageSummary : MonoBehaviour
          totalMoneyCount = totalMoneyCount * 2;
          totalMoney.text = totalMoneyCount.ToString();
 
-         resultWindow.AddToTotalMoney(totalMoneyCount);
+         resultWindow.AddToTotalMoney(totalMoneyCount / 2); // what was credited just now
         
         doubleVideoText.text = Translations.Get("button_getDoubleCash_new") + " " + (totalMoneyCount*2).ToString("N0") + "<quad material=1 size=65/>";
     }

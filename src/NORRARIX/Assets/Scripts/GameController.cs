@@ -644,7 +644,7 @@ public class GameController : MonoBehaviour
         }
 
         //time
-        if (((Global.isStoryMode && ModeManager.Instance.objectivesController.TimeAvailable()) || (Global.isVipMode && !VipModeController.availableAI) ||
+        if (!gameOver && ((Global.isStoryMode && ModeManager.Instance.objectivesController.TimeAvailable()) || (Global.isVipMode && !VipModeController.availableAI) ||
             Global.playModeType == Global.PlayModeType.time_challenge || (Global.playModeType == Global.PlayModeType.daily_race && !isPaused)))
         {
             gameTime -= Time.deltaTime;
