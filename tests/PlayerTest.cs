@@ -115,6 +115,7 @@ public abstract class PlayerTest : GameTest
         MenuController.exitIAPEntry = null;
         StageMenu.selectMode = null;
         StageMenu.selectStage = null;
+        MultiplayerTimer.endTime = null;
         ModesGameBase<ObjectivesController>.StartAI = ModesGameBase<MultiplayerController>.StartAI = ModesGameBase<VipModeController>.StartAI = null;
         // the economy's static events, the store connection and the entry offer's once-a-process flag
         foreach (var (type, name) in new[] { (typeof(ShopManager), "purchaseSuccess"), (typeof(ShopManager), "purchaseFailed"), (typeof(ShopManager), "m_StoreController"),

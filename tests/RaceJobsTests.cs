@@ -85,6 +85,12 @@ public class RaceJobsTests : PlayerTest
         WaitUntil(() => Shown("StageSummary") && Shown("distanceRow"), 10f);
         string screen = Screen();
         Assert.Contains("StageSummary/message: SUCCESS!", screen);
+        // 5. the bonus objective (stageObjectivesBonus 0: 5 near misses, 100) is judged and its reward shown and credited
+        ObjectivesController objectives = ModeManager.Instance.objectivesController;
+        Assert.True(objectives.nearMissCount >= 5 && objectives.addSpecialBonus, "near misses: " + objectives.nearMissCount);
+        Assert.True(Shown("StageSummary/ResultWindow/bonusReceived") && !Shown("StageSummary/ResultWindow/bonusNoReceived"));
+        Assert.Contains("StageSummary/ResultWindow/bonusValueText: 100", screen);
+        Assert.Equal(1, PlayerPrefs.GetInt(ObjectivesController.prefsBonusObjective + 0)); // done: not offered again
         Assert.Contains("distanceRow/overallDistance: 15", screen);
         Assert.Equal(3, PlayerPrefs.GetInt("stage0"));
         Assert.Equal(0, PlayerPrefs.GetInt("stage1", -1));
@@ -100,6 +106,10 @@ public class RaceJobsTests : PlayerTest
         Assert.InRange(Soft() - before - total, reward, total - 1);
         Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
         NoErrorsSinceMenu();
+        // with fewer near misses than asked the stage is still won but the bonus is not earned
+        objectives.nearMissCount = 4;
+        Assert.True(objectives.Complete());
+        Assert.False(objectives.addSpecialBonus);
 
         Do("press ResultWindow.StageSelect");
         WaitUntil(() => StandIn.ActiveSceneName == "MainMenu" && MenuController.instance != null);
@@ -143,7 +153,18 @@ public class RaceJobsTests : PlayerTest
     public void MultiplayerRaceAgainstAiRidersShowsTheRankingAndTheRewardTiers()
     {
         ToStage();
+        // the tiers' period (multiplayer_1_15_rewards.reset_time, 24 h) ends a moment after the stage menu shows it
+        PlayerPrefs.SetString("_prefsMultiplayerTierStart_0", DateTime.Now.AddHours(-24).AddSeconds(2).Ticks.ToString());
         Do("press StageMenu.SelectMultiplayer");
+        const string timer = "StageBottom/MultiplayerTiers/Tiers/Timer/timer/display: ";
+        Do("wait 0.1");
+        Assert.Contains(timer + "00:00:0", Screen());
+        System.Threading.Thread.Sleep(2100);
+        Do("wait 0.5");
+        // a new period: its countdown shows and the tiers are laid out once, not again each frame
+        string menu = Screen();
+        Assert.Contains(timer + "23:59:5", menu);
+        Assert.Equal(2, menu.Split('\n').Count(line => line.Contains("StageBottom/MultiplayerTiers/Tiers/Tier(Clone)/amount/amountMesh")));
         string briefing = Play();
         Assert.Contains("titleBig/display: MULTIPLAYER", briefing);
         Assert.Contains("opponent1/name", briefing);
@@ -155,6 +176,8 @@ public class RaceJobsTests : PlayerTest
         WaitUntil(() => Shown("ResultWindow") && Shown("distanceRow"), 10f);
         string screen = Screen();
         Assert.Contains("Tiers/Tier(Clone)/amount/amountMesh", screen);
+        Do("wait 0.1");
+        Assert.Contains("ResultWindow/MultiplayerTiers/Tiers/Timer/timer/display: 23:5", Screen());
         int total = Soft() - before;
         Assert.Equal(total, Number("ResultWindow/endMoney"));
         // the double-cash video pays the total once more (and not the free video's bonus too); shown is credited

@@ -32,6 +32,7 @@ public class MultiplayerTimer : MonoBehaviour {
             if(endTime != null)
             {
                 endTime();
+                end = MultiplayerController.GetTime(tier); // the listeners started a new period: count down to its end
             }
 		}
 	}
