@@ -127,6 +127,38 @@ public class DataTests : GameTest
         }
     }
 
+    // ai_fever: every bike that the player rides, at every upgrade level the garage allows, finds as many riders within each
+    // multiplayer range of its overall as the race draws.
+    [Fact]
+    public void EveryBikeAtEveryUpgradeLevelFindsItsMultiplayerRivals()
+    {
+        InGameTSVManager tables = Boot();
+        var ranges = Enumerable.Range(0, tables.StagesCount).Select(tables.GetMultiplayerID).Distinct()
+            .Select(id => (min: tables.GetMultiplayerOverallRangeMin(id), max: tables.GetMultiplayerOverallRangeMax(id))).Distinct().ToList();
+        for (int bike = 0; bike < CarsData.carsInfo.Length; bike++)
+        {
+            var overalls = new HashSet<int>();
+            int[] counts = { tables.GetSpeedUpgradesCount(bike), tables.GetAccelerationUpgradesCount(bike), tables.GetBrakingUpgradesCount(bike),
+                tables.GetSteeringUpgradesCount(bike), tables.GetNitroUpgradesCount(bike) };
+            foreach (int speed in Enumerable.Range(0, counts[0] + 1))
+            foreach (int acc in Enumerable.Range(0, counts[1] + 1))
+            foreach (int brake in Enumerable.Range(0, counts[2] + 1))
+            foreach (int steer in Enumerable.Range(0, counts[3] + 1))
+            foreach (int nitro in Enumerable.Range(0, counts[4] + 1))
+            {
+                overalls.Add(GarageController.GetOverall(bike, speed, acc, brake, steer, nitro));
+            }
+            foreach (int overall in overalls)
+            {
+                foreach (var range in ranges)
+                {
+                    int[] riders = tables.GetCarsIDOverall(overall - range.min, overall + range.max, MultiplayerController.opponentsCount);
+                    Assert.Equal(MultiplayerController.opponentsCount, riders.Distinct().Count());
+                }
+            }
+        }
+    }
+
     [Fact]
     public void EveryStageThatTheCodeCanReachHasItsRows()
     {

@@ -149,6 +149,26 @@ public class RaceJobsTests : PlayerTest
         NoErrorsSinceMenu();
     }
 
+    // With automatic acceleration the arrows stand left and right (GameInterface mirrors the right one): the right arrow
+    // steers to the curb and does not fire the nitro, which still starts from its key.
+    [Fact]
+    public void AutomaticAccelerationRightArrowSteersAndNitroStaysItsOwnButton()
+    {
+        ToStage(pedal: false, steering: 1, bike: 1);
+        Play();
+        PlayerCarControl bike = GameController.instance.playerObj;
+        WaitUntil(() => bike.currentSpeed > 70f);
+        float z = bike.transform.position.z;
+        Do("hold RightArrow");
+        Do("wait 3");
+        Assert.True(bike.turnValue > 0f && bike.transform.position.z < z - 1f, "right: " + (bike.transform.position.z - z));
+        Assert.False(OneWheelDrivingButton.IsOnOneWheel);
+        Do("release RightArrow");
+        Do("key N");
+        Assert.True(OneWheelDrivingButton.IsOnOneWheel);
+        NoErrorsSinceMenu();
+    }
+
     [Fact]
     public void MultiplayerRaceAgainstAiRidersShowsTheRankingAndTheRewardTiers()
     {
@@ -186,6 +206,53 @@ public class RaceJobsTests : PlayerTest
         Do("wait 1");
         Assert.Equal(2 * total, Soft() - before);
         Assert.Equal(2 * total, Number("ResultWindow/endMoney"));
+        NoErrorsSinceMenu();
+    }
+
+    // A maxed Titan finds as many riders within the multiplayer range of its overall as the race draws (ai_fever).
+    [Fact]
+    public void MultiplayerRaceOnAMaxedTitanHasItsRivals()
+    {
+        ToStage(bike: 3);
+        CarInfo titan = CarsData.carsInfo[3];
+        titan.speed = titan.acceleration = titan.brake = titan.steer = titan.nitro = 5;
+        titan.Save();
+        Do("press StageMenu.SelectMultiplayer");
+        string briefing = Play();
+        Assert.Contains("titleBig/display: MULTIPLAYER", briefing);
+        for (int i = 1; i <= MultiplayerController.opponentsCount; i++)
+        {
+            Assert.Matches("opponent" + i + "/name: \\w+", briefing);
+        }
+        Assert.Equal(MultiplayerController.opponentsCount, ModeManager.Instance.multiplayerController.AICount());
+        NoErrorsSinceMenu();
+    }
+
+    // A story race lost on time: the over-100 time and the score stop at its end, however long the skip window waits,
+    // and the wallet grows by the summary's sum.
+    [Fact]
+    public void LostRaceStopsCountingAtItsEnd()
+    {
+        PlayerPrefs.SetInt("storyProgress", 1);
+        PlayerPrefs.SetInt("stage0", 3);
+        ToStage();
+        Do("tap MenuController/StageSelect/Map/Content/Stage1");
+        Do("press StageMenu.PlayStage");
+        int before = Soft();
+        Play("press GearLockPopup.RaceAnyway"); // the Scout is below the stage's recommended gear
+        float start = Time.time;
+        ToTheEnd();
+        float raceTime = Time.time - start;
+        float score = GameController.instance.score;
+        Do("wait 5");
+        Do("press SkipWindow.Close");
+        WaitUntil(() => Shown("StageSummary") && Shown("distanceRow"), 10f);
+        string screen = Screen();
+        Assert.Contains("StageSummary/message: FAILED", screen);
+        Assert.Equal(score, GameController.instance.score);
+        string over100 = screen.Split('\n').First(line => line.Contains("over100Row/over100: "));
+        Assert.InRange(float.Parse(over100.Split(": ")[1].Replace(" s", ""), System.Globalization.CultureInfo.InvariantCulture), 1f, raceTime);
+        Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
         NoErrorsSinceMenu();
     }
 

@@ -555,7 +555,7 @@ public class GameController : MonoBehaviour
         //Game logic
 
         //score by speed
-        if (playerObj.currentSpeed > 60 && gameReady)
+        if (playerObj.currentSpeed > 60 && gameReady && !gameOver)
         {
 			float score = Mathf.Pow((playerObj.currentSpeed / SpeedScoreY), SpeedScoreZ) * SpeedScoreX *
                           (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
@@ -564,7 +564,7 @@ public class GameController : MonoBehaviour
         }
 
         //speeding count
-        if (over100)
+        if (over100 && !gameOver)
         {
             if (!isPaused)
             {
