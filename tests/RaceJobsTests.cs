@@ -250,8 +250,8 @@ public class RaceJobsTests : PlayerTest
         string screen = Screen();
         Assert.Contains("StageSummary/message: FAILED", screen);
         Assert.Equal(score, GameController.instance.score);
-        string over100 = screen.Split('\n').First(line => line.Contains("over100Row/over100: "));
-        Assert.InRange(float.Parse(over100.Split(": ")[1].Replace(" s", ""), System.Globalization.CultureInfo.InvariantCulture), 1f, raceTime);
+        string over100 = StandIn.FindActive("StageSummary/ResultWindow/over100Row/over100").GetComponent<TextMesh>().text;
+        Assert.InRange(float.Parse(over100.Replace(" s", ""), System.Globalization.CultureInfo.InvariantCulture), 1f, raceTime);
         Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
         NoErrorsSinceMenu();
     }
