@@ -12,7 +12,7 @@ public static partial class Scenes
         loader.wheelObject = MenuKit.Text("Wheel", loader.transform, "");
         loader.pp = MenuKit.Obj("PrivacyPolicy", loader.transform, false);
         MenuKit.Text("Text", loader.pp.transform, "We use your data for ads and analytics. Read our privacy policy.");
-        MenuKit.Text("PPPlay", loader.pp.transform, "PLAY");
+        MenuKit.Tappable(MenuKit.Text("PPPlay", loader.pp.transform, "PLAY"), loader, "PPPlay");
 
         MenuKit.Add<InGameTSVManager>("InGameTSVManager");
         BuildCarsData(MenuKit.Add<CarsData>("CarsData"));
@@ -46,6 +46,10 @@ public static partial class Scenes
         RaterManager rater = MenuKit.Add<RaterManager>("RaterManager");
         rater.raterWindowOld = MenuKit.Add<RaterWindow>("RaterWindow", rater.transform, false);
         rater.raterWindowNew = MenuKit.Add<NewRaterWindow>("NewRaterWindow", rater.transform, false);
+        foreach (string answer in new[] { "RateHigh", "RateLow", "RateLater" })
+        {
+            MenuKit.Button(answer, rater.raterWindowOld.transform, rater.raterWindowOld, answer);
+        }
         BuildRaterWindow(rater.raterWindowNew);
     }
 

@@ -97,10 +97,9 @@ public static partial class Scenes
         StageMenu stageMenu = mc.paneStageMenu.GetComponent<StageMenu>();
         StageMenuBottom bottom = stageMenu.GetComponentInChildren<StageMenuBottom>(true);
         StageMenuStoreMode storeMode = MenuKit.Add<StageMenuStoreMode>("StoreMode", bottom.transform);
-        storeMode.objective_name = MenuKit.Add<LocalizedLabel>("Objective", storeMode.transform);
-        MenuKit.Set(storeMode.objective_name, "display", storeMode.objective_name.gameObject.AddComponent<TextMesh>());
-        storeMode.objective_name_shadow = MenuKit.Add<LocalizedLabel>("ObjectiveShadow", storeMode.transform);
-        MenuKit.Set(storeMode.objective_name_shadow, "display", storeMode.objective_name_shadow.gameObject.AddComponent<TextMesh>());
+        // until a pin is picked, the objective that MenuController.GetNameModeObjective names by default
+        storeMode.objective_name = MenuKit.Label("Objective", storeMode.transform, "near_miss_challenge");
+        storeMode.objective_name_shadow = MenuKit.Label("ObjectiveShadow", storeMode.transform, "near_miss_challenge");
         bottom.storeMode = storeMode.gameObject;
 
         BuildLevelWindow(mc.playerLevelWindow);
@@ -139,9 +138,16 @@ public static partial class Scenes
         MenuKit.Text("Title", window.main.transform, "Do you like the game?");
         window.hardText = new[] { MenuKit.Mesh("Hard", window.main.transform) };
         window.softText = new[] { MenuKit.Mesh("Soft", window.main.transform) };
+        foreach (string answer in new[] { "RateHigh", "RateLow", "FeedbackClick", "RateLater" })
+        {
+            MenuKit.Button(answer, window.main.transform, window, answer);
+        }
         window.feedback = MenuKit.Obj("Feedback", window.transform, false);
+        window.message = MenuKit.Add<Text>("Message", window.feedback.transform);
+        MenuKit.Button("Send", window.feedback.transform, window, "Send");
         window.thanks = MenuKit.Obj("Thanks", window.transform, false);
         MenuKit.Text("Text", window.thanks.transform, "Thank you!");
+        MenuKit.Button("Claim", window.thanks.transform, window, "Claim");
     }
 
     static void RegisterDailyPrefabs()

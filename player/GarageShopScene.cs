@@ -35,7 +35,7 @@ public static partial class Scenes
         garage.buttonUpgradeSelected = Tab("Upgrade", "UPGRADE", garage, "ShowUpgrade");
         garage.buttonColorsSelected = Tab("Paint", "PAINT", garage, "ShowColors");
         garage.buttonTiresSelected = Tab("Decals", "DECALS", garage, "ShowDecals");
-        garage.buttonPlay = MenuKit.Obj("ButtonPlay", garage.purchaseBar.transform);
+        garage.buttonPlay = MenuKit.Button("Play", garage.purchaseBar.transform, pane.GetComponentInParent<MenuController>(), "OpenStageSelect");
         garage.buttonBuy = MenuKit.Button("BuyPaint", t, garage, "TryBuyingDecalAndColor", false);
         MenuKit.Text("Text", garage.buttonBuy.transform, "BUY");
 
@@ -144,7 +144,7 @@ public static partial class Scenes
         card.sizeBox = new Vector2(3f, 3f);
         card.title = MenuKit.Label("Title", card.transform, "");
         GameObject oldPrice = MenuKit.Obj("OldPrice", card.transform, false);
-        card.oldPirce = MenuKit.Label("Text", oldPrice.transform, "special_pack_old_price");
+        card.oldPirce = MenuKit.Label("Text", oldPrice.transform, "shop_old_price");
         card.timer = MenuKit.Label("Timer", card.transform, "shop_timer", false);
         card.most = MenuKit.Text("Most", card.transform, "MOST POPULAR", false);
         card.best = MenuKit.Text("Best", card.transform, "BEST VALUE", false);
@@ -239,20 +239,23 @@ public static partial class Scenes
         MenuKit.Button("Claim", free.transform, free, "Claim");
         MenuKit.Button("Close", free.transform, free, "Close");
 
-        BuildVipModeWindows(mc.paneVipMode.transform);
+        BuildVipModeWindows(mc.paneVipMode.transform, mc.paneStageMenu.GetComponent<StageMenu>());
 
+        // the starter pack panel stands off the screen until the game slides it in (StarterPack.Show)
         StarterPack pack = MenuKit.Add<StarterPack>("StarterPack", mc.paneStageSelect.transform);
-        MenuKit.Set(pack, "_Timer", MenuKit.Mesh("Timer", pack.transform));
-        MenuKit.Set(pack, "_LivesAmount", MenuKit.Mesh("Lives", pack.transform));
-        MenuKit.Set(pack, "_CashAmount", MenuKit.Mesh("Coins", pack.transform));
-        MenuKit.Set(pack, "_CashAmountHard", MenuKit.Mesh("Gems", pack.transform));
-        MenuKit.Set(pack, "_Price", MenuKit.Mesh("Price", pack.transform));
-        MenuKit.Button("Buy", pack.transform, pack, "TryBuying");
+        Transform offer = MenuKit.Obj("Offer", pack.transform, false).transform;
+        pack.gameObject.AddComponent<SlidingPanel>().content = offer.gameObject;
+        MenuKit.Set(pack, "_Timer", MenuKit.Mesh("Timer", offer));
+        MenuKit.Set(pack, "_LivesAmount", MenuKit.Mesh("Lives", offer));
+        MenuKit.Set(pack, "_CashAmount", MenuKit.Mesh("Coins", offer));
+        MenuKit.Set(pack, "_CashAmountHard", MenuKit.Mesh("Gems", offer));
+        MenuKit.Set(pack, "_Price", MenuKit.Mesh("Price", offer));
+        MenuKit.Button("Buy", offer, pack, "TryBuying");
     }
 
     // The VIP race window: four option rows (length, turns, riders, rivals' skill) filled from a button pattern, the maps and the
     // weather, and the reward.
-    static void BuildVipModeWindows(Transform pane)
+    static void BuildVipModeWindows(Transform pane, StageMenu stageMenu)
     {
         VipModeWindows vip = MenuKit.Add<VipModeWindows>("VipModeWindows", pane);
         vip.rewardAmount = MenuKit.Mesh("rewardAmount", vip.transform);
@@ -276,6 +279,7 @@ public static partial class Scenes
         vip.offsetSlotsButton = 0f;
         vip.maps = Selects("Map", 4, TypeVipModeWindowsSelect.map);
         vip.weather = Selects("Weather", 2, TypeVipModeWindowsSelect.weather);
+        MenuKit.Button("Play", vip.transform, stageMenu, "PlayStageVipMode");
 
         VipModeWindowsSelect[] Selects(string name, int count, TypeVipModeWindowsSelect type)
         {
@@ -355,5 +359,23 @@ public class VipOptionNames : MonoBehaviour
                 row.GetChild(i).name = "Option" + i;
             }
         }
+    }
+}
+
+// The player's part of a panel that the game slides onto the screen from where it starts off it (the starter pack): its content
+// shows only while the panel stands slid in, as a phone shows nothing of it off the screen.
+public class SlidingPanel : MonoBehaviour
+{
+    public GameObject content;
+    float startX;
+
+    void Awake()
+    {
+        startX = transform.localPosition.x;
+    }
+
+    void Update()
+    {
+        content.SetActive(transform.localPosition.x < startX - 1f);
     }
 }

@@ -52,7 +52,7 @@ public static class Host
                 StandIn.Run(float.Parse(arg, CultureInfo.InvariantCulture));
                 break;
             case "press":
-                Press(arg);
+                output = Press(arg);
                 break;
             case "tap":
                 StandIn.Tap(arg);
@@ -83,8 +83,9 @@ public static class Host
         return output;
     }
 
-    // What a scene's GameButton/Button does: control.Invoke(Method, 0) on the live instance of Class.
-    public static void Press(string classAndMethod)
+    // Taps the scene's active button whose action is Class.Method (a GameButton or the game's Button with that control and
+    // method name); where none is active, nothing changes, as on a phone.
+    public static string Press(string classAndMethod)
     {
         int dot = classAndMethod.LastIndexOf('.');
         if (dot <= 0)
@@ -92,17 +93,32 @@ public static class Host
             throw new ArgumentException("press Class.Method");
         }
         string className = classAndMethod.Substring(0, dot);
-        Type type = typeof(CarsData).Assembly.GetTypes().FirstOrDefault(t => t.FullName == className || t.Name == className);
-        if (type == null)
+        string method = classAndMethod.Substring(dot + 1);
+        foreach (MonoBehaviour button in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            throw new ArgumentException("no class " + className);
+            var game = button as GameButton;
+            var plain = button as Button;
+            MonoBehaviour control = game != null ? game.control : plain != null ? plain.control : null;
+            string action = game != null ? game.methodName : plain != null ? plain.methodName : null;
+            if (control != null && action == method && IsA(control.GetType(), className))
+            {
+                StandIn.Tap(button.gameObject);
+                return "";
+            }
         }
-        var control = UnityEngine.Object.FindObjectOfType(type) as MonoBehaviour;
-        if (control == null)
+        return "no active button for " + classAndMethod + "\n";
+    }
+
+    static bool IsA(Type type, string className)
+    {
+        for (; type != null; type = type.BaseType)
         {
-            throw new ArgumentException("no live " + className);
+            if (type.FullName == className || type.Name == className)
+            {
+                return true;
+            }
         }
-        control.Invoke(classAndMethod.Substring(dot + 1), 0);
+        return false;
     }
 
     // What a player would see: the scene, then each active object's text under its path.
@@ -134,13 +150,33 @@ public static class Host
         return sb.ToString();
     }
 
+    // The path of names from the root; same-named siblings (clones of one pattern) are told apart as NAME#1, NAME#2 ...
     public static string PathOf(Transform t)
     {
-        string path = t.name;
+        string path = Named(t);
         for (Transform p = t.parent; p != null; p = p.parent)
         {
-            path = p.name + "/" + path;
+            path = Named(p) + "/" + path;
         }
         return path;
+    }
+
+    static string Named(Transform t)
+    {
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int index = 0, count = 0;
+        for (int i = 0; i < t.parent.childCount; i++)
+        {
+            Transform sibling = t.parent.GetChild(i);
+            if (sibling.name == t.name)
+            {
+                count++;
+                index = sibling == t ? count : index;
+            }
+        }
+        return count > 1 ? t.name + "#" + index : t.name;
     }
 }

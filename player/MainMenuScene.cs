@@ -36,7 +36,6 @@ public static partial class Scenes
         mc.paneOptions = BuildOptionsPane(mc, root);
         mc.paneGarage = MenuKit.Obj("Garage", root, false);
         mc.garageController = BuildGarage(mc.paneGarage);
-        MenuKit.Button("Play", mc.paneGarage.transform, mc, "OpenStageSelect");
         mc.paneStageSelect = MenuKit.Obj("StageSelect", root, false);
         mc.paneStageMenu = MenuKit.Obj("StageMenu", mc.paneStageSelect.transform);
         StageMenu stageMenu = mc.paneStageMenu.AddComponent<StageMenu>();
@@ -48,6 +47,19 @@ public static partial class Scenes
         MenuKit.Set(stageBottom, "_slidePanel", bottom.AddComponent<SlidingPanelByPivot>());
         MenuKit.Set(stageMenu, "_stageBottom", stageBottom);
         stageBottom.multiplayer = Tiers(bottom).gameObject; // the multiplayer reward tiers (RaceScenes.cs)
+        foreach (var (mode, method) in new[] { ("Story", "SelectedStoreMode"), ("Multiplayer", "SelectMultiplayer"), ("Vip", "SelectVipMode") })
+        {
+            GameObject tab = MenuKit.Button("Mode" + mode, mc.paneStageMenu.transform, stageMenu, method);
+            MenuKit.Set(stageMenu, "_" + mode + "ModeSelector", MenuKit.Obj("Selected", tab.transform, false));
+        }
+        // the play button: plays in its default state; completed, locked (VIP level) and offline show instead
+        stageMenu.playButton = MenuKit.Obj("PlayButton", mc.paneStageMenu.transform);
+        ButtonPlayStage play = stageMenu.playButton.AddComponent<ButtonPlayStage>();
+        play.defaultObj = MenuKit.Button("Play", play.transform, stageMenu, "PlayStage");
+        play.complateObj = MenuKit.Text("Completed", play.transform, "COMPLETED", false);
+        play.lockedObj = MenuKit.Text("Locked", play.transform, "LOCKED", false);
+        play.offlineObj = MenuKit.Text("Offline", play.transform, "NO INTERNET", false);
+        MenuKit.Set(stageMenu, "_UpgradeButton", MenuKit.Button("Upgrade", mc.paneStageMenu.transform, stageMenu, "BackToUpgrade", false));
         mc.paneVipMode = MenuKit.Obj("VipMode", root, false);
         BuildShop(mc, cam, root);
         BuildDaily(mc, root);
@@ -82,6 +94,10 @@ public static partial class Scenes
         mc.videoClaimPopup = MenuKit.Add<VideoClaimPopup>("VideoClaimPopup", root, false);
         mc.freeBikePopup = MenuKit.Add<FreeBikePopup>("FreeBikePopup", root, false);
         mc.gearLockPopup = MenuKit.Add<GearLockPopup>("GearLockPopup", root, false);
+        MenuKit.Text("Text", mc.gearLockPopup.transform, "YOUR BIKE IS BELOW THIS STAGE'S RECOMMENDED POWER");
+        MenuKit.Button("RaceAnyway", mc.gearLockPopup.transform, mc.gearLockPopup, "RaceAnyway");
+        MenuKit.Button("Upgrade", mc.gearLockPopup.transform, mc.gearLockPopup, "Upgrade");
+        MenuKit.Button("Back", mc.gearLockPopup.transform, mc.gearLockPopup, "BackToMenu");
         mc.popupLangTut = BuildLanguagePopup("LanguagePopup", root, false).gameObject;
         mc.optionsLanguage = BuildLanguagePopup("OptionsLanguage", root, true).gameObject;
         mc.playerLevelWindow = MenuKit.Add<PlayerLevelWindow>("PlayerLevelWindow", root, false);
@@ -92,7 +108,7 @@ public static partial class Scenes
 
         mc.menuTutorialController = BuildMenuTutorial(mc, root, stageMenu);
         BuildAIPEntry(mc);
-        BuildLeaderboard();
+        BuildLeaderboard(mc.paneMainMenu.GetComponent<MainMenuController>());
     }
 
     static GameObject BuildMainMenuPane(MenuController mc, Transform root)
@@ -212,7 +228,7 @@ public static partial class Scenes
     }
 
     // The leaderboard panel: 9 score rows, the page tabs, its loader/timeout/reconnect states and the player's profile.
-    static void BuildLeaderboard()
+    static void BuildLeaderboard(MainMenuController main)
     {
         LeaderboardUI board = MenuKit.Add<LeaderboardUI>("Leaderboard");
         GameObject container = MenuKit.Obj("Container", board.transform);
@@ -222,11 +238,11 @@ public static partial class Scenes
             GameObject row = MenuKit.Obj("Row" + i, container.transform);
             fields[i] = row.AddComponent<FieldUI>();
             MenuKit.Tappable(row, fields[i], "ShowPlayer");
-            MenuKit.Add<SpriteRenderer>("avatar_img", row.transform);
-            MenuKit.Add<SpriteRenderer>("leader_img", row.transform);
-            MenuKit.Mesh("name_txt", row.transform);
-            MenuKit.Mesh("position_txt", row.transform);
-            MenuKit.Obj("selection", row.transform, false);
+            MenuKit.Set(fields[i], "avatar_img", MenuKit.Add<SpriteRenderer>("avatar_img", row.transform));
+            MenuKit.Set(fields[i], "leader_img", MenuKit.Add<SpriteRenderer>("leader_img", row.transform));
+            MenuKit.Set(fields[i], "name_txt", MenuKit.Mesh("name_txt", row.transform));
+            MenuKit.Set(fields[i], "position_txt", MenuKit.Mesh("position_txt", row.transform));
+            MenuKit.Set(fields[i], "selection", MenuKit.Obj("selection", row.transform, false));
             MenuKit.Set(fields[i], "_PositionSprites", new Sprite[5]);
             MenuKit.Set(fields[i], "_Colors", new[] { Color.white, Color.white });
         }
@@ -236,7 +252,12 @@ public static partial class Scenes
         MenuKit.Set(board, "_Timeout", MenuKit.Obj("Timeout", board.transform, false));
         MenuKit.Set(board, "_Reconnect", MenuKit.Obj("Reconnect", board.transform, false));
         Tabs tabs = MenuKit.Add<Tabs>("Tabs", board.transform);
-        MenuKit.Set(tabs, "_TabTexts", new[] { MenuKit.Mesh("Week", tabs.transform, "THIS WEEK"), MenuKit.Mesh("Best", tabs.transform, "BEST OF WEEK") });
+        // the week tab loads this week's scores again, as the menu's button does; the best tab the best of the saved weeks
+        TextMesh week = MenuKit.Mesh("Week", tabs.transform, "THIS WEEK");
+        MenuKit.Tappable(week.gameObject, main, "LeaderBoards");
+        TextMesh best = MenuKit.Mesh("Best", tabs.transform, "BEST OF WEEK");
+        MenuKit.Tappable(best.gameObject, GPSManager.instance, "UpdateBestOfWeek");
+        MenuKit.Set(tabs, "_TabTexts", new[] { week, best });
         MenuKit.Set(tabs, "_ActiveTabColor", Color.white);
         MenuKit.Set(tabs, "_InactiveTabColor", Color.black);
         MenuKit.Set(board, "_Tabs", tabs);

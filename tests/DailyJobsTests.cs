@@ -173,7 +173,8 @@ public class DailyJobsTests : PlayerTest
         LaunchToMenu();
         Do("press MenuController.OpenGarage");
         Do("wait 1");
-        Do("press GarageController.UpgradeSpeed");
+        Do("press GarageController.TryUpgradeSpeed");
+        Do("tap MenuController/PopupBuy/Confirm");
 
         WaitUntil(() => Shown("MenuController/PlayerLevelWindow"));
         Assert.Equal(2, PlayerPrefs.GetInt("PlayerLevel", 0));
@@ -311,6 +312,21 @@ public class DailyJobsTests : PlayerTest
         NoErrors();
     }
 
+    // The rater's trigger: a race left for the menu (here through the pause window's Main Menu, GameInterface.MainMenu).
+    private void RaceThenBackToTheMenu()
+    {
+        Do("press MenuController.OpenGarage");
+        Do("press MenuController.OpenStageSelect");
+        Do("wait 1");
+        Do("press StageController.SelectStage");
+        Do("press StageMenu.PlayStage");
+        WaitUntil(() => GameController.instance != null && Shown("PauseButton"));
+        Do("tap PauseButton");
+        Do("tap MainMenu");
+        WaitUntil(() => StandIn.ActiveSceneName == "MainMenu" && MenuController.instance != null);
+        Do("wait 1");
+    }
+
     // 7. Rate the app: after its trigger (the end of a race) the rater window shows once the session's conditions hold (the
     // config's third game of the session); "later" is saved as a skip; on a later launch the high answer is saved, opens the
     // store link and credits the new window's reward, and the rater does not show again.
@@ -320,12 +336,12 @@ public class DailyJobsTests : PlayerTest
         PlayedAndTookTheGift();
         LaunchToMenu();
         Do("wait 1");
-        SessionInfo.GameCounter = 2;
-        Do("press RaterManager.TryShowing");
+        SessionInfo.GameCounter = 1; // the race is the session's second
+        RaceThenBackToTheMenu();
         Assert.False(Shown("RaterManager/NewRaterWindow"));
 
-        SessionInfo.GameCounter = 3;
-        Do("press RaterManager.TryShowing");
+        SessionInfo.GameCounter = 2; // the race is the session's third
+        RaceThenBackToTheMenu();
         Assert.True(Shown("RaterManager/NewRaterWindow/Main"));
         Assert.Contains("NewRaterWindow/Main/Soft: 200", Screen());
         Do("key Escape");
@@ -334,8 +350,8 @@ public class DailyJobsTests : PlayerTest
 
         Relaunch();
         WaitUntil(() => MenuController.instance != null && Shown("MenuController/MainMenu"));
-        SessionInfo.GameCounter = 3;
-        Do("press RaterManager.TryShowing");
+        SessionInfo.GameCounter = 2; // the race is the session's third
+        RaceThenBackToTheMenu();
         int soft = Soft();
         Do("press NewRaterWindow.RateHigh");
         Assert.True(Shown("RaterManager/NewRaterWindow/Thanks"));
@@ -346,8 +362,8 @@ public class DailyJobsTests : PlayerTest
 
         Relaunch();
         WaitUntil(() => MenuController.instance != null && Shown("MenuController/MainMenu"));
-        SessionInfo.GameCounter = 3;
-        Do("press RaterManager.TryShowing");
+        SessionInfo.GameCounter = 2; // the race is the session's third
+        RaceThenBackToTheMenu();
         Assert.False(Shown("RaterManager/NewRaterWindow"));
         NoErrors();
     }
@@ -359,8 +375,8 @@ public class DailyJobsTests : PlayerTest
         PlayedAndTookTheGift();
         LaunchToMenu();
         Do("wait 1");
-        SessionInfo.GameCounter = 3;
-        Do("press RaterManager.TryShowing");
+        SessionInfo.GameCounter = 2; // the race is the session's third
+        RaceThenBackToTheMenu();
         Do("press NewRaterWindow.FeedbackClick");
         Assert.True(Shown("RaterManager/NewRaterWindow/Feedback"));
         Do("press NewRaterWindow.Send");

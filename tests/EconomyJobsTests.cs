@@ -219,24 +219,35 @@ public class EconomyJobsTests : PlayerTest
         NoErrors();
     }
 
-    // 5. Shop: each tab lists its offers; a real-money item bought through an approving store is credited with its VIP points.
+    // 5. Shop: each tab lists its offers, each card under its own path; a card's Buy asks the store for its own product (unpaid
+    // here); a real-money item bought through an approving store is credited with its VIP points.
     [Fact]
     public void Shop_TabsListOffersAndAnApprovedPurchaseIsCredited()
     {
         MenuWith();
+        var log = CaptureLog();
         Do("press MenuController.OpenShop");
         string screen = Screen();
-        Assert.Contains("Container/standardPattern(Clone)/Title: PILE OF COINS", screen);
-        Assert.Contains("Container/standardPattern(Clone)/Buy/priceText: USD 0.99", screen);
+        Assert.Contains("Container/standardPattern(Clone)#1/Title: PILE OF COINS", screen);
+        Assert.Contains("Container/standardPattern(Clone)#1/Buy/priceText: USD 0.99", screen);
+        Assert.Contains("Container/standardPattern(Clone)#2/Title: BAG OF COINS", screen);
+        Assert.Contains("Container/standardPattern(Clone)#2/Buy/priceText: USD 4.99", screen);
+        Do("tap MenuController/Shop/Container/standardPattern(Clone)#2/Buy");
+        Do("wait 1");
+        Assert.Contains(log, l => l.Contains("fb_content_id=soft_2"));
+        Assert.DoesNotContain(log, l => l.Contains("fb_content_id=soft_1"));
+        Assert.Contains("PopupOneButton/Text: Purchase failed", Screen());
+        Do("tap MenuController/PopupOneButton/OK");
+        Do("press MenuController.OpenShop");
         Do("tap MenuController/Shop/TabGems");
-        Assert.Contains("Container/standardPattern(Clone)/Title: CHEST OF GEMS", Screen());
+        Assert.Contains("Container/standardPattern(Clone)#2/Title: CHEST OF GEMS", Screen());
         Do("tap MenuController/Shop/TabCases");
         Assert.Contains("Container/casePremiumPattern(Clone)/Title: PREMIUM CASE", Screen());
         Assert.Contains("Container/casePattern(Clone)/Title: FREE CASE", Screen());
 
         StandInStore.Approve = true;
         Do("tap MenuController/Shop/TabGems");
-        Do("tap MenuController/Shop/Container/standardPattern(Clone)/Buy");
+        Do("tap MenuController/Shop/Container/standardPattern(Clone)#1/Buy");
         Do("wait 1");
         Assert.Equal(50, PlayerPrefs.GetInt(Hard, 0));
         Assert.Equal(10, PlayerPrefs.GetInt(Vip, 0));
@@ -349,11 +360,17 @@ public class EconomyJobsTests : PlayerTest
         Do("press MenuController.OpenStageSelect");
         Do("wait 1");
         string screen = Screen();
-        Assert.Contains("StarterPack/Coins: 5000", screen);
-        Assert.Contains("StarterPack/Price: USD 4.99", screen);
+        Assert.Contains("StarterPack/Offer/Coins: 5000", screen);
+        Assert.Contains("StarterPack/Offer/Price: USD 4.99", screen);
+        // the offer's button over the menu opens the shop
+        Do("press MenuController.OpenSpecialOffer");
+        Assert.True(Shown("MenuController/Shop"));
+        Do("key Escape");
+        Do("press MenuController.OpenGarage");
+        Do("press MenuController.OpenStageSelect");
 
         StandInStore.Approve = true;
-        Do("tap MenuController/StageSelect/StarterPack/Buy");
+        Do("tap MenuController/StageSelect/StarterPack/Offer/Buy");
         Do("wait 1");
         Assert.True(CarsData.carsInfo[1].available);
         Assert.Equal(2, PlayerPrefs.GetInt("shownPackId", 0));
@@ -376,7 +393,10 @@ public class EconomyJobsTests : PlayerTest
 
         Garage();
         Do("press MenuController.OpenStageSelect");
-        Do("press MenuController.OpenVipMode");
+        Do("wait 1");
+        Do("press StageController.SelectStage");
+        Do("press StageMenu.SelectVipMode");
+        Do("press StageMenu.PlayStage");
         Do("wait 1");
         string before = Screen();
         Assert.Contains("VipModeWindows/rewardAmount: ", before);
@@ -391,6 +411,9 @@ public class EconomyJobsTests : PlayerTest
         Assert.Equal(1, VipModeWindows.WeatherLvl);
         Assert.Contains("VipModeWindows/rewardAmount: " + VipModeWindows.rewardWin, Screen());
         Assert.NotEqual(before, Screen());
+        Do("key Escape");
+        Assert.False(Shown("MenuController/VipMode"));
+        Assert.True(Shown("MenuController/StageSelect"));
         NoErrors();
     }
 

@@ -62,19 +62,12 @@ public class MenuJobsTests : PlayerTest
         Do("press MenuController.OpenShop");
         Assert.True(Shown("MenuController/Shop"));
         Do("key Escape");
-        Do("press MenuController.OpenSpecialOffer");
-        Assert.True(Shown("MenuController/Shop"));
-        Do("key Escape");
         Assert.True(Shown("MenuController/MainMenu"));
 
         Do("press MenuController.OpenGarage");
         Do("wait 1");
         Assert.True(Shown("MenuController/Garage"));
         Do("press MenuController.OpenStageSelect");
-        Assert.True(Shown("MenuController/StageSelect"));
-        Do("press MenuController.OpenVipMode");
-        Assert.True(Shown("MenuController/VipMode"));
-        Do("key Escape");
         Assert.True(Shown("MenuController/StageSelect"));
         Do("key Escape");
         Assert.True(Shown("MenuController/Garage"));
@@ -122,9 +115,10 @@ public class MenuJobsTests : PlayerTest
         NoErrors();
     }
 
-    // 5. Language: the first launch asks for it; the choice changes the labels and survives a restart; the options list switches it.
+    // 5. Language: the first launch asks for it; the choice changes the labels and survives a restart; the options pane hides its
+    // own language list.
     [Fact]
-    public void Language_ChosenOnFirstLaunchSurvivesARestartAndSwitchesFromOptions()
+    public void Language_ChosenOnFirstLaunchSurvivesARestart()
     {
         Launch();
         WaitUntil(() => Shown("MenuController/LanguagePopup"));
@@ -144,12 +138,12 @@ public class MenuJobsTests : PlayerTest
         Assert.Contains("RESET ZA", Screen());
         Assert.False(Shown("MenuController/LanguagePopup"));
 
+        Do("tap MenuController/Daily/Claim");
+        // the options pane hides its language row (OptionsController.OnEnable), so its button cannot be tapped
         Do("press MenuController.OpenOptions");
-        Do("press OptionsController.ToggleLanguage");
-        Assert.True(Shown("MenuController/OptionsLanguage"));
-        Do("tap MenuController/OptionsLanguage/Lang0");
-        Assert.Equal("en", PlayerPrefs.GetString("lang", ""));
-        Assert.Contains("Options/Steering: TILT", Screen());
+        Assert.Contains("Options/Steering: PRZECHYL", Screen());
+        Assert.StartsWith("no active button", Do("press OptionsController.ToggleLanguage"));
+        Assert.False(Shown("MenuController/OptionsLanguage"));
         NoErrors();
     }
 
@@ -169,7 +163,7 @@ public class MenuJobsTests : PlayerTest
         Do("tap MenuController/MainMenu/Play");
         Assert.False(Shown("MenuController/MainMenu/handPlayMenu"));
         Assert.True(Shown("MenuController/Garage/handGarage"));
-        Do("tap MenuController/Garage/Play");
+        Do("tap MenuController/Garage/PurchaseBar/Play");
         Do("wait 2");
 
         Assert.True(Shown("MenuController/StageSelect/StageMenu/handPlay"));
@@ -206,7 +200,7 @@ public class MenuJobsTests : PlayerTest
         PlayerPrefs.SetInt("crashesTotal", 3);
         PlayerPrefs.SetInt("favouriteCarIndex", 2);
         LaunchToMenu();
-        Do("press GPSManager.AddScoreMultiplayer");
+        WeekWins(1);
         Do("press MainMenuController.LeaderBoards");
 
         Do("tap Leaderboard/Container/Row0");
@@ -222,23 +216,34 @@ public class MenuJobsTests : PlayerTest
         NoErrors();
     }
 
-    // 9. Leaderboards and achievements: signed in on the Social stand-in, a reported score shows as the player's row and the
-    // achievements open; with no connection, the no-internet popup.
+    // The leaderboard server holds the player's multiplayer wins of this week (each won race reports one more: ResultWindow.cs:120).
+    private static void WeekWins(int wins)
+    {
+        GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.Multiplayer, wins);
+    }
+
+    // 9. Leaderboards and achievements: signed in on the Social stand-in, a reported score shows as the player's row, the best
+    // tab shows the best of the saved weeks and the week tab this week again, and the achievements open; with no connection,
+    // the no-internet popup.
     [Fact]
     public void Leaderboards_ShowRowsWhenSignedInAndNoInternetPopupOffline()
     {
         PlayedBefore();
+        PlayerPrefs.SetString("lastWeek1", "id2;Bob;1;900_");
         var log = CaptureLog();
         LaunchToMenu();
         Assert.True(Social.localUser.authenticated);
-        Do("press GPSManager.AddScoreMultiplayer");
-        Do("press GPSManager.AddScoreMultiplayer");
+        WeekWins(2);
         Do("press MainMenuController.LeaderBoards");
         string screen = Screen();
         Assert.Contains("Leaderboard/Container/Row0/name_txt: PLAYER - 2", screen);
         Assert.Contains("Leaderboard/Container/Row0/position_txt: 1", screen);
         Assert.Contains("Leaderboard/Container/Row1/name_txt: NONE", screen);
         Assert.True(Shown("Leaderboard/Container/Row0/selection"));
+        Do("tap Leaderboard/Tabs/Best");
+        Assert.Contains("Leaderboard/Container/Row0/name_txt: BOB - 900", Screen());
+        Do("tap Leaderboard/Tabs/Week");
+        Assert.Contains("Leaderboard/Container/Row0/name_txt: PLAYER - 2", Screen());
 
         Do("press MainMenuController.Achievments");
         Assert.Contains(log, l => l.Contains("ShowAchievementsUI"));
@@ -267,6 +272,44 @@ public class MenuJobsTests : PlayerTest
         Assert.Equal(1, PlayerPrefs.GetInt("twitter", 0));
         Assert.Contains("YOU HAVE WON 1000 CASH", Screen());
         Assert.False(Shown("MenuController/MainMenu/Twitter"));
+        NoErrors();
+    }
+
+    // 11. The game's own checks hold for a player: a locked bike's garage shows no play button, a locked stage's pin hides the
+    // stage menu's play button, and a VIP race above the player's VIP level shows the locked button in its place.
+    [Fact]
+    public void LockedBikeLockedStageAndVipRaceAboveTheLevelCannotBePlayed()
+    {
+        PlayedBefore();
+        LaunchToMenu();
+        Do("press MenuController.OpenGarage");
+        Do("wait 1");
+        Do("press GarageController.NextCar");
+        Do("press GarageController.NextCar");
+        Do("wait 1");
+        Assert.Equal(2, GarageController.selectedCarIndex); // the Raptor, not owned
+        Assert.False(CarsData.carsInfo[GarageController.selectedCarIndex].available);
+        Assert.StartsWith("no active button", Do("press MenuController.OpenStageSelect"));
+        Assert.False(Shown("MenuController/StageSelect"));
+
+        Do("press GarageController.PreviousCar");
+        Do("press GarageController.PreviousCar");
+        Do("press MenuController.OpenStageSelect");
+        Do("wait 1");
+        Do("tap MenuController/StageSelect/Map/Content/Stage5");
+        Assert.Equal(5, StageController.s_currentStageID);
+        Assert.StartsWith("no active button", Do("press StageMenu.PlayStage"));
+        Do("tap MenuController/StageSelect/Map/Content/Stage5");
+        Do("wait 1");
+
+        Do("press StageController.SelectStage");
+        Do("press StageMenu.SelectVipMode");
+        Assert.True(Shown("MenuController/StageSelect/StageMenu/PlayButton/Locked"));
+        Assert.StartsWith("no active button", Do("press StageMenu.PlayStage"));
+        Assert.False(Shown("MenuController/VipMode"));
+        Do("wait 2");
+        Assert.Equal("MainMenu", StandIn.ActiveSceneName);
+        Assert.Equal(0, PlayerPrefs.GetInt("racesPlayed", 0));
         NoErrors();
     }
 }

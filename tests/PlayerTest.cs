@@ -118,6 +118,7 @@ public abstract class PlayerTest : GameTest
         MultiplayerTimer.endTime = null;
         ModesGameBase<ObjectivesController>.StartAI = ModesGameBase<MultiplayerController>.StartAI = ModesGameBase<VipModeController>.StartAI = null;
         OneWheelDrivingButton.ResetTimer(); // a stunt that a test left running
+        GarageController.currentPurchaseType = GarageController.PurchaseType.upgrade; // the garage's tab
         // the economy's static events, the store connection and the entry offer's once-a-process flag
         foreach (var (type, name) in new[] { (typeof(ShopManager), "purchaseSuccess"), (typeof(ShopManager), "purchaseFailed"), (typeof(ShopManager), "m_StoreController"),
             (typeof(ShopManager), "m_StoreExtensionProvider"), (typeof(ShopControllerNew), "buyItem"), (typeof(ShopControllerNew), "endTutorial"), (typeof(ShopControllerNew), "initItem"),

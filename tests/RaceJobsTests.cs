@@ -100,6 +100,7 @@ public class RaceJobsTests : PlayerTest
         int reward = Number("StageSummary/ResultWindow/stageRewardText", "+ ");
         Assert.True(reward > 0);
         int total = Soft() - before;
+        WaitUntil(() => Shown("StageSummary/Buttons/DoubleMoney")); // the summary's buttons show when its counting ends
         Do("press ResultWindow.WatchDoubleMoney");
         WaitUntil(() => Soft() - before > total);
         Do("wait 1");
@@ -184,23 +185,28 @@ public class RaceJobsTests : PlayerTest
         // a new period: its countdown shows and the tiers are laid out once, not again each frame
         string menu = Screen();
         Assert.Contains(timer + "23:59:5", menu);
-        Assert.Equal(2, menu.Split('\n').Count(line => line.Contains("StageBottom/MultiplayerTiers/Tiers/Tier(Clone)/amount/amountMesh")));
+        Assert.Equal(2, menu.Split('\n').Count(line => line.Contains("StageBottom/MultiplayerTiers/Tiers/Tier(Clone)#") && line.Contains("/amount/amountMesh")));
         string briefing = Play();
         Assert.Contains("titleBig/display: MULTIPLAYER", briefing);
         Assert.Contains("opponent1/name", briefing);
         Assert.True(ModeManager.Instance.multiplayerController.AICount() > 0);
-        Assert.Contains("PlayerList/list/item(Clone)/nameText: YOU", Screen());
+        // each rider's row of the ranking under its own path: the name beside the position
+        string race = Screen();
+        var you = System.Text.RegularExpressions.Regex.Match(race, @"PlayerList/list/item\(Clone\)#(\d+)/nameText: YOU");
+        Assert.True(you.Success, race);
+        Assert.Matches(@"item\(Clone\)#" + you.Groups[1].Value + @"/posText: \d", race);
         Assert.True(FindObjects<AICarControl>().Length > 1, "the riders race with the player");
         int before = Soft();
         ToTheEnd();
         WaitUntil(() => Shown("ResultWindow") && Shown("distanceRow"), 10f);
         string screen = Screen();
-        Assert.Contains("Tiers/Tier(Clone)/amount/amountMesh", screen);
+        Assert.Matches(@"Tiers/Tier\(Clone\)(#\d+)?/amount/amountMesh", screen);
         Do("wait 0.1");
         Assert.Contains("ResultWindow/MultiplayerTiers/Tiers/Timer/timer/display: 23:5", Screen());
         int total = Soft() - before;
         Assert.Equal(total, Number("ResultWindow/endMoney"));
         // the double-cash video pays the total once more (and not the free video's bonus too); shown is credited
+        WaitUntil(() => Shown("ResultWindow/DoubleMoney"));
         Do("press ResultWindow.WatchDoubleMoney");
         WaitUntil(() => Soft() - before > total);
         Do("wait 1");
@@ -235,6 +241,7 @@ public class RaceJobsTests : PlayerTest
     {
         PlayerPrefs.SetInt("storyProgress", 1);
         PlayerPrefs.SetInt("stage0", 3);
+        PlayerPrefs.SetInt("stage1", 0); // opened by the won stage 0 (StarsController.SetStars)
         ToStage();
         Do("tap MenuController/StageSelect/Map/Content/Stage1");
         Do("press StageMenu.PlayStage");
@@ -260,6 +267,7 @@ public class RaceJobsTests : PlayerTest
     public void VipRaceAgainstAiRidersCanBeWon()
     {
         ToStage();
+        PlayerPrefs.SetInt("com.outlinegames.unibill.currencies.Vip.balance", 100); // VIP level 1 opens the VIP race
         VipModeWindows.playerAmountLvl = 1; // the VIP pane's riders button
         Do("press StageMenu.SelectVipMode");
         Do("press StageMenu.PlayStage");
@@ -323,7 +331,7 @@ public class RaceJobsTests : PlayerTest
         WaitUntil(() => Shown("DailyQuestSummary"));
         string screen = Screen();
         Assert.Contains("DailyQuestSummary/overallDistance: ", screen);
-        Assert.Contains("DailyRewards/DailyReward(Clone)/amount/rewardAmount", screen);
+        Assert.Contains("DailyRewards/DailyReward(Clone)#1/amount/rewardAmount", screen);
         Assert.True(Soft() > before);
         Assert.DoesNotContain("livesText: -", screen);
         NoErrorsSinceMenu();
@@ -335,6 +343,7 @@ public class RaceJobsTests : PlayerTest
     public void CrashesCostLivesTheLastEndsTheRaceAndOneReviveRestoresIt()
     {
         ToStage();
+        PlayerPrefs.SetInt("com.outlinegames.unibill.currencies.Vip.balance", 100); // VIP level 1 opens the VIP race
         VipModeWindows.playerAmountLvl = 1;
         Do("press StageMenu.SelectVipMode");
         Do("press StageMenu.PlayStage");

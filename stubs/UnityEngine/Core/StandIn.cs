@@ -163,6 +163,11 @@ namespace UnityEngine
             Input.HostTap(Target(name));
         }
 
+        public static void Tap(GameObject target)
+        {
+            Input.HostTap(target);
+        }
+
         public static void Hold(string name)
         {
             Input.HostHold(Target(name));

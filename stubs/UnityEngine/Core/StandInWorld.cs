@@ -104,7 +104,7 @@ namespace UnityEngine
             string[] parts = path.Trim('/').Split('/');
             foreach (GameObject g in LiveGameObjects())
             {
-                if (g.name != parts[parts.Length - 1] || !g.activeInHierarchy)
+                if (!g.activeInHierarchy || !NameMatches(g.transformRef, parts[parts.Length - 1]))
                 {
                     continue;
                 }
@@ -113,7 +113,7 @@ namespace UnityEngine
                 for (int i = parts.Length - 2; i >= 0; i--)
                 {
                     t = t.parentRef;
-                    if (t == null || t.go.name != parts[i])
+                    if (t == null || !NameMatches(t, parts[i]))
                     {
                         ok = false;
                         break;
@@ -129,6 +129,29 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        // A path part is a name, or NAME#K for the K-th of the same-named siblings under one parent (the form the player prints).
+        static bool NameMatches(Transform t, string part)
+        {
+            int hash = part.LastIndexOf('#');
+            int k;
+            if (t.go.name == part || hash < 0 || !int.TryParse(part.Substring(hash + 1), out k) || t.go.name != part.Substring(0, hash))
+            {
+                return t.go.name == part;
+            }
+            if (t.parentRef == null)
+            {
+                return k == 1;
+            }
+            foreach (Transform sibling in t.parentRef.children)
+            {
+                if (sibling.go.name == t.go.name && --k == 0)
+                {
+                    return ReferenceEquals(sibling, t);
+                }
+            }
+            return false;
         }
 
         internal static int RootIndex(Transform t)
