@@ -331,6 +331,7 @@ public class EconomyJobsTests : PlayerTest
         string screen = Screen();
         Assert.Contains("AIPEntry/Offer/Title: STARTER PACK", screen);
         Assert.Contains("AIPEntry/Offer/Buy/priceText: USD 4.99", screen);
+        Assert.Contains("AIPEntry/Offer/OldPrice/Text: 9.99 USD", screen);
 
         StandInStore.Approve = true;
         Do("tap AIPEntry/Offer/Buy");

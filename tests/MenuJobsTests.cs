@@ -69,6 +69,9 @@ public class MenuJobsTests : PlayerTest
         Assert.True(Shown("MenuController/Garage"));
         Do("press MenuController.OpenStageSelect");
         Assert.True(Shown("MenuController/StageSelect"));
+        Assert.DoesNotContain("#ARGH", Screen()); // the side panel's labels before a pin is picked
+        Do("wait 1");
+        Assert.False(Shown("MenuController/StageSelect/StarterPack/Offer")); // no pack offered: it stays off the screen
         Do("key Escape");
         Assert.True(Shown("MenuController/Garage"));
         Do("key Escape");

@@ -189,6 +189,7 @@ public class RaceJobsTests : PlayerTest
         string briefing = Play();
         Assert.Contains("titleBig/display: MULTIPLAYER", briefing);
         Assert.Contains("opponent1/name", briefing);
+        Assert.Matches("opponent1/overall/display: POWER \\d+", briefing);
         Assert.True(ModeManager.Instance.multiplayerController.AICount() > 0);
         // each rider's row of the ranking under its own path: the name beside the position
         string race = Screen();
@@ -293,7 +294,12 @@ public class RaceJobsTests : PlayerTest
         float distance = GameController.instance.distanceTravelled;
         Do("wait 2");
         Assert.Equal(distance, GameController.instance.distanceTravelled);
-        Do("tap Resume");
+        // the options replace the pause window; their Resume takes the race on
+        Do("tap Options");
+        Do("tap OptionWindow/Lights");
+        Assert.Contains("OptionWindow/Lights/value: OFF", Screen());
+        Assert.Equal(0, PlayerPrefs.GetInt("lights", 1));
+        Do("tap OptionWindow/Resume");
         Do("wait 4");
         Assert.True(GameController.instance.distanceTravelled > distance);
         Do("tap PauseButton");
@@ -364,6 +370,11 @@ public class RaceJobsTests : PlayerTest
         Assert.True(Shown("ReviveWindow/VideoRevive") && Shown("ReviveWindow/HardRevive") && Shown("ReviveWindow/Skip"));
         Assert.Contains("ReviveWindow/HardRevive/price: " + InGameTSVManager.instance.ReviveHardCost(StageController.s_currentStageID), Screen());
         float distance = GameController.instance.distanceTravelled;
+        // no gems: the hard revive's popup says so and its button closes it, back to the offers
+        Do("tap HardRevive");
+        Assert.Contains("ReviveWindow/Popup/message: Not enough gems to continue", Screen());
+        Do("tap ReviveWindow/Popup/OK");
+        Assert.False(Shown("ReviveWindow/Popup"));
         Do("tap VideoRevive");
         WaitUntil(() => !GameController.instance.gameOver && !GameController.instance.isPaused && GameController.instance.playerObj.isMoving, 10f);
         Assert.False(Shown("ReviveWindow"));
