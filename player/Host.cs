@@ -130,14 +130,14 @@ public static class Host
             var renderer = mesh.GetComponent<Renderer>();
             if ((renderer == null || renderer.enabled) && !string.IsNullOrEmpty(mesh.text))
             {
-                lines.Add(PathOf(mesh.transform) + ": " + mesh.text.Replace("\n", " "));
+                lines.Add(StandIn.PathOf(mesh.transform) + ": " + mesh.text.Replace("\n", " "));
             }
         }
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
             if (text.enabled && !string.IsNullOrEmpty(text.text))
             {
-                lines.Add(PathOf(text.transform) + ": " + text.text.Replace("\n", " "));
+                lines.Add(StandIn.PathOf(text.transform) + ": " + text.text.Replace("\n", " "));
             }
         }
         lines.Sort(StringComparer.Ordinal);
@@ -148,35 +148,5 @@ public static class Host
             sb.AppendLine("  " + l);
         }
         return sb.ToString();
-    }
-
-    // The path of names from the root; same-named siblings (clones of one pattern) are told apart as NAME#1, NAME#2 ...
-    public static string PathOf(Transform t)
-    {
-        string path = Named(t);
-        for (Transform p = t.parent; p != null; p = p.parent)
-        {
-            path = Named(p) + "/" + path;
-        }
-        return path;
-    }
-
-    static string Named(Transform t)
-    {
-        if (t.parent == null)
-        {
-            return t.name;
-        }
-        int index = 0, count = 0;
-        for (int i = 0; i < t.parent.childCount; i++)
-        {
-            Transform sibling = t.parent.GetChild(i);
-            if (sibling.name == t.name)
-            {
-                count++;
-                index = sibling == t ? count : index;
-            }
-        }
-        return count > 1 ? t.name + "#" + index : t.name;
     }
 }

@@ -148,6 +148,17 @@ namespace UnityEngine
             return StandInWorld.FindActiveByPath(name);
         }
 
+        // The path of names from the root, in the one form that FindActive, Tap, Hold and Release take.
+        public static string PathOf(Transform t)
+        {
+            string path = StandInWorld.PathName(t);
+            for (Transform p = t.parentRef; p != null; p = p.parentRef)
+            {
+                path = StandInWorld.PathName(p) + "/" + path;
+            }
+            return path;
+        }
+
         static GameObject Target(string name)
         {
             GameObject g = FindActive(name);

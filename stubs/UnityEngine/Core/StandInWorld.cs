@@ -131,27 +131,30 @@ namespace UnityEngine
             return null;
         }
 
-        // A path part is a name, or NAME#K for the K-th of the same-named siblings under one parent (the form the player prints).
+        // A path part is a name, or the name as PathName gives it (NAME#K for a same-named sibling).
         static bool NameMatches(Transform t, string part)
         {
-            int hash = part.LastIndexOf('#');
-            int k;
-            if (t.go.name == part || hash < 0 || !int.TryParse(part.Substring(hash + 1), out k) || t.go.name != part.Substring(0, hash))
-            {
-                return t.go.name == part;
-            }
+            return t.go.name == part || (part.IndexOf('#') >= 0 && PathName(t) == part);
+        }
+
+        // An object's name in a path: same-named siblings (clones of one pattern) are told apart by their order under their
+        // parent as NAME#1, NAME#2 ...; a unique name, or a root's, stays as it is.
+        internal static string PathName(Transform t)
+        {
             if (t.parentRef == null)
             {
-                return k == 1;
+                return t.go.name;
             }
+            int index = 0, count = 0;
             foreach (Transform sibling in t.parentRef.children)
             {
-                if (sibling.go.name == t.go.name && --k == 0)
+                if (sibling.go.name == t.go.name)
                 {
-                    return ReferenceEquals(sibling, t);
+                    count++;
+                    index = ReferenceEquals(sibling, t) ? count : index;
                 }
             }
-            return false;
+            return count > 1 ? t.go.name + "#" + index : t.go.name;
         }
 
         internal static int RootIndex(Transform t)
