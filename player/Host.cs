@@ -94,15 +94,13 @@ public static class Host
         }
         string className = classAndMethod.Substring(0, dot);
         string method = classAndMethod.Substring(dot + 1);
-        foreach (MonoBehaviour button in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        var buttons = UnityEngine.Object.FindObjectsOfType<GameButton>().Select(b => (b.gameObject, b.control, b.methodName))
+            .Concat(UnityEngine.Object.FindObjectsOfType<Button>().Select(b => (b.gameObject, b.control, b.methodName)));
+        foreach (var (button, control, action) in buttons)
         {
-            var game = button as GameButton;
-            var plain = button as Button;
-            MonoBehaviour control = game != null ? game.control : plain != null ? plain.control : null;
-            string action = game != null ? game.methodName : plain != null ? plain.methodName : null;
             if (control != null && action == method && IsA(control.GetType(), className))
             {
-                StandIn.Tap(button.gameObject);
+                StandIn.Tap(button);
                 return "";
             }
         }
