@@ -36,6 +36,7 @@ public class CloudMovement : MonoBehaviour
     private void RespawnCloud()
     {
         _startPos = RandStartPoint();
+        _endPos = _startPos + _moveDirection * _distance;
 
         transform.position = this._startPos;
         this._progress = 0f;

@@ -231,6 +231,10 @@ public class GameInterface : MonoBehaviour
 
 	private void HideBonus(GameInterface.BonusType stat)
 	{
+		if (!this.visibleStats.Contains(stat))
+		{
+			return;
+		}
 		GameInterface.BonusType peek = this.visibleStats.Peek();
 		if (this.visibleStats.Count == 2 && peek != stat)
 		{
@@ -284,7 +288,7 @@ public class GameInterface : MonoBehaviour
 		}
 			
 
-		if (throttleButton.isPressed && (!brakeButton.isPressed || !bigBrakeButton.isPressed))
+		if (throttleButton.isPressed && (!brakeButton.isPressed && !bigBrakeButton.isPressed))
 		{
 			AnalyticsManager.tut_acc();
 			GameController.instance.playerObj.isThrottleOn = true;

@@ -154,8 +154,34 @@ public class DataTests : GameTest
                 {
                     int[] riders = tables.GetCarsIDOverall(overall - range.min, overall + range.max, MultiplayerController.opponentsCount);
                     Assert.Equal(MultiplayerController.opponentsCount, riders.Distinct().Count());
+                    // each on its own bike at its own row's upgrades (the POWER that the briefing shows)
+                    foreach (int rider in riders)
+                    {
+                        int power = GarageController.GetOverall(tables.GetCarIDMultiplayer(rider), tables.GetUpgradeLevelSpeed(rider), tables.GetUpgradeLevelAcc(rider),
+                            tables.GetUpgradeLevelBrake(rider), tables.GetUpgradeLevelSteering(rider), tables.GetUpgradeLevelNitro(rider));
+                        Assert.InRange(power, overall - range.min, overall + range.max);
+                    }
                 }
             }
+        }
+    }
+
+    // traffic: a car that has just been spawned is drawn with its modified chance, which a table may make higher than its
+    // default one; every number that the spawner draws below the list's total still picks a car.
+    [Fact]
+    public void EveryDrawBelowTheTotalChancePicksATrafficCar()
+    {
+        string traffic = File.ReadAllText(Path.Combine(StandIn.ResourcesFolder, "traffic.tsv"));
+        UseShippedTablesWithout("traffic");
+        File.WriteAllText(Path.Combine(StandIn.ResourcesFolder, "traffic.tsv"), traffic.Replace("\n0\t0\t0.5\t2\t0.25\t", "\n0\t0\t0.5\t2\t0.9\t"));
+        InGameTSVManager tables = Boot();
+        Global.playModeType = Global.PlayModeType.one_line;
+        tables.CreateSpawnCarsTable();
+        UnityEngine.Random.InitState(1);
+        for (int i = 0; i < 100; i++)
+        {
+            int car = tables.GetCarIDToSpawn(UnityEngine.Random.Range(0f, tables.SpawnListTotalChance));
+            Assert.InRange(car, 0, tables.SpawnListSize - 1);
         }
     }
 

@@ -101,10 +101,13 @@ public class RaceJobsTests : PlayerTest
         Assert.True(reward > 0);
         int total = Soft() - before;
         WaitUntil(() => Shown("StageSummary/Buttons/DoubleMoney")); // the summary's buttons show when its counting ends
+        string offer = StandIn.FindActive("StageSummary/doubleVideoText").GetComponent<TextMesh>().text;
         Do("press ResultWindow.WatchDoubleMoney");
         WaitUntil(() => Soft() - before > total);
         Do("wait 1");
         Assert.InRange(Soft() - before - total, reward, total - 1);
+        // its button offered the doubled sum that it pays: the stage's reward with the driving bonuses
+        Assert.Equal(2 * (Soft() - before - total), int.Parse(System.Text.RegularExpressions.Regex.Match(offer, @"\d[\d,.]*").Value.Replace(",", "").Replace(".", "")));
         Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
         NoErrorsSinceMenu();
         // with fewer near misses than asked the stage is still won but the bonus is not earned
@@ -204,6 +207,11 @@ public class RaceJobsTests : PlayerTest
         Assert.Matches(@"Tiers/Tier\(Clone\)(#\d+)?/amount/amountMesh", screen);
         Do("wait 0.1");
         Assert.Contains("ResultWindow/MultiplayerTiers/Tiers/Timer/timer/display: 23:5", Screen());
+        // the tiers' period ends while the results show: the tiers are laid out anew, not added to the old ones
+        int tiers = screen.Split('\n').Count(line => line.Contains("ResultWindow/MultiplayerTiers/Tiers/Tier(Clone)") && line.Contains("/amount/amountMesh"));
+        StandIn.FindActive("ResultWindow/MultiplayerTiers/Tiers/Timer").GetComponent<MultiplayerTimer>().end = DateTime.Now.AddDays(-2);
+        Do("wait 0.1");
+        Assert.Equal(tiers, Screen().Split('\n').Count(line => line.Contains("ResultWindow/MultiplayerTiers/Tiers/Tier(Clone)") && line.Contains("/amount/amountMesh")));
         int total = Soft() - before;
         Assert.Equal(total, Number("ResultWindow/endMoney"));
         // the double-cash video pays the total once more (and not the free video's bonus too); shown is credited
@@ -385,6 +393,44 @@ public class RaceJobsTests : PlayerTest
         WaitUntil(() => Shown("ResultWindow"), 5f);
         Assert.False(Shown("ReviveWindow"));
         NoErrorsSinceMenu();
+        // once the results have counted up, the phone's back button leaves them for the menu
+        Do("wait 3");
+        Do("key Escape");
+        WaitUntil(() => StandIn.ActiveSceneName == "MainMenu" && MenuController.instance != null);
+    }
+
+    // The day's second race has two-way traffic: over 100, wrong way and the one-wheel stunt show at once (the first of them
+    // leaves the row), then end one by one; the one that left ends last without upsetting the row.
+    [Fact]
+    public void RaceBonusesShownAtOnceEndOneByOne()
+    {
+        PlayedBefore();
+        PlayerPrefs.SetInt("acceleration", 1);
+        PlayerPrefs.SetInt("racesPlayed", 1);
+        PlayerPrefs.SetString("DailyQuestDay", DateTime.Today.ToBinary().ToString());
+        PlayerPrefs.SetInt("DailyQuestWins", 1);
+        PlayerPrefs.SetInt("car", 1);
+        LaunchToMenu();
+        CarsData.carsInfo[1].available = true;
+        CarsData.carsInfo[1].nitro = 1;
+        Play("press DailyQuest.PlayDailyQuest");
+        GameController race = GameController.instance;
+        Do("hold Throttle");
+        WaitUntil(() => race.over100TimeCurr > 0.5f);
+        Do("tilt -1");
+        WaitUntil(() => race.oppositeDirectionTimeCurr > 0.3f);
+        Do("tilt 0");
+        Do("key N");
+        Assert.True(OneWheelDrivingButton.IsOnOneWheel && race.over100TimeCurr > 0f && race.oppositeDirectionTimeCurr > 0f);
+        Do("tilt 1");
+        WaitUntil(() => race.oppositeDirectionTimeCurr <= 0f);
+        Do("tilt 0");
+        WaitUntil(() => !OneWheelDrivingButton.IsOnOneWheel);
+        Do("release Throttle");
+        Do("hold Brake");
+        WaitUntil(() => race.over100TimeCurr <= 0f);
+        Do("wait 0.5");
+        NoErrorsSinceMenu();
     }
 
     // Puts a traffic car on the bike once it rides fast and is no longer blinking from an earlier crash.
@@ -409,6 +455,31 @@ public class RaceJobsTests : PlayerTest
         UnityEngine.Object.Destroy(((Component)GetField(bike, "overTakingCar")).gameObject);
         Do("wait 0.2");
         Assert.False((bool)GetField(bike, "overTaking"));
+    }
+
+    // A near miss keeps the combo going for the score table's reset_t (the road cleared after it, so that no other follows):
+    // three quarters of it later the combo still counts, and it ends when the window is over.
+    [Fact]
+    public void NearMissComboLastsItsWindow()
+    {
+        ToStage();
+        Play();
+        PlayerCarControl bike = GameController.instance.playerObj;
+        WaitUntil(() => bike.overTakedCurrent > 0, 60f);
+        float start = Time.time;
+        float window = InGameTSVManager.instance.ResetT;
+        Action<float> rideOnAnEmptyRoadUntil = end =>
+        {
+            while (Time.time - start < end)
+            {
+                Array.ForEach(FindObjects<TrafficCar>(), car => UnityEngine.Object.Destroy(car.gameObject));
+                StandIn.Step();
+            }
+        };
+        rideOnAnEmptyRoadUntil(0.75f * window);
+        Assert.True(bike.currentSpeed >= 100f && bike.overTakedCurrent > 0, "the combo ended before its window");
+        rideOnAnEmptyRoadUntil(1.05f * window);
+        Assert.Equal(0, bike.overTakedCurrent);
     }
 
     private static T[] FindObjects<T>() where T : UnityEngine.Object

@@ -35,7 +35,7 @@ public class CameraController : MonoBehaviour
 			this.Cameras[this.index].gameObject.SetActive(true);
 			if (this.index < this.Cameras.Length)
 			{
-				base.Invoke("SwitchCamera", this.RealTime[this.index]);
+				base.Invoke("SwitchCamera", this.Time[this.index]);
 			}
 		}
 	}

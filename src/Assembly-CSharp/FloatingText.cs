@@ -20,7 +20,10 @@ public class FloatingText : MonoBehaviour
 
 	private void Update()
 	{
-		base.gameObject.SetActive(!GameController.instance.isPaused);
+		for (int i = 0; i < this.renderers.Length; i++)
+		{
+			this.renderers[i].enabled = !GameController.instance.isPaused;
+		}
 		base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y + this.speed * Time.deltaTime, base.transform.position.z);
 		this.time -= Time.deltaTime;
 		if (this.time <= 0f)

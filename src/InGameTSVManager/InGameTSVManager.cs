@@ -687,7 +687,7 @@ public class InGameTSVManager : MonoBehaviour
 	public float GetOverall(TSVData data)
 	{
 		int id = data.GetInt("car_id");
-		return GarageController.GetOverall(id, GetUpgradeLevelSpeed(id), GetUpgradeLevelAcc(id), GetUpgradeLevelBrake(id), GetUpgradeLevelSteering(id), GetUpgradeLevelNitro(id));
+		return GarageController.GetOverall(id, GetUpgradeLevelSpeed(data.ID), GetUpgradeLevelAcc(data.ID), GetUpgradeLevelBrake(data.ID), GetUpgradeLevelSteering(data.ID), GetUpgradeLevelNitro(data.ID));
 	}
 
 	public int[] GetCarsIDOverall(int minOverall, int maxOverall, int count = 1)
@@ -4276,7 +4276,7 @@ public class InGameTSVManager : MonoBehaviour
 	}
 	public float SpawnListTotalChance
 	{
-		get { return SpawnCarsList.Sum(c => c.counter == 0 ? c.defaultSpawnChance : c.spawnChanceMod); }
+		get { return SpawnCarsList.Sum(c => c.counter <= 1 ? c.defaultSpawnChance : c.spawnChanceMod); }
 	}
 	#endregion
 	

@@ -25,7 +25,8 @@ public class MirrorRT : MonoBehaviour
         int val = PlayerPrefs.GetInt("fxEnabled", 1);
         bool ena = (val == 1);
 
-        Initialize();
+        if (!initialized)
+            Initialize();
 
         mirrorCam.GetComponent<Camera>().enabled = ena;
         if (model != null)

@@ -102,7 +102,7 @@ public class CarControl : MonoBehaviour
                 state = AIState.forward;
                 timeBlockAI = 0;
             }
-            else
+            else if (state != AIState.forward)
             {
                 state = AIState.change;
             }

@@ -712,7 +712,6 @@ public class PlayerCarControl : PlayerCarControlEngine {
 			Horn();
 		}
 
-		overTakingTime -= Time.deltaTime;
 		if(overTakingTime < 0)
 		{
 			if(overTakedCurrent > maxCombo) {

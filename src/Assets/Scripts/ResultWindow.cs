@@ -598,6 +598,7 @@ public class ResultWindow : MonoBehaviour
     void OnDisable()
     {
         AdManager.RewardedVideoReceivedRewardEvent -= afterWatch2Success;
+        AdManager.RewardedVideoReceivedRewardEvent -= afterWatch;
         AdManager.RewardedVideoDismissedEvent -= UnlockMenu;
 
         AdManager.RewardedVideoReceivedEvent -= ShowBonus;
@@ -787,8 +788,8 @@ public class ResultWindow : MonoBehaviour
 			if (over100Curr >= over100MoneyCount) 
 			{
 				over100Curr = over100MoneyCount;
-				scorePhase = ScorePhase.oneWheel;
-				speed = 0 / (time / 4f);
+				scorePhase = ScorePhase.totalMoney;
+				speed = totalMoneyCount / (time / 4f);
 			}
 
 			over100Money.text = ((int)over100Curr).ToString();
@@ -958,6 +959,7 @@ public class ResultWindow : MonoBehaviour
         if (AdManager.Instance.IsRewardedVideoReady() && Connectivity.IsInternetConnected())
         {
             clickWatchWideo = true;
+            AdManager.RewardedVideoReceivedRewardEvent -= afterWatch; // a double-cash video closed without its reward
 
             Time.timeScale = 0f;
             AdManager.blockUI = true;
@@ -1040,6 +1042,7 @@ public class ResultWindow : MonoBehaviour
         {
             Time.timeScale = 0f;
             AdManager.blockUI = true;
+            AdManager.RewardedVideoReceivedRewardEvent -= afterWatch;
             AdManager.RewardedVideoReceivedRewardEvent += afterWatch;
             AdManager.Instance.TryShowRewardedVideo();
         }

@@ -7,10 +7,10 @@ public class Tracks
 
 	private float right;
 
-	public Tracks(float leftZ, float rightZ)
+	public Tracks(float rightZ, float leftZ)
 	{
-		this.right = leftZ;
-		this.left = rightZ;
+		this.right = rightZ;
+		this.left = leftZ;
 	}
 
 	public float GetLeft()

@@ -533,7 +533,7 @@ public class TrafficCar : CarController, CarIE
 			}
 			catch
 			{
-				removeX -= GameController.instance.playerObj.transform.position.x - 60f;
+				removeX = GameController.instance.playerObj.transform.position.x - 60f;
 			}
 			if (base.gameObject.transform.position.x < removeX)
 			{
@@ -566,7 +566,7 @@ public class TrafficCar : CarController, CarIE
 			}
 			else if ((this.changingTrack == TrafficCar.ChangeTrackType.left && base.transform.position.z + 0.133f < this.newPositionZ) || (this.changingTrack == TrafficCar.ChangeTrackType.right && base.transform.position.z - 0.133f > this.newPositionZ))
 			{
-				this.trackIndex += ((this.changingTrack != TrafficCar.ChangeTrackType.left) ? 1 : -1);
+				this.trackIndex += ((this.changingTrack != TrafficCar.ChangeTrackType.left) ? -1 : 1);
 				this.carActionType = TrafficCar.CarActionType.none;
 				base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y, this.newPositionZ);
 				this.turnBackTo0 = true;

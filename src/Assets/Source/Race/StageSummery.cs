@@ -70,7 +70,7 @@ public class StageSummary : MonoBehaviour
 
             int nextLvlOStarsCursert = _Stars.GetStars(StageController.s_currentStageID + 1);
 
-            if (nextLvlOStarsCursert == -1 && nextLvlOStarsCursert < 59)
+            if (nextLvlOStarsCursert == -1 && StageController.s_currentStageID < 59)
             {
                 AnalyticsManager.unlock_stage(StageController.s_currentStageID + 1);
             }
@@ -108,10 +108,10 @@ public class StageSummary : MonoBehaviour
         _Stars2.SetStars(StageController.s_currentStageID, starsCount);
         _Stars2.ShowStars(StageController.s_currentStageID, starsCount);
 
+        GrantRewards();
+
         if (doubleVideoText != null)
             doubleVideoText.text = Translations.Get("button_getDoubleCash_new") + " " + (totalMoneyCount*2).ToString("N0") + "<quad material=1 size=65/>";
-
-        GrantRewards();
         
         if (Global.isStoryMode)
         {

@@ -658,6 +658,7 @@ public class GameController : MonoBehaviour
                     {
                         blockUpdate = false;
                         ForceLose();
+                        return;
                     }
                     else
                     {
@@ -909,12 +910,12 @@ public class GameController : MonoBehaviour
                         car.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * currentMultiplier, car.transform.position.y, tracks[trackNum].GetCenter());
                         lastTrackIndex = trackNum;
                         car.GetComponent<TrafficCar>().trackIndex = trackNum;
+                        carCount++;
                         break;
                     }
                 }
             }
         }
-        carCount++;
     }
 
     int GetPlayerTrack()

@@ -400,7 +400,7 @@ public class AICarControl : PlayerCarControlEngine, CarIE
             return GameController.instance.spawnTrafficCars.Where(X =>
                 X.trackIndex == id && X.transform.position.x > this.gameObject.transform.position.x &&
                 X.transform.position.x < this.gameObject.transform.position.x + hitDistance).OrderBy(x => x.transform.position.x)
-                .SingleOrDefault().gameObject;
+                .FirstOrDefault().gameObject;
         }
         catch
         {

@@ -59,6 +59,11 @@ public class MultiplayerPagination : MonoBehaviour
                 playerPos++;
             }
 
+            if (elementList.Count > 0)
+            {
+                Remove();
+            }
+
 			foreach(int type in rewradList)
 			{
 				RacePagination styleObject = Instantiate(multiplayerPagination, Vector3.zero, Quaternion.identity, multiplayerPagination.transform.parent);
@@ -68,7 +73,8 @@ public class MultiplayerPagination : MonoBehaviour
 				styleObject.transform.localPosition = Vector3.zero;
 
 				styleObject.Init(type, ++countIndex, playerPos);
-				
+
+				elementList.Add(styleObject.gameObject);
 			}
 
 			gameObject.GetComponent<HorizontalContainer>().Refresh();
@@ -110,6 +116,7 @@ public class MultiplayerPagination : MonoBehaviour
     {
         foreach (GameObject gO in elementList)
         {
+            gO.SetActive(false); // out of the layout now, destroyed at the frame's end
             Destroy(gO);
         }
         elementList.Clear();
