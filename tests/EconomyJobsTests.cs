@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -227,6 +229,7 @@ public class EconomyJobsTests : PlayerTest
         MenuWith();
         var log = CaptureLog();
         Do("press MenuController.OpenShop");
+        Assert.Same(Object.FindObjectOfType<ShopControllerNew>(), ShopControllerNew.instance);
         string screen = Screen();
         Assert.Contains("Container/standardPattern(Clone)#1/Title: PILE OF COINS", screen);
         Assert.Contains("Container/standardPattern(Clone)#1/Buy/priceText: USD 0.99", screen);
@@ -293,6 +296,15 @@ public class EconomyJobsTests : PlayerTest
         Do("press MenuController.OpenShop");
         Do("tap MenuController/Shop/TabCases");
         Assert.Contains("casePattern(Clone)/Buy/priceText: FREE", Screen());
+        // a long press does nothing, and the button springs back
+        Transform buy = StandIn.FindActive("MenuController/Shop/Container/casePattern(Clone)/Buy").transform;
+        Vector3 scale = buy.localScale;
+        Do("hold MenuController/Shop/Container/casePattern(Clone)/Buy");
+        Do("wait 1");
+        Do("release MenuController/Shop/Container/casePattern(Clone)/Buy");
+        Do("wait 1");
+        Assert.False(Shown("MenuController/CaseWindows"));
+        Assert.Equal(scale, buy.localScale);
 
         Do("tap MenuController/Shop/Container/casePattern(Clone)/Buy");
         Assert.True(Shown("MenuController/CaseWindows/NormalCase"));
@@ -313,10 +325,13 @@ public class EconomyJobsTests : PlayerTest
     }
 
     // 7. The IAP entry offer shows the starter pack over the menu start; bought through the store it unlocks the pack's bike,
-    // credits its coins and gems, opens its case and closes.
+    // credits its coins and gems, opens its case and closes. An offered pack of three things has no window here: the menu starts.
     [Fact]
     public void Packs_EntryOfferAndStarterPackAreBoughtThroughTheStore()
     {
+        string from = StandIn.ResourcesFolder;
+        UseResources(Directory.GetFiles(from, "*", SearchOption.AllDirectories).Select(f => (Path.GetRelativePath(from, f),
+            File.ReadAllText(f).Replace("7\tpack2\t2\t20000\t2\t200\t2\t200\t", "7\tpack2\t2\t20000\t0\t0\t2\t0\t"))).ToArray());
         Returning();
         PlayerPrefs.SetInt("sessionsCount", 2);
         PlayerPrefs.SetInt("racesPlayed", 3);
@@ -344,6 +359,13 @@ public class EconomyJobsTests : PlayerTest
         Assert.True(CarsData.carsInfo[1].available);
         Assert.True(PlayerPrefs.GetInt(Soft, 0) >= 10000);
         Assert.True(PlayerPrefs.GetInt(Hard, 0) >= 100);
+
+        PlayerPrefs.SetString("iap_entry_sku_s3", "com.syrivex.and.best_moto_race.iap.pack2");
+        Relaunch();
+        WaitUntil(() => Shown("MenuController/UpperBar"));
+        Assert.False(Shown("AIPEntry/Offer"));
+        Do("press MenuController.OpenShop");
+        Assert.True(Shown("MenuController/Shop"));
         NoErrors();
     }
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class FreeCaaseIcon : MonoBehaviour
+public class FreeCaseIcon : MonoBehaviour
 {
     public GameObject icon;
     public DateTime? avalibleDate = null;
@@ -19,7 +19,7 @@ public class FreeCaaseIcon : MonoBehaviour
 
     private void Update()
     {
-        if (avalibleDate != null && avalibleDate < System.DateTime.Now && gameObject.activeSelf == false)
+        if (avalibleDate != null && avalibleDate < System.DateTime.Now && icon.activeSelf == false)
         {
             Refresh();
         }

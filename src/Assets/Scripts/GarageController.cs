@@ -281,7 +281,7 @@ public class GarageController : MonoBehaviour
 
         ShowBuyPlayButton();
         selectedCar.renderer.material.SetColor("_Color", CarsData.instance.cars[selectedCarIndex].paintColors[selectedColorIndex]);
-        selectedCar.renderer.material.SetColor("_SpecColor", CarsData.instance.cars[selectedCarIndex].paintColors[selectedColorIndex]);
+        selectedCar.renderer.material.SetColor("_SpecColor", CarsData.instance.cars[selectedCarIndex].specularColors[selectedColorIndex]);
     }
 
     void TryUpgradeSpeed()

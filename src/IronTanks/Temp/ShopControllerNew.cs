@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class ShopControllerNew : MonoBehaviour
 {
-	private void Avake()
+	private void Awake()
 	{
 		ShopControllerNew.instance = this;
 	}

@@ -83,7 +83,7 @@ public class ShopItemController : MonoBehaviour
             {
                 this.controller.Refresh(null);
             }
-            if (this.parameters.timerAvailable)
+            if (this.parameters.timerAvailable && this.timer != null)
             {
                 TimeSpan timeSpan = this.parameters.InitPack() - DateTime.Now;
                 this.timer.gameObject.SetActive(true);

@@ -31,6 +31,11 @@ public class AIPEntryController : MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        ShopControllerNew.buyItem -= Buy;
+    }
+
     public IEnumerator TryShowAIPEntry()
     {
         if (showEntry)
@@ -47,7 +52,7 @@ public class AIPEntryController : MonoBehaviour
                 ShopControllerNew.buyItem += Buy;
                 item.timerAvailable = false;
 
-                exit = item != null ? false : true;
+                exit = item.GetItems() != 5;
 
                 if (item.GetItems() == 5)
                 {

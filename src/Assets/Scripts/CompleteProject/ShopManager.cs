@@ -328,7 +328,7 @@ public class ShopManager : MonoBehaviour, IStoreListener
                     CarsData.carsInfo[carIndex].available = true;
                     CarsData.carsInfo[carIndex].Save();
 
-                    if (Global.TutorialProgress >= 3) // we've completed tutor
+                    if (Global.TutorialProgress >= 3 && MenuController.instance != null) // we've completed tutor, the menu is up
                     {
                         MenuController.instance.paneVipMode.SetActive(false);
                         MenuController.instance.paneGarage.SetActive(true);
@@ -341,7 +341,7 @@ public class ShopManager : MonoBehaviour, IStoreListener
 
                         MenuController.instance.buttonShop.SetActive(true);
                     }
-                    else if(restoration == false)
+                    else if(restoration == false && Global.TutorialProgress < 3)
                     {
                         PlayerPrefs.SetInt("car", carIndex);
                     }
@@ -353,7 +353,10 @@ public class ShopManager : MonoBehaviour, IStoreListener
                     {
                         int caseIndex = iap.case_id - 1;
 
-                        MenuController.instance.caseWindows.TryShowCaseWindows(caseIndex);
+                        if (MenuController.instance != null)
+                            MenuController.instance.caseWindows.TryShowCaseWindows(caseIndex);
+                        else
+                            CaseManager.availableCaseID = caseIndex; // the menu opens it when it starts
                         AnalyticsManager.case_premium();
                     }
                 }

@@ -34,7 +34,7 @@ public class ShopAlertIcon : MonoBehaviour
 
     private void Update()
     {
-        if (avalibleDate != null && avalibleDate < System.DateTime.Now && !gameObject.activeSelf)
+        if (avalibleDate != null && avalibleDate < System.DateTime.Now && !icon.activeSelf)
         {
             Refresh();
         }

@@ -80,6 +80,7 @@ public class ShopButton : Touchable
 
     public override void OnTouchUp()
     {
+        iTween.ScaleTo(base.gameObject, originalScale, 0.2f);
         if (controller.controller != null && controller.controller.IsMove())
         {
             return;
@@ -133,7 +134,6 @@ public class ShopButton : Touchable
             MenuController.instance.ShowOneButtonPopup(message, "OK", MenuController.instance.CloseOneButtonPopup);
         }
 
-        iTween.ScaleTo(base.gameObject, originalScale, 0.2f);
 
 
     }

@@ -80,6 +80,7 @@ public class ShopButtonMultitouchable : Multitouchable
 
     public override void OnTouchUp(bool moved = false)
     {
+        iTween.ScaleTo(base.gameObject, originalScale, 0.2f);
         if (controller.controller != null && controller.controller.IsMove())
         {
             return;
@@ -115,7 +116,6 @@ public class ShopButtonMultitouchable : Multitouchable
             MenuController.instance.ShowOneButtonPopup(message, "OK", MenuController.instance.CloseOneButtonPopup);
         }
         
-        iTween.ScaleTo(base.gameObject, originalScale, 0.2f);
 
 
     }
