@@ -90,7 +90,8 @@ public static partial class Scenes
         RectTransform end = MenuKit.Obj("PinsEnd", content).AddComponent<RectTransform>();
         end.position = new Vector3(PinX(StagePins - 1), 0f, 0f);
         MenuKit.Set(view, "_pinsEndPos", end);
-        MenuKit.Set(view, "_pinsToIgnoreAndSetTo0", new List<StageController>());
+        // the first pin's own view is the map's start
+        MenuKit.Set(view, "_pinsToIgnoreAndSetTo0", new List<StageController> { mc.panStageCamera.mapStageControllers[0] });
         MenuKit.Set(view, "_pinsToIgnoreAndSetTo1", new List<StageController>());
 
         // the side panel's objective (the panel's icons are set in MainMenuScene.cs)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -29,7 +30,8 @@ public class DailyTests : GameTest
                 "0\t1\tCar1;Police\t0;1\t0;1\t30\n" +
                 "1\t2\tCar2\t1\t2\t60\n"),
             ("dailyQuestRace.tsv", "dailyQuestRace\nexported\nID\t" + string.Join("\t", RaceColumns) + "\n" +
-                RaceRow(0, ("overtake_mission", "15"), ("finish_distance", "2000")) +
+                RaceRow(0, ("overtake_mission", "15"), ("finish_distance", "2000"), ("stage_starting_time", "60.5"),
+                    ("timepoint_distance", "500.5;1000"), ("timepoint_time", "2.5;3"), ("z1", "0.16")) +
                 RaceRow(1, ("one_wheel_mission", "50"), ("wrong_way_mission", "20"), ("stage_map_id", "2"))),
             ("dailyQuestsReward.tsv", "dailyQuestsReward\nexported\nID\tsoft_reward\thard_reward\n0\t100\t0\n1\t0\t5\n2\t300\t0\n"),
             ("dailyMaxReward.tsv", "dailyMaxReward\nexported\nID\tmax_streak_soft\tmax_streak_hard\tcar_id\tsoft_amount_bike\thard_amount_bike\n" +
@@ -125,9 +127,23 @@ public class DailyTests : GameTest
         var carsData = new GameObject("CarsData").AddComponent<CarsData>();
         carsData.cars = new[] { new CarsData.CarData { name = "Car1" }, new CarsData.CarData { name = "Car2" }, new CarsData.CarData { name = "Police" } };
 
-        DailyQuestMissionInfo first = DailyQuestsManager.GetNewDailyQuestMissionInfo();
+        // on a device whose region writes decimals with a comma, the table's dot decimals still read as written
+        CultureInfo region = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        DailyQuestMissionInfo first;
+        try
+        {
+            first = DailyQuestsManager.GetNewDailyQuestMissionInfo();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = region;
+        }
         Assert.Equal(0, first.dailyQuestRaceInfo.raceId);
         Assert.Equal(2000, first.dailyQuestRaceInfo.finishDistance);
+        Assert.Equal((60.5f, 0.16f), (first.dailyQuestRaceInfo.stageStartingTime, first.dailyQuestRaceInfo.z1));
+        Assert.Equal(new[] { 500.5f, 1000f }, first.dailyQuestRaceInfo.timeGatesDistances);
+        Assert.Equal(new[] { 2.5f, 3f }, first.dailyQuestRaceInfo.timeGateBonuses);
         Assert.Equal(("Car1", 0), (first.carId, first.carIndex));
         Assert.Same(first, DailyQuestsManager.GetDailyQuestMissionInfo());
         StageMission overtake = Assert.Single(DailyQuestsManager.GetMissionBases());

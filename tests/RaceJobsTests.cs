@@ -94,6 +94,10 @@ public class RaceJobsTests : PlayerTest
         Assert.Contains("distanceRow/overallDistance: 15", screen);
         Assert.Equal(3, PlayerPrefs.GetInt("stage0"));
         Assert.Equal(0, PlayerPrefs.GetInt("stage1", -1));
+        // the overtake mission (stage_missions 0: 10) follows the race's overtakes; done, it adds its exp to the 3 stars'
+        Assert.Equal(10, StageController.Current.Overtake.Progress);
+        int exp = InGameTSVManager.instance.ExpForStoryStars(0)[2] + InGameTSVManager.instance.ExpForStoryMission(0);
+        Assert.Contains("ResultWindow/expText: + " + exp, screen);
         // what the summary shows in all is what was credited: stage reward, driving cash, bonus objective
         Assert.Equal(Soft() - before, Number("StageSummary/ResultWindow/endMoney"));
         // the double-cash video pays the stage's reward (with its missions) again; the total shown stays what was credited

@@ -166,6 +166,10 @@ public class DailyBonusController : MonoBehaviour
         }
         else if (bonusType == RewardType.Car)
         {
+            if (day % maxDays == maxDays - 1)
+            {
+                PlayerPrefs.SetInt("dailyComboCount", comboCount + 1);
+            }
             CarInfo i = CarsData.carsInfo[GetReward(day % maxDays)];
             i.available = true;
             i.Save();

@@ -209,6 +209,7 @@ public class DailyQuest : MonoBehaviour
 	{
         if(AdManager.Instance.IsRewardedVideoCached() && Connectivity.IsInternetConnected())
 		{
+			AdManager.RewardedVideoReceivedRewardEvent -= VideoWatched;
 			AdManager.RewardedVideoReceivedRewardEvent += VideoWatched;
 			if(AdManager.Instance.TryShowRewardedVideo() == false)
 			{
@@ -221,6 +222,12 @@ public class DailyQuest : MonoBehaviour
 	{
         AdManager.RewardedVideoReceivedRewardEvent -= VideoWatched;
         DailyQuestsManager.SkipTimeByRewardedVideo();
+		StopAllCoroutines();
 		OnEnable();
+	}
+
+	void OnDisable()
+	{
+		AdManager.RewardedVideoReceivedRewardEvent -= VideoWatched;
 	}
 }

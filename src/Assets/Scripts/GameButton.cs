@@ -25,9 +25,9 @@ public class GameButton : Multitouchable
 
     public override void OnTouchUp(bool moved = false)
     {
+        iTween.ScaleTo(this.gameObject, iTween.Hash("scale", originalScale, "time", .2f, "ignoretimescale", true));
         if(!blockMoved || (blockMoved && !moved))
         {
-            iTween.ScaleTo(this.gameObject, iTween.Hash("scale", originalScale, "time", .2f, "ignoretimescale", true));
             control.Invoke(methodName, 0);
         }
     }

@@ -98,6 +98,8 @@ public class MapVewController : MonoBehaviour, IBeginDragHandler, IEndDragHandle
         StageController[] forStars = FindObjectsOfType<StageController>();
         foreach (StageController star in forStars)
         {
+            if (star.StageID != StageController.s_currentStageID)
+                continue;
             if (_pinsToIgnoreAndSetTo0.Contains(star))
             {
                 horizontalTarget = horizontalStart;

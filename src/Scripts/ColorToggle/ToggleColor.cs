@@ -23,6 +23,7 @@ public class ToggleColor : MonoBehaviour {
 	}
 
 	public void SetActive(bool active) {
+		_IsActive = active;
 		spriteRenderer.color = active ? _ActiveColor : _InactiveColor;
 	}
 

@@ -418,6 +418,10 @@ public class MenuController : MonoBehaviour {
         {
             caseWindows.Claim();
         }
+        else if (buyMoneyPopupController.gameObject.activeInHierarchy)
+        {
+            BuyMoneyPopupBack();
+        }
         else if (backAction != null)
         {
             backAction();
@@ -869,7 +873,7 @@ public class MenuController : MonoBehaviour {
         }
         else if (paneCurrent == paneFreeModeSelect)
         {
-            backAction = BackFreeRide;
+            backAction = BackFreeModeSelect;
         }
         else if (paneCurrent == paneModeSelect)
         {

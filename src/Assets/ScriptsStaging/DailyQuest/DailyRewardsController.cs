@@ -144,8 +144,8 @@ public class DailyRewardsController : MonoBehaviour
 
     public void FocusOn(int index)
     {
-        StopCoroutine(MoveTo(index));
-        StartCoroutine(MoveTo(index));
+        StopCoroutine("MoveTo");
+        StartCoroutine("MoveTo", index);
     }
 
     IEnumerator MoveTo(int index)

@@ -160,6 +160,8 @@ public class Loader : MonoBehaviour
 			{
 				AdManager.InterstitialDismissedEvent += EntryInterstitialClosed;
 				interstitialShowing = AdManager.Instance.TryShowEntryInterstitial();
+				if (!interstitialShowing)
+					AdManager.InterstitialDismissedEvent -= EntryInterstitialClosed;
 			}
 		}
 

@@ -11,7 +11,7 @@ public class LoaderWindow : MonoBehaviour {
                        (Global.playModeType == Global.PlayModeType.daily_race &&
 			            Global.raceMode == Global.RaceTypeEnum.dailyRace));
 		gameplay.SetActive(Global.sceneToLoad != "MainMenu" &&
-		                   (Global.playModeType != Global.PlayModeType.daily_race &&
+		                   (Global.playModeType != Global.PlayModeType.daily_race ||
 		                   Global.raceMode != Global.RaceTypeEnum.dailyRace));
 		if (Global.sceneToLoad != "MainMenu")
 		{

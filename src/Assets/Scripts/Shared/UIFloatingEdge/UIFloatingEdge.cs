@@ -129,7 +129,7 @@ public class UIFloatingEdge : MonoBehaviour {
                     saveNargin.x * localScale, saveNargin.y * localScale, 0
                 );
             } else {
-                transform.localPosition = new Vector3 (
+                transform.position = new Vector3 (
                     point.x, point.y, transform.position.z
                 ) + new Vector3 (
                     saveNargin.x * localScale, saveNargin.y * localScale, 0

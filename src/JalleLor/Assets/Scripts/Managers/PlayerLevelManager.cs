@@ -366,6 +366,7 @@ public class PlayerLevelManager : MonoBehaviour {
     #endregion
 
     public void WatchVideo() {
+        MIVEFEN.Ads.AdManagerBase<AdManager>.RewardedVideoReceivedRewardEvent -= OnVideoWatched;
         MIVEFEN.Ads.AdManagerBase<AdManager>.RewardedVideoReceivedRewardEvent += OnVideoWatched;
         bool tryVideo = AdManager.Instance.TryShowRewardedVideo();
 

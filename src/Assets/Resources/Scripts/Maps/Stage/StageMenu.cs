@@ -201,11 +201,12 @@ public class StageMissions : MonoBehaviour
 
     public void SetProgress(MissionType type, int progress)
     {
-        if (Global.isStoryMode) return;
+        if (!Global.isStoryMode) return;
         var mis = StageController.Current.AvailableMissions.FirstOrDefault(m => m.Type == type);
         if (mis == null || !mis.IsAvailable) return;
         mis.Progress = progress;
-        mis.UI.SetProgess(mis.Progress, mis.Condition);
+        if (mis.UI != null)
+            mis.UI.SetProgess(mis.Progress, mis.Condition);
     }
 
     public void SetProgress(MissionType type, float progress)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MIVEFEN.GoogleDriveAccess;
 using MIVEFEN.GoogleDriveAccess.Internal;
 using UnityEngine;
@@ -80,7 +81,7 @@ public class DailyQuestRaceData : MonoBehaviour
     public static float GetStageStartingTime(int raceId)
     {
         if (!Init) Initialize();
-        return float.Parse(data[raceId]["stage_starting_time"]);
+        return float.Parse(data[raceId]["stage_starting_time"], CultureInfo.InvariantCulture);
     }
 
     public static int GetStageAdditionalTime(int raceId)
@@ -115,7 +116,7 @@ public class DailyQuestRaceData : MonoBehaviour
         
         for (int i = 0; i < mData.Length; i++)
         {
-            result[i] = float.Parse(mData[i]);
+            result[i] = float.Parse(mData[i], CultureInfo.InvariantCulture);
         }
 
         return result;
@@ -129,7 +130,7 @@ public class DailyQuestRaceData : MonoBehaviour
         
         for (int i = 0; i < mData.Length; i++)
         {
-            result[i] = float.Parse(mData[i]);
+            result[i] = float.Parse(mData[i], CultureInfo.InvariantCulture);
         }
 
         return result;
@@ -162,25 +163,25 @@ public class DailyQuestRaceData : MonoBehaviour
     public static float GetZ1(int raceId)
     {
         if (!Init) Initialize();
-        return float.Parse(data[raceId]["z1"]);
+        return float.Parse(data[raceId]["z1"], CultureInfo.InvariantCulture);
     }
     
     public static float GetZ2(int raceId)
     {
         if (!Init) Initialize();
-        return float.Parse(data[raceId]["z2"]);
+        return float.Parse(data[raceId]["z2"], CultureInfo.InvariantCulture);
     }
     
     public static float GetZ3(int raceId)
     {
         if (!Init) Initialize();
-        return float.Parse(data[raceId]["z3"]);
+        return float.Parse(data[raceId]["z3"], CultureInfo.InvariantCulture);
     }
     
     public static float GetZMax(int raceId)
     {
         if (!Init) Initialize();
-        return float.Parse(data[raceId]["z_max"]);
+        return float.Parse(data[raceId]["z_max"], CultureInfo.InvariantCulture);
     }
 
     public static int[] GetCarSpawnModif(int raceId)

@@ -149,6 +149,7 @@ public class PlayerLevelWindow : MonoBehaviour
 	{
 		if (AdManager.Instance.IsRewardedVideoCached())
 		{
+			PlayerLevelManager.onRewardedVideoSuccess -= RewardedVideoSuccess;
 			PlayerLevelManager.onRewardedVideoSuccess += RewardedVideoSuccess;
 			playerLevelManager.WatchVideo();
 		}
@@ -295,6 +296,7 @@ public class PlayerLevelWindow : MonoBehaviour
 			levelUpProgressBar.barAnimationFinished -= BarAnimationFinished;
 		Connectivity.networkStateChange -= NetworkStateChanged;
 		AdManager.onRewardedVideoLoaded -= VideoAdReceived;
+		PlayerLevelManager.onRewardedVideoSuccess -= RewardedVideoSuccess;
 
 		watchVideoButton.SetActive(false);
 		watchVideoButtonNoInternet.SetActive(false);

@@ -50,6 +50,7 @@ public class StarterGiftController : MonoBehaviour
         if (MenuController.instance != null)
             MenuController.instance.UpdateMoney();
         ClaimStarterGift();
+        AdManager.RewardedVideoReceivedRewardEvent -= VideoWatched;
         gameObject.SetActive(false);
 
         if (PlayerLevelManager.Instance.ShouldShowLevelUpWindow)
@@ -60,6 +61,7 @@ public class StarterGiftController : MonoBehaviour
     {
         if (AdManager.Instance.IsRewardedVideoCached() && Connectivity.IsInternetConnected())
         {
+            AdManager.RewardedVideoReceivedRewardEvent -= VideoWatched;
             AdManager.RewardedVideoReceivedRewardEvent += VideoWatched;
             if (!AdManager.Instance.TryShowRewardedVideo())
                 AdManager.RewardedVideoReceivedRewardEvent -= VideoWatched;
