@@ -309,6 +309,40 @@ public class DailyJobsTests : PlayerTest
         Assert.Equal(12, offerEnd.AddHours(-1).Hour);
         AssertScheduled(1, offerEnd.AddHours(-1), "Your special offer ends in one hour!", 1000);
         AssertScheduled(0, DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("RESET_TIME", "0"))), "The weekly leaderboard has been reset!");
+
+        // pack reminders (no caller in the game yet): the saved list survives a restart, so no reminder within two hours of a saved
+        // one, and a new one takes an id that no saved one holds (mend: the component was saved instead of the list, whose dates
+        // could not be saved, and each saved id was checked against a value moving on)
+        DateTime noon = DateTime.Today.AddDays(2).AddHours(12);
+        Notifications.instance.CreateSpecialPackNotification(noon, "pack_a");
+        Notifications.instance.CreateSpecialPackNotification(noon.AddHours(5), "pack_b");
+        Notifications.instance.CreateSpecialPackNotification(noon.AddHours(10), "pack_a");
+        Relaunch();
+        WaitUntil(() => MenuController.instance != null && Shown("MenuController/MainMenu"));
+        Func<int> scheduled = () => StandInPlatform.DeviceCalls.Count(c => c.EndsWith("_scheduleNotification(com.tbegames.notifications.NotifData)"));
+        int before = scheduled();
+        Notifications.instance.CreateSpecialPackNotification(noon.AddHours(10.5), "pack_c");
+        Assert.Equal(before, scheduled());
+        Notifications.instance.CreateSpecialPackNotification(noon.AddHours(20), "pack_d");
+        Assert.EndsWith("NotifData.id = 6", StandInPlatform.DeviceCalls.FindLast(c => c.Contains("NotifData.id = ")));
+
+        // across a daylight saving change the fire time is still the local time asked for (mend: one offset for every date)
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            DateTime winter = new DateTime(DateTime.Now.Year + 1, 1, 15, 12, 0, 0);
+            Notifications.instance.CreateNotification(winter, "winter", 3);
+            AssertScheduled(3, winter, "winter");
+            Notifications.instance.CreateNotification(winter.AddMonths(6), "summer", 4);
+            AssertScheduled(4, winter.AddMonths(6), "summer");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
         NoErrors();
     }
 
@@ -420,7 +454,7 @@ public class DailyJobsTests : PlayerTest
         var calls = StandInPlatform.DeviceCalls;
         int at = calls.FindLastIndex(c => c.EndsWith("NotifData.id = " + id));
         Assert.True(at >= 0, "no notification " + id + " in:\n" + string.Join("\n", calls));
-        long millis = (long)(time - new DateTime(1970, 1, 1).AddHours((DateTime.Now - DateTime.UtcNow).TotalHours)).TotalMilliseconds;
+        long millis = (long)(time.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds;
         long fires = long.Parse(calls[at + 1].Substring(calls[at + 1].LastIndexOf(' ') + 1));
         Assert.True(Math.Abs(fires - millis) <= toleranceMillis, calls[at + 1] + " expected " + millis);
         Assert.EndsWith("NotifData.title = \"Start The Engine\"", calls[at + 4]);

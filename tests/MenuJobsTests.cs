@@ -27,6 +27,22 @@ public class MenuJobsTests : PlayerTest
         Relaunch();
         WaitUntil(() => MenuController.instance != null);
         Assert.Equal(2, PlayerPrefs.GetInt("kill_switchstarterGift", -1));
+
+        // a launch whose ad config (downloaded earlier) has no country group for the device, offline while the loader waits for
+        // the ad: the wait throws nothing; once online with an interstitial loaded the entry ad is refused, and a race start's
+        // counter and a rewarded video go on (mend: all read the missing subconfig)
+        PlayerPrefs.SetString("AdM_Config", "{\"countryGroups\":[{\"countries\":[\"zz-ZZ\"],\"subconfigs\":[]}]}");
+        Relaunch();
+        StandInPlatform.Reachable = false;
+        WaitUntil(() => MenuController.instance != null);
+        Do("press Loader.PPPlay");
+        Do("wait 1");
+        StandInPlatform.Reachable = true;
+        WaitUntil(() => AdManager.IsInterstitialReady());
+        Assert.False(AdManager.Instance.TryShowEntryInterstitial());
+        AdManager.Instance.IncrementCountersForTrigger("counter_gameplay");
+        Assert.True(AdManager.Instance.TryShowRewardedVideo());
+        Assert.DoesNotContain(StandIn.Errors, e => e.StartsWith("Exception"));
     }
 
     // 2. Privacy: from the second session the privacy panel shows until PPPlay hides it and records the choice.

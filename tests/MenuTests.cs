@@ -213,6 +213,27 @@ public class MenuTests : GameTest
         Assert.False(Get<GameObject>(board, "_Loader").activeSelf);
     }
 
+    // A swipe pages from this week's multiplayer board to the time board and back (mend: the next index never reached the time
+    // board, and both swipes reopened the multiplayer board).
+    [Fact]
+    public void LeaderboardSwipesPageBetweenTheBoards()
+    {
+        LeaderboardUI board = NewLeaderboard();
+        Social.localUser.Authenticate((bool success) => { });
+        Social.ReportScore(2, "YOUR_LEADERBOARD_ID_MULTIPLAYER", null);
+        Social.ReportScore(50, "YOUR_LEADERBOARD_ID_TIME", null);
+
+        GPSManager.instance.ShowLeaderboards(GPSManager.LeaderboardType.Multiplayer);
+        StandIn.Run(0.2f);
+        Assert.Equal("PLAYER - 2", Get<TextMesh>(board.Field(0), "name_txt").text);
+        GPSManager.instance.NextLeaderboard();
+        StandIn.Run(0.2f);
+        Assert.Equal("PLAYER - 50", Get<TextMesh>(board.Field(0), "name_txt").text);
+        GPSManager.instance.PreviousLeaderboard();
+        StandIn.Run(0.2f);
+        Assert.Equal("PLAYER - 2", Get<TextMesh>(board.Field(0), "name_txt").text);
+    }
+
     [Fact]
     public void LeaderboardShowsOneStateAtATimeAndSlidesAway()
     {

@@ -1,12 +1,19 @@
 using System;
 
+[Serializable]
 public class NotifPrefs
 {
 	public int id;
 
 	public string iap_id;
 
-	public DateTime date;
+	public long dateTicks;
+
+	public DateTime date
+	{
+		get { return new DateTime(dateTicks); }
+		set { dateTicks = value.Ticks; }
+	}
 
 	public void NewIAP(int id, string iap_id, DateTime date)
 	{

@@ -50,7 +50,7 @@ public class Notifications : NotificationsBase<Notifications>
 
 	private void SaveSettings()
 	{
-		PlayerPrefs.SetString(settingsPrefix, JsonUtility.ToJson(this));
+		PlayerPrefs.SetString(settingsPrefix, JsonUtility.ToJson(notificationsPrefs));
 	}
 
 	private void RemoveOldNotification()

@@ -9,9 +9,10 @@ public class NotificationsPrefs
 
 	public int GetEmptyID()
 	{
-		int id = 5;
-		while (notifications.Count((NotifPrefs x) => x.id == ++id) > 0)
+		int id = 6;
+		while (notifications.Count((NotifPrefs x) => x.id == id) > 0)
 		{
+			id++;
 		}
 		return id;
 	}

@@ -54,7 +54,15 @@ public class KIllSwitch
 			if (www.error == null && www.isDone)
 			{
 				string text = www.text;
-				Dictionary<string, string> dictionary = JsonMapper.ToObject<Dictionary<string, string>>(text);
+				Dictionary<string, string> dictionary;
+				try
+				{
+					dictionary = JsonMapper.ToObject<Dictionary<string, string>>(text);
+				}
+				catch (System.Exception)
+				{
+					dictionary = new Dictionary<string, string>();
+				}
 				if (dictionary.ContainsKey(multiplayerKey) && dictionary.ContainsKey(dailyUpdateKey) && dictionary.ContainsKey(freeBikeKey) && dictionary.ContainsKey(starterGiftKey))
 				{
 					if (dictionary[multiplayerKey].Equals("true"))
@@ -115,6 +123,7 @@ public class KIllSwitch
 					PlayerPrefs.SetString("iap_entry_sku_s3", dictionary[iap_entry_sku]);
 				}
 			}
+			www.Dispose();
 		}
 		LoadConfig();
 		yield return null;

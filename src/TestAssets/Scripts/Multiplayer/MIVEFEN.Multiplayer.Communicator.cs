@@ -32,8 +32,12 @@ namespace MIVEFEN.Multiplayer {
                     loginResult = success ? 1 : -1;
                 }
             );
+            while(loginResult == 0) {
+                yield return null;
+            }
             if(loginResult < 1) {
                 ChangeState(MIVEFEN.Shared.EManagerState.finishedWithError);
+                yield break;
             }
             yield return null;
             

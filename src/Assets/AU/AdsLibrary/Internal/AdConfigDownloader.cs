@@ -116,18 +116,21 @@ namespace MIVEFEN.Ads.Internal
             if (!string.IsNullOrEmpty(done.error))
             {
                 FinishDownload("failed: " + done.error);
+                done.Dispose();
                 return;
             }
 
             AdConfig downloaded = Parse(done.text);
             if (downloaded == null)
             {
+                done.Dispose();
                 FinishDownload("unreadable");
                 return;
             }
 
             PlayerPrefs.SetString(DownloadedConfigPrefsKey, done.text);
             PlayerPrefs.Save();
+            done.Dispose();
             if (IsFinished)
             {
                 Logger.Log(LogTag, "Ad config came after the timeout, kept for the next session");

@@ -310,7 +310,7 @@ namespace MIVEFEN.Ads
 
         bool IsInterstitialCachedOrTimedOut()
         {
-            return snrTimeoutLeft < 0 || IsInterstitialReady() || (IsConfigReadyOrTimedOut() && !currentSubConfig.entryEnabled);
+            return snrTimeoutLeft < 0 || IsInterstitialReady() || (IsConfigReadyOrTimedOut() && !IsEntryInterstitialEnabled());
         }
 
         bool ArePrefsReadyOrTimedOut()
@@ -475,12 +475,15 @@ namespace MIVEFEN.Ads
                     foreach (var cg in config.countryGroups)
                     {
                         List<string> cgCountries = cg.countries;
-                        if ((cgCountries.FindIndex(l => l.EndsWith(latterUserLocalePart)) != -1) ||
-                            cgCountries.Contains(defaultCountryGroupLocale))
+                        if (cgCountries.FindIndex(l => l.EndsWith(latterUserLocalePart)) != -1)
                         {
                             countryGroup = cg;
                             break;
                         }
+                    }
+                    if (countryGroup == null)
+                    {
+                        countryGroup = config.countryGroups.Find(cg => cg.countries.Contains(defaultCountryGroupLocale));
                     }
                 }
             }
@@ -606,6 +609,10 @@ namespace MIVEFEN.Ads
         public void IncrementCountersForTrigger(string triggerName, int amount = 1)
         {
             Logger.Log(LogTag, "IncrementCountersForTrigger: " + triggerName);
+            if (currentSubConfig == null)
+            {
+                return;
+            }
             var validCounters = currentSubConfig.counters.FindAll(c => c.enabled && ArrayContains(c.triggers, triggerName));
             bool countersSaved = false;
             foreach (var counter in validCounters)
@@ -630,6 +637,10 @@ namespace MIVEFEN.Ads
 
         private void DecrementCountersOnVideoShow()
         {
+            if (currentSubConfig == null)
+            {
+                return;
+            }
             bool saveNeeded = false;
             var counters = currentSubConfig.counters.FindAll(c => c.decrementedByRewardedVideo);
             foreach (var counter in counters)
@@ -807,6 +818,7 @@ namespace MIVEFEN.Ads
         {
             SetInterstitialReady(false);
             Logger.Log(LogTag, "Interstitial show failed");
+            RequestIngameInterstitial();
             if (InterstitialShowFailedEvent != null)
             {
                 InterstitialShowFailedEvent();
@@ -867,6 +879,7 @@ namespace MIVEFEN.Ads
             if (currentSubConfig == null)
             {
                 Logger.LogError(LogTag, "Trying to show interstitial without loaded config, failing");
+                return false;
             }
 
             bool success = false;
@@ -1440,7 +1453,7 @@ namespace MIVEFEN.Ads
             listener.Init();
             ListenForEvents();
 
-            adSetter.Init(Parameters.appId, Parameters.entryInterstitialAdUnitId, Parameters.ingameInterstitialAdUnitId, Parameters.rewardedVideoAdUnitId, Parameters.phoneBannerAdUnitId, Parameters.nativeAdUnitId);
+            adSetter.Init(Parameters.appId, Parameters.entryInterstitialAdUnitId, Parameters.ingameInterstitialAdUnitId, Parameters.rewardedVideoAdUnitId, bannerAdUnitId, Parameters.nativeAdUnitId);
             adSetterInitialized = true;
         }
 

@@ -1,4 +1,5 @@
 using System.Globalization;
+using UnityEngine;
 
 namespace MIVEFEN.Ads.Internal
 {
@@ -9,7 +10,13 @@ namespace MIVEFEN.Ads.Internal
     {
         public static string GetLocale()
         {
+#if UNITY_ANDROID && !UNITY_EDITOR
+            // the device's locale: the runtime's culture is often the invariant one or has no country on a phone
+            AndroidJavaObject locale = new AndroidJavaClass("java.util.Locale").CallStatic<AndroidJavaObject>("getDefault");
+            return locale.Call<string>("getLanguage") + "-" + locale.Call<string>("getCountry");
+#else
             return CultureInfo.CurrentCulture.Name;
+#endif
         }
     }
 }

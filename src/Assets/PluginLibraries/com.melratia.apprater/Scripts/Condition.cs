@@ -40,13 +40,13 @@ namespace MIVEFEN.Rater.Controller
 				conditionEvaluator = () => !(gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) == 0);
 				break;
 			case ConditionOperator.LessThan:
-				conditionEvaluator = () => gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) == -1;
+				conditionEvaluator = () => gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) < 0;
 				break;
 			case ConditionOperator.LEqualThan:
 				conditionEvaluator = () => gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) <= 0;
 				break;
 			case ConditionOperator.GreaterThan:
-				conditionEvaluator = () => gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) == 1;
+				conditionEvaluator = () => gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) > 0;
 				break;
 			case ConditionOperator.GEqualThan:
 				conditionEvaluator = () => gameValueGetter.Invoke().CompareTo(targetValueGetter.Invoke()) >= 0;

@@ -92,7 +92,11 @@ public class Lang
         {
 			if (_instance == null)
 			{
+#if UNITY_ANDROID && !UNITY_EDITOR
 				string l = new AndroidJavaClass("java.util.Locale").CallStatic<AndroidJavaObject>("getDefault").Call<string>("getLanguage");
+#else
+				string l = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+#endif
 				systemLang = l;
                 _instance = LoadXML(l);
 			}

@@ -22,7 +22,7 @@ namespace MIVEFEN.Notifications.Internal
         static NotificationsAndroid()
         {
             var start = new DateTime(1970, 1, 1);
-            startTime = start.AddHours((DateTime.Now - DateTime.UtcNow).TotalHours);
+            startTime = start;
         }
 
         public static void Init(bool logsEnabled)
@@ -98,7 +98,7 @@ namespace MIVEFEN.Notifications.Internal
 
         private static long GetMillisFromDate(DateTime date)
         {
-            return (long) (date - startTime).TotalMilliseconds;
+            return (long) (date.ToUniversalTime() - startTime).TotalMilliseconds;
         }
 
         private static DateTime startTime;

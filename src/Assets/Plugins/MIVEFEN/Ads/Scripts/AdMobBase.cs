@@ -280,7 +280,7 @@ namespace MIVEFEN.Ads.Internal
 		public void DestroyBanner()
 		{
 			banner.LoadSuccessEvent -= BannerLoaded;
-			banner.LoadFailEvent -= BannerLoadFail;
+			banner.LoadFailEvent -= BannerLoadFailed;
 			banner.ClosedEvent -= BannerHide;
 		}
 

@@ -109,6 +109,7 @@ namespace MIVEFEN.Ads.Wrappers
 		{
 			pendingActionQueue.Enqueue (() =>
 			{
+				wasUsed = true;
 				if (null != AdClosedEvent)
 					AdClosedEvent.Invoke (id);
 			});

@@ -348,14 +348,14 @@ public class GPSManager : MonoBehaviour
 		}
 
 		currenLeaderboardIndex++;
-		if(currenLeaderboardIndex > 1)
+		if(currenLeaderboardIndex > 2)
 		{
 			currenLeaderboardIndex = 0;
 		}
 
 		if(this._IsCurrentWeekShown)
 		{
-			ShowLeaderboards(LeaderboardType.Multiplayer);
+			ShowLeaderboards(LeaderboardType.Current);
 		}
 		else
 		{
@@ -378,7 +378,7 @@ public class GPSManager : MonoBehaviour
 		
 		if(this._IsCurrentWeekShown)
 		{
-			ShowLeaderboards(LeaderboardType.Multiplayer);
+			ShowLeaderboards(LeaderboardType.Current);
 		}
 		else
 		{

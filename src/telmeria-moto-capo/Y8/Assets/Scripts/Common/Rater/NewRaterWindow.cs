@@ -69,6 +69,9 @@ public class NewRaterWindow : RaterWindow
 
     public void Send()
     {
+        if (IsInvoking("ShowThank"))
+            return;
+
         string mail = StandardRater.Instance.RaterFeedbackMail;
         string subject = "Feedback";
         string body = message.text.ToString();
