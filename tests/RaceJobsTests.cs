@@ -124,6 +124,21 @@ public class RaceJobsTests : PlayerTest
         Assert.Equal(1, StageController.s_currentStageID); // the next stage is the current one
     }
 
+    // The phone's back button on a won story race's summary leaves it for the menu, with the next stage current (once, not twice:
+    // the summary and its result window both count up, and only the summary takes the key).
+    [Fact]
+    public void BackFromTheStorySummaryMakesTheNextStageCurrent()
+    {
+        ToStage();
+        Play();
+        ToTheEnd();
+        WaitUntil(() => Shown("StageSummary/Buttons/DoubleMoney"));
+        Do("wait 3");
+        Do("key Escape");
+        WaitUntil(() => StandIn.ActiveSceneName == "MainMenu" && MenuController.instance != null);
+        Assert.Equal(1, StageController.s_currentStageID);
+    }
+
     [Fact]
     public void DrivingThrottleBrakeArrowsAndTheHud()
     {

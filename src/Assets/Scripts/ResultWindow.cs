@@ -719,7 +719,7 @@ public class ResultWindow : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-        if (scorePhase == ScorePhase.none && Input.GetKeyDown(KeyCode.Escape) && !GameInterface.instance.loadingWindow.activeSelf)
+        if (!Global.isStoryMode && scorePhase == ScorePhase.none && Input.GetKeyDown(KeyCode.Escape) && !GameInterface.instance.loadingWindow.activeSelf) // the story summary takes its back key itself
         {
             Garage();
         }
