@@ -227,10 +227,11 @@ public class RaceJobsTests : PlayerTest
         Do("wait 0.1");
         Assert.Contains("ResultWindow/MultiplayerTiers/Tiers/Timer/timer/display: 23:5", Screen());
         // the tiers' period ends while the results show: the tiers are laid out anew, not added to the old ones
-        int tiers = screen.Split('\n').Count(line => line.Contains("ResultWindow/MultiplayerTiers/Tiers/Tier(Clone)") && line.Contains("/amount/amountMesh"));
+        Func<string, int> tierRows = shown => shown.Split('\n').Count(line => line.Contains("ResultWindow/MultiplayerTiers/Tiers/Tier(Clone)") && line.Contains("/amount/amountMesh"));
+        int tiers = tierRows(screen);
         StandIn.FindActive("ResultWindow/MultiplayerTiers/Tiers/Timer").GetComponent<MultiplayerTimer>().end = DateTime.Now.AddDays(-2);
         Do("wait 0.1");
-        Assert.Equal(tiers, Screen().Split('\n').Count(line => line.Contains("ResultWindow/MultiplayerTiers/Tiers/Tier(Clone)") && line.Contains("/amount/amountMesh")));
+        Assert.Equal(tiers, tierRows(Screen()));
         int total = Soft() - before;
         Assert.Equal(total, Number("ResultWindow/endMoney"));
         // the double-cash video pays the total once more (and not the free video's bonus too); shown is credited
