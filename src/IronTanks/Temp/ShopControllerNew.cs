@@ -13,19 +13,16 @@ public class ShopControllerNew : MonoBehaviour
 	private void OnEnable()
 	{
 		MenuController.instance.menuTutorialController.HideShopBlend();
-		ShopManager.purchaseSuccess = (Action<string>)Delegate.Combine(ShopManager.purchaseSuccess, new Action<string>(this.Refresh));
+		ShopManager.purchaseSuccess += this.Refresh;
 		this.timeInit = ShopControllerNew.GetTimeInit();
-		bool flag = this.products == null || this.products.Count == 0;
-		if (flag)
+		if (this.products == null || this.products.Count == 0)
 		{
 			this.products = InGameTSVManager.instance.GetAllItemsShop();
 		}
-		Vector3 a = this.CameraUI.ViewportToWorldPoint(new Vector3(0f, 0f, this.CameraUI.nearClipPlane));
-		Vector3 b = this.CameraUI.ViewportToWorldPoint(new Vector3(1f, 0f, this.CameraUI.nearClipPlane));
-		this.screenWidth = Vector3.Distance(a, b);
-		int @int = PlayerPrefs.GetInt("MenuTutorialProgress", 0);
-		bool flag2 = @int == 2;
-		if (flag2)
+		Vector3 left = this.CameraUI.ViewportToWorldPoint(new Vector3(0f, 0f, this.CameraUI.nearClipPlane));
+		Vector3 right = this.CameraUI.ViewportToWorldPoint(new Vector3(1f, 0f, this.CameraUI.nearClipPlane));
+		this.screenWidth = Vector3.Distance(left, right);
+		if (PlayerPrefs.GetInt("MenuTutorialProgress", 0) == 2)
 		{
 			MenuController.instance.menuTutorialController.HideShopBlenda();
 			this.CaseClick();
@@ -33,8 +30,7 @@ public class ShopControllerNew : MonoBehaviour
 		else
 		{
 			this.SpecialOffersOrMonayMoneyClick();
-			bool activeSelf = this.emptyBox.activeSelf;
-			if (activeSelf)
+			if (this.emptyBox.activeSelf)
 			{
 				this.MoneyClick();
 			}
@@ -44,8 +40,7 @@ public class ShopControllerNew : MonoBehaviour
 	public void SpecialOffersOrMonayMoneyClick()
 	{
 		this.SpecialOffersClick();
-		bool activeSelf = this.emptyBox.activeSelf;
-		if (activeSelf)
+		if (this.emptyBox.activeSelf)
 		{
 			this.MoneyClick();
 		}
@@ -53,13 +48,12 @@ public class ShopControllerNew : MonoBehaviour
 
 	public static void NewPurchase()
 	{
-		int num = PlayerPrefs.GetInt("_prefsDataCountBuy", 0) + 1;
-		PlayerPrefs.SetInt("_prefsDataCountBuy", num);
+		PlayerPrefs.SetInt(prefsDataCountBuy, PlayerPrefs.GetInt(prefsDataCountBuy, 0) + 1);
 	}
 
 	public static int GetCountPurchese()
 	{
-		return PlayerPrefs.GetInt("_prefsDataCountBuy", 0);
+		return PlayerPrefs.GetInt(prefsDataCountBuy, 0);
 	}
 
 	public static bool ShowTutorial()
@@ -70,13 +64,11 @@ public class ShopControllerNew : MonoBehaviour
 	public static void FinishShopTutorial()
 	{
 		Global.menuCaseRunning = false;
-		bool flag = ShopControllerNew.ShowTutorial();
-		if (flag)
+		if (ShopControllerNew.ShowTutorial())
 		{
 			MenuTutorialControler.FinishCaseTutorial();
 			Global.FinisShopTutorial = true;
-			bool flag2 = ShopControllerNew.endTutorial != null;
-			if (flag2)
+			if (ShopControllerNew.endTutorial != null)
 			{
 				ShopControllerNew.endTutorial();
 			}
@@ -85,8 +77,7 @@ public class ShopControllerNew : MonoBehaviour
 
 	public static void InitItem()
 	{
-		bool flag = ShopControllerNew.initItem != null;
-		if (flag)
+		if (ShopControllerNew.initItem != null)
 		{
 			ShopControllerNew.initItem();
 		}
@@ -94,18 +85,16 @@ public class ShopControllerNew : MonoBehaviour
 
 	public static DateTime GetTimeInit()
 	{
-		string @string = PlayerPrefs.GetString("_TimeInitShop", "1980-01-01 00:00:00");
+		string saved = PlayerPrefs.GetString("_TimeInitShop", "1980-01-01 00:00:00");
 		DateTime dateTime;
-		bool flag = @string == "1980-01-01 00:00:00";
-		if (flag)
+		if (saved == "1980-01-01 00:00:00")
 		{
 			dateTime = DateTime.Now;
-			string value = dateTime.ToString("yyyy-MM-dd HH:mm:ss");
-			PlayerPrefs.SetString("_TimeInitShop", value);
+			PlayerPrefs.SetString("_TimeInitShop", dateTime.ToString(prefsDataTimeFormat));
 		}
 		else
 		{
-			dateTime = DateTime.ParseExact(@string, "yyyy-MM-dd HH:mm:ss", null);
+			dateTime = DateTime.ParseExact(saved, prefsDataTimeFormat, null);
 		}
 		return dateTime;
 	}
@@ -114,19 +103,18 @@ public class ShopControllerNew : MonoBehaviour
 	{
 		return (from x in InGameTSVManager.instance.GetAllItemsShop()
 		where x.isNew(ShopControllerNew.GetTimeInit()) && x.shop_bookmark == ShopItemTabs.special_pack
-		select x).Count<ShopItemParameters>() > 0;
+		select x).Count() > 0;
 	}
 
 	private void OnDisable()
 	{
-		ShopManager.purchaseSuccess = (Action<string>)Delegate.Remove(ShopManager.purchaseSuccess, new Action<string>(this.Refresh));
+		ShopManager.purchaseSuccess -= this.Refresh;
 		this.tutorialBack.SetActive(false);
 	}
 
 	public static void BuyAction()
 	{
-		bool flag = ShopControllerNew.buyItem != null;
-		if (flag)
+		if (ShopControllerNew.buyItem != null)
 		{
 			ShopControllerNew.buyItem();
 		}
@@ -135,8 +123,7 @@ public class ShopControllerNew : MonoBehaviour
 	public void Refresh(string str = null)
 	{
 		this.RefreshMenu(this.targetTabs);
-		ShopItemTabs shopItemTabs = this.targetTabs;
-		switch (shopItemTabs)
+		switch (this.targetTabs)
 		{
 		case ShopItemTabs.soft:
 			this.MoneyClick();
@@ -189,107 +176,100 @@ public class ShopControllerNew : MonoBehaviour
 	{
 		return (from x in InGameTSVManager.instance.GetAllItemsShop()
 		where x.shop_bookmark == ShopItemTabs.special_pack && x.IsAvailable(ShopControllerNew.GetTimeInit())
-		select x).Count<ShopItemParameters>() > 0;
+		select x).Count() > 0;
 	}
 
 	public void SpecialOffersClick()
 	{
 		this.RefreshMenu(ShopItemTabs.special_pack);
-		float num = (float)((int)(this.screenWidth % (this.specialPack5itemsPattern.GetComponent<ShopItemController>().sizeBox.x + this.margin)));
-		int num2 = 0;
-		ShopItemParameters[] array = (from x in this.products
+		float spareWidth = (int)(this.screenWidth % (this.specialPack5itemsPattern.GetComponent<ShopItemController>().sizeBox.x + this.margin));
+		int index = 0;
+		ShopItemParameters[] offers = (from x in this.products
 		where x.shop_bookmark == ShopItemTabs.special_pack && x.IsAvailable(this.timeInit)
-		select x).ToArray<ShopItemParameters>();
-		float num3 = 0f;
-		foreach (ShopItemParameters item in array)
+		select x).ToArray();
+		float shift = 0f;
+		foreach (ShopItemParameters item in offers)
 		{
-			GameObject gameObject = (item.GetItems() == 5) ? this.specialPack5itemsPattern : this.specialPack3itemsPattern;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject, Vector3.zero, Quaternion.identity, this.container.transform);
-			Vector2 sizeBox = gameObject2.GetComponent<ShopItemController>().sizeBox;
-			num3 = ((array.Count<ShopItemParameters>() > 1) ? (num / 2f) : 0f);
-			gameObject2.transform.localPosition = new Vector3((float)num2 * (sizeBox.x + this.margin) - this.GetOffset(gameObject, array.Count<ShopItemParameters>(), 0f) - num3, 0f, 0f);
-			gameObject2.GetComponent<ShopItemController>().Init(item);
-			gameObject2.SetActive(true);
-			num2++;
+			GameObject pattern = (item.GetItems() == 5) ? this.specialPack5itemsPattern : this.specialPack3itemsPattern;
+			GameObject card = UnityEngine.Object.Instantiate<GameObject>(pattern, Vector3.zero, Quaternion.identity, this.container.transform);
+			Vector2 sizeBox = card.GetComponent<ShopItemController>().sizeBox;
+			shift = ((offers.Count() > 1) ? (spareWidth / 2f) : 0f);
+			card.transform.localPosition = new Vector3(index * (sizeBox.x + this.margin) - this.GetOffset(pattern, offers.Count(), 0f) - shift, 0f, 0f);
+			card.GetComponent<ShopItemController>().Init(item);
+			card.SetActive(true);
+			index++;
 		}
-		this.emptyBox.SetActive(array.Count<ShopItemParameters>() == 0);
-		bool flag = array.Count<ShopItemParameters>() > 1;
-		if (flag)
+		this.emptyBox.SetActive(offers.Count() == 0);
+		if (offers.Count() > 1)
 		{
-			this.swipeController.minX -= this.GetOffsetScroll(this.specialPack5itemsPattern, array.Count<ShopItemParameters>(), 0f) - num3 - num / 2f;
+			this.swipeController.minX -= this.GetOffsetScroll(this.specialPack5itemsPattern, offers.Count(), 0f) - shift - spareWidth / 2f;
 		}
 		else
 		{
-			num3 = 0f;
+			shift = 0f;
 		}
 	}
 
 	public void MoneyClick()
 	{
 		this.RefreshMenu(ShopItemTabs.soft);
-		int num = 0;
-		ShopItemParameters[] array = (from x in this.products
+		int index = 0;
+		ShopItemParameters[] offers = (from x in this.products
 		where x.shop_bookmark == ShopItemTabs.soft && x.IsAvailable(this.timeInit)
-		select x).ToArray<ShopItemParameters>();
-		foreach (ShopItemParameters item in array)
+		select x).ToArray();
+		foreach (ShopItemParameters item in offers)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.standardPattern, Vector3.zero, Quaternion.identity, this.container.transform);
-			Vector2 sizeBox = gameObject.GetComponent<ShopItemController>().sizeBox;
-			gameObject.transform.localPosition = new Vector3((float)num * (sizeBox.x + this.margin) - this.GetOffset(this.standardPattern, array.Count<ShopItemParameters>(), 0f), 0f, 0f);
-			gameObject.GetComponent<ShopItemController>().Init(item);
-			gameObject.SetActive(true);
-			num++;
+			GameObject card = UnityEngine.Object.Instantiate<GameObject>(this.standardPattern, Vector3.zero, Quaternion.identity, this.container.transform);
+			Vector2 sizeBox = card.GetComponent<ShopItemController>().sizeBox;
+			card.transform.localPosition = new Vector3(index * (sizeBox.x + this.margin) - this.GetOffset(this.standardPattern, offers.Count(), 0f), 0f, 0f);
+			card.GetComponent<ShopItemController>().Init(item);
+			card.SetActive(true);
+			index++;
 		}
-		this.emptyBox.SetActive(array.Count<ShopItemParameters>() == 0);
-		this.swipeController.minX -= this.GetOffsetScroll(this.standardPattern, array.Count<ShopItemParameters>(), 0f);
+		this.emptyBox.SetActive(offers.Count() == 0);
+		this.swipeController.minX -= this.GetOffsetScroll(this.standardPattern, offers.Count(), 0f);
 	}
 
 	public static ShopItemParameters[] GetMoneyOffer(int minValue, int limit = 999)
 	{
 		List<ShopItemParameters> allItemsShop = InGameTSVManager.instance.GetAllItemsShop();
-		ShopItemParameters[] array = (from x in allItemsShop
+		ShopItemParameters[] offers = (from x in allItemsShop
 		orderby x.GetSoft()
 		select x).Where(delegate(ShopItemParameters x)
 		{
-			ShopItemTabs shop_bookmark = x.shop_bookmark;
-			return shop_bookmark == ShopItemTabs.soft && x.GetSoft() >= minValue && x.IsAvailable(ShopControllerNew.GetTimeInit());
-		}).Take(limit).ToArray<ShopItemParameters>();
-		bool flag = array.Count<ShopItemParameters>() < 2;
-		if (flag)
+			return x.shop_bookmark == ShopItemTabs.soft && x.GetSoft() >= minValue && x.IsAvailable(ShopControllerNew.GetTimeInit());
+		}).Take(limit).ToArray();
+		if (offers.Count() < 2)
 		{
-			array = (from x in allItemsShop
+			offers = (from x in allItemsShop
 			orderby x.GetSoft() descending
 			select x).Where(delegate(ShopItemParameters x)
 			{
-				ShopItemTabs shop_bookmark2 = x.shop_bookmark;
-				return shop_bookmark2 == ShopItemTabs.soft && x.IsAvailable(ShopControllerNew.GetTimeInit());
-			}).Take(limit).ToArray<ShopItemParameters>();
+				return x.shop_bookmark == ShopItemTabs.soft && x.IsAvailable(ShopControllerNew.GetTimeInit());
+			}).Take(limit).ToArray();
 		}
-		return array;
+		return offers;
 	}
 
 	public static ShopItemParameters[] GetGamesOffer(int minValue, int limit = 999)
 	{
 		List<ShopItemParameters> allItemsShop = InGameTSVManager.instance.GetAllItemsShop();
-		ShopItemParameters[] array = (from x in allItemsShop
+		ShopItemParameters[] offers = (from x in allItemsShop
 		orderby x.GetHard()
 		select x).Where(delegate(ShopItemParameters x)
 		{
-			ShopItemTabs shop_bookmark = x.shop_bookmark;
-			return shop_bookmark == ShopItemTabs.hard && x.GetHard() >= minValue && x.IsAvailable(ShopControllerNew.GetTimeInit());
-		}).Take(limit).ToArray<ShopItemParameters>();
-		bool flag = array.Count<ShopItemParameters>() < 2;
-		if (flag)
+			return x.shop_bookmark == ShopItemTabs.hard && x.GetHard() >= minValue && x.IsAvailable(ShopControllerNew.GetTimeInit());
+		}).Take(limit).ToArray();
+		if (offers.Count() < 2)
 		{
-			array = (from x in allItemsShop
+			offers = (from x in allItemsShop
 			orderby x.GetHard() descending
 			select x).Where(delegate(ShopItemParameters x)
 			{
-				ShopItemTabs shop_bookmark2 = x.shop_bookmark;
-				return shop_bookmark2 == ShopItemTabs.hard && x.IsAvailable(ShopControllerNew.GetTimeInit());
-			}).Take(limit).ToArray<ShopItemParameters>();
+				return x.shop_bookmark == ShopItemTabs.hard && x.IsAvailable(ShopControllerNew.GetTimeInit());
+			}).Take(limit).ToArray();
 		}
-		return array;
+		return offers;
 	}
 
 	public static ShopItemParameters GetBundle(string bundle)
@@ -297,97 +277,94 @@ public class ShopControllerNew : MonoBehaviour
 		List<ShopItemParameters> allItemsShop = InGameTSVManager.instance.GetAllItemsShop();
 		return (from x in allItemsShop
 		where x.bundleID == bundle
-		select x).FirstOrDefault<ShopItemParameters>();
+		select x).FirstOrDefault();
 	}
 
 	public float GetOffset(GameObject prefab, int countElement, float bonusMargin = 0f)
 	{
-		int num = (int)(this.screenWidth / (prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin));
-		bool flag = countElement < num;
-		if (flag)
+		int visible = (int)(this.screenWidth / (prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin));
+		if (countElement < visible)
 		{
-			num = countElement;
+			visible = countElement;
 		}
-		float num2 = prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin;
-		float num3 = (float)num * num2 / 2f - num2 / 2f;
-		bool flag2 = num == 1;
+		float step = prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin;
+		float offset = visible * step / 2f - step / 2f;
 		float result;
-		if (flag2)
+		if (visible == 1)
 		{
 			result = 0f;
 		}
 		else
 		{
-			result = num3;
+			result = offset;
 		}
 		return result;
 	}
 
 	public float GetOffsetScroll(GameObject prefab, int countElement, float bonusMargin = 0f)
 	{
-		int num = (int)(this.screenWidth / (prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin));
-		float num2 = prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin;
-		float result = (float)countElement * num2 - (float)num * num2;
-		bool flag = result > 0f;
-		float result2;
-		if (flag)
+		int visible = (int)(this.screenWidth / (prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin));
+		float step = prefab.GetComponent<ShopItemController>().sizeBox.x + this.margin + bonusMargin;
+		float overflow = countElement * step - visible * step;
+		float result;
+		if (overflow > 0f)
 		{
-			result2 = result;
+			result = overflow;
 		}
 		else
 		{
-			result2 = 0f;
+			result = 0f;
 		}
-		return result2;
+		return result;
 	}
 
 	public void GemesClick()
 	{
 		this.RefreshMenu(ShopItemTabs.hard);
-		int num = 0;
-		ShopItemParameters[] array = (from x in this.products
+		int index = 0;
+		ShopItemParameters[] offers = (from x in this.products
 		where x.shop_bookmark == ShopItemTabs.hard && x.IsAvailable(this.timeInit)
-		select x).ToArray<ShopItemParameters>();
-		foreach (ShopItemParameters item in array)
+		select x).ToArray();
+		foreach (ShopItemParameters item in offers)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.standardPattern, Vector3.zero, Quaternion.identity, this.container.transform);
-			Vector2 sizeBox = gameObject.GetComponent<ShopItemController>().sizeBox;
-			gameObject.transform.localPosition = new Vector3((float)num * (sizeBox.x + this.margin) - this.GetOffset(this.standardPattern, array.Count<ShopItemParameters>(), 0f), 0f, 0f);
-			gameObject.GetComponent<ShopItemController>().Init(item);
-			gameObject.SetActive(true);
-			num++;
+			GameObject card = UnityEngine.Object.Instantiate<GameObject>(this.standardPattern, Vector3.zero, Quaternion.identity, this.container.transform);
+			Vector2 sizeBox = card.GetComponent<ShopItemController>().sizeBox;
+			card.transform.localPosition = new Vector3(index * (sizeBox.x + this.margin) - this.GetOffset(this.standardPattern, offers.Count(), 0f), 0f, 0f);
+			card.GetComponent<ShopItemController>().Init(item);
+			card.SetActive(true);
+			index++;
 		}
-		this.emptyBox.SetActive(array.Count<ShopItemParameters>() == 0);
-		this.swipeController.minX -= this.GetOffsetScroll(this.standardPattern, array.Count<ShopItemParameters>(), 0f);
+		this.emptyBox.SetActive(offers.Count() == 0);
+		this.swipeController.minX -= this.GetOffsetScroll(this.standardPattern, offers.Count(), 0f);
 	}
 
 	public void CaseClick()
 	{
 		this.RefreshMenu(ShopItemTabs.casePack);
-		int num = 0;
-		ShopItemParameters[] array = (from x in this.products
+		int index = 0;
+		ShopItemParameters[] offers = (from x in this.products
 		where x.shop_bookmark == ShopItemTabs.casePack && x.ShowCase(ShopControllerNew.GetTimeInit())
-		select x).ToArray<ShopItemParameters>();
-		foreach (ShopItemParameters item in array)
+		select x).ToArray();
+		foreach (ShopItemParameters item in offers)
 		{
-			GameObject gameObject = (item.bundleID == "0") ? this.casePattern : this.casePremiumPattern;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject, Vector3.zero, Quaternion.identity, this.container.transform);
-			Vector2 sizeBox = gameObject2.GetComponent<ShopItemController>().sizeBox;
-			gameObject2.transform.localPosition = new Vector3((float)num * (sizeBox.x + this.margin) - this.GetOffset(gameObject, array.Count<ShopItemParameters>(), 0f), 0f, 0f);
-			gameObject2.GetComponent<ShopItemController>().Init(item);
-			gameObject2.SetActive(true);
-			num++;
+			GameObject pattern = (item.bundleID == "0") ? this.casePattern : this.casePremiumPattern;
+			GameObject card = UnityEngine.Object.Instantiate<GameObject>(pattern, Vector3.zero, Quaternion.identity, this.container.transform);
+			Vector2 sizeBox = card.GetComponent<ShopItemController>().sizeBox;
+			card.transform.localPosition = new Vector3(index * (sizeBox.x + this.margin) - this.GetOffset(pattern, offers.Count(), 0f), 0f, 0f);
+			card.GetComponent<ShopItemController>().Init(item);
+			card.SetActive(true);
+			index++;
 		}
-		this.emptyBox.SetActive(array.Count<ShopItemParameters>() == 0);
-		this.swipeController.minX -= this.GetOffsetScroll(this.casePattern, array.Count<ShopItemParameters>(), 0f);
+		this.emptyBox.SetActive(offers.Count() == 0);
+		this.swipeController.minX -= this.GetOffsetScroll(this.casePattern, offers.Count(), 0f);
 	}
 
 	public void VipClick()
 	{
 		this.RefreshMenu(ShopItemTabs.vip);
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.vipModePattern, Vector3.zero, Quaternion.identity, this.container.transform);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.SetActive(true);
+		GameObject card = UnityEngine.Object.Instantiate<GameObject>(this.vipModePattern, Vector3.zero, Quaternion.identity, this.container.transform);
+		card.transform.localPosition = Vector3.zero;
+		card.SetActive(true);
 		this.emptyBox.SetActive(false);
 	}
 

@@ -14,31 +14,31 @@ public class ShopItemController : MonoBehaviour
             title.localizationId = item.title_translation;
             title.Refresh();
         }
-        int num = 0;
+        int slot = 0;
         if (item.car_model_id != 0)
         {
-            slots[num].InitCar(item.car_model_id - 1);
-            num++;
+            slots[slot].InitCar(item.car_model_id - 1);
+            slot++;
         }
         if (item.GetSoft() > 0)
         {
-            slots[num].InitSoft(item.GetSoft(), item.sprite_soft);
-            num++;
+            slots[slot].InitSoft(item.GetSoft(), item.sprite_soft);
+            slot++;
         }
         if (item.GetHard() > 0)
         {
-            slots[num].InitHard(item.GetHard(), item.sprite_hard);
-            num++;
+            slots[slot].InitHard(item.GetHard(), item.sprite_hard);
+            slot++;
         }
         if (item.case_id > 0)
         {
-            slots[num].InitCase(item.case_id);
-            num++;
+            slots[slot].InitCase(item.case_id);
+            slot++;
         }
         if (item.vip_points_amount > 0)
         {
-            slots[num].InitVip(item.vip_points_amount);
-            num++;
+            slots[slot].InitVip(item.vip_points_amount);
+            slot++;
         }
         if (most)
         {
@@ -110,9 +110,9 @@ public class ShopItemController : MonoBehaviour
                 {
                     if (this.parameters.timerAvailable)
                     {
-                        TimeSpan timeSpan2 = this.parameters.SinceWhenAvailable() - DateTime.Now;
-                        this.timer.gameObject.SetActive(timeSpan2.TotalSeconds > 0.0);
-                        this.timer.localizationParams = this.TimeSpanToStringArray(timeSpan2);
+                        TimeSpan timeSpan = this.parameters.SinceWhenAvailable() - DateTime.Now;
+                        this.timer.gameObject.SetActive(timeSpan.TotalSeconds > 0.0);
+                        this.timer.localizationParams = this.TimeSpanToStringArray(timeSpan);
                         this.timer.Refresh();
                     }
                 }
@@ -136,14 +136,14 @@ public class ShopItemController : MonoBehaviour
 
     private string[] TimeSpanToStringArray(TimeSpan time)
     {
-        string text = (time.TotalHours < 10.0) ? ("0" + ((int)time.TotalHours).ToString()) : ((int)time.TotalHours).ToString();
-        string text2 = (time.Minutes < 10) ? ("0" + time.Minutes.ToString()) : time.Minutes.ToString();
-        string text3 = (time.Seconds < 10) ? ("0" + time.Seconds.ToString()) : time.Seconds.ToString();
+        string hours = (time.TotalHours < 10.0) ? ("0" + ((int)time.TotalHours).ToString()) : ((int)time.TotalHours).ToString();
+        string minutes = (time.Minutes < 10) ? ("0" + time.Minutes.ToString()) : time.Minutes.ToString();
+        string seconds = (time.Seconds < 10) ? ("0" + time.Seconds.ToString()) : time.Seconds.ToString();
         return new string[]
         {
-            text,
-            text2,
-            text3
+            hours,
+            minutes,
+            seconds
         };
     }
 

@@ -122,7 +122,7 @@ public class ShopItemParameters
 		}
 		if (this.pack_duration > 0)
 		{
-			return DateTime.Now < this.PackStart(timeInit).AddHours((double)this.pack_duration);
+			return DateTime.Now < this.PackStart(timeInit).AddHours(this.pack_duration);
 		}
 		return true;
 	}
@@ -152,7 +152,7 @@ public class ShopItemParameters
 	// When the timed offer ends.
 	public DateTime InitPack()
 	{
-		return this.PackStart(ShopControllerNew.GetTimeInit()).AddHours((double)this.pack_duration);
+		return this.PackStart(ShopControllerNew.GetTimeInit()).AddHours(this.pack_duration);
 	}
 
 	// When the free case is free again (at once if it was never opened for free).
@@ -163,7 +163,7 @@ public class ShopItemParameters
 		{
 			return DateTime.MinValue;
 		}
-		return ShopItemParameters.ParseDate(taken).AddHours((double)this.pack_duration);
+		return ShopItemParameters.ParseDate(taken).AddHours(this.pack_duration);
 	}
 
 	// True when no countdown runs: a paid case, or the free case is free now.
@@ -213,7 +213,7 @@ public class ShopItemParameters
 	private int WithPurchaseBonus(int amount)
 	{
 		int bonus = InGameTSVManager.instance.GetVipModeLevelCap().bonus_purchase;
-		return Mathf.RoundToInt((float)amount * (100f + (float)bonus) / 100f);
+		return Mathf.RoundToInt(amount * (100f + bonus) / 100f);
 	}
 
 	private string Key(string what)
