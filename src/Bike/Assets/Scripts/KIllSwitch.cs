@@ -46,7 +46,7 @@ public class KIllSwitch
 		{
 			float time = 0f;
 			WWW www = new WWW(configUrl);
-			while (time < 5f && www.error == null && !www.isDone)
+			while (time < timeOut && www.error == null && !www.isDone)
 			{
 				time += Time.deltaTime;
 				yield return null;

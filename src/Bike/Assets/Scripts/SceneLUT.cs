@@ -21,13 +21,13 @@ namespace LUTSystem
 		{
 			get
 			{
-				return (!(defaultLut == null)) ? defaultLut : CreateDefaultLut();
+				return (defaultLut != null) ? defaultLut : CreateDefaultLut();
 			}
 		}
 
 		private Texture2D CreateDefaultLut()
 		{
-			defaultLut = new Texture2D(1024, 32, TextureFormat.RGB24, mipChain: false, linear: true)
+			defaultLut = new Texture2D(LutWidth, LutHeight, TextureFormat.RGB24, mipChain: false, linear: true)
 			{
 				hideFlags = HideFlags.HideAndDontSave
 			};
@@ -35,33 +35,33 @@ namespace LUTSystem
 			defaultLut.hideFlags = HideFlags.DontSave;
 			defaultLut.anisoLevel = 1;
 			defaultLut.filterMode = FilterMode.Bilinear;
-			Color32[] array = new Color32[32768];
-			for (int i = 0; i < 32; i++)
+			Color32[] pixels = new Color32[LutWidth * LutHeight];
+			for (int i = 0; i < LutSize; i++)
 			{
-				int num = i * 32;
-				for (int j = 0; j < 32; j++)
+				int sliceStart = i * LutSize;
+				for (int j = 0; j < LutSize; j++)
 				{
-					int num2 = num + j * 1024;
-					for (int k = 0; k < 32; k++)
+					int rowStart = sliceStart + j * LutWidth;
+					for (int k = 0; k < LutSize; k++)
 					{
-						float num3 = (float)k / 31f;
-						float num4 = (float)j / 31f;
-						float num5 = (float)i / 31f;
-						byte r = (byte)(num3 * 255f);
-						byte g = (byte)(num4 * 255f);
-						byte b = (byte)(num5 * 255f);
-						array[num2 + k] = new Color32(r, g, b, byte.MaxValue);
+						float red = k / 31f;
+						float green = j / 31f;
+						float blue = i / 31f;
+						byte r = (byte)(red * 255f);
+						byte g = (byte)(green * 255f);
+						byte b = (byte)(blue * 255f);
+						pixels[rowStart + k] = new Color32(r, g, b, byte.MaxValue);
 					}
 				}
 			}
-			defaultLut.SetPixels32(array);
+			defaultLut.SetPixels32(pixels);
 			defaultLut.Apply();
 			return defaultLut;
 		}
 
 		private void SafeRelease<T>(ref T obj) where T : Object
 		{
-			if (!(obj == null))
+			if (obj != null)
 			{
 				if (obj.GetType() == typeof(RenderTexture))
 				{
@@ -120,7 +120,7 @@ namespace LUTSystem
 
 		private void UpdateLUT()
 		{
-			Shader.SetGlobalTexture("_LutTex", (!(lut != null)) ? DefaultLut : lut);
+			Shader.SetGlobalTexture("_LutTex", (lut == null) ? DefaultLut : lut);
 		}
 	}
 }
