@@ -676,11 +676,11 @@ public class InGameTSVManager : MonoBehaviour
 
 	public int GetCarIDOverall(int min, int max)
 	{
-		TSVData obj = _AIFeverData
+		TSVData aiEntry = _AIFeverData
 			.Where(x => GetOverall(x) >= min && GetOverall(x) <= max)
 			.OrderBy(emp => Guid.NewGuid())
 			.FirstOrDefault();
-		return _AIFeverData.IndexOf(obj);
+		return _AIFeverData.IndexOf(aiEntry);
 	}
 
 
@@ -696,10 +696,10 @@ public class InGameTSVManager : MonoBehaviour
         List<TSVData> data = _AIFeverData.Where(x => GetOverall(x) >= minOverall && GetOverall(x) <= maxOverall).ToList();
         for (int i = 0; i < count; i++)
         {
-            TSVData obj = data[UnityEngine.Random.Range(0, data.Count - 1)];
+            TSVData aiEntry = data[UnityEngine.Random.Range(0, data.Count - 1)];
             
-            ids.Add(_AIFeverData.IndexOf(obj));
-            data.Remove(obj);
+            ids.Add(_AIFeverData.IndexOf(aiEntry));
+            data.Remove(aiEntry);
         }
         return ids.ToArray();
 	}
@@ -1275,10 +1275,10 @@ public class InGameTSVManager : MonoBehaviour
 
     void LoadFromFile(string fileName, out List<TSVData> data, System.Action OnFinished = null)
     {
-        var tx = Application.persistentDataPath + "/" + fileName;
-        if (File.Exists(tx))
+        var filePath = Application.persistentDataPath + "/" + fileName;
+        if (File.Exists(filePath))
         {
-            Lines = File.ReadAllText(tx).Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Lines = File.ReadAllText(filePath).Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             LoadFile(out data, OnFinished);
         }
         else
@@ -3890,8 +3890,8 @@ public class InGameTSVManager : MonoBehaviour
                 && spl.MinimalSessions <= Global.SessionsCount 
                 && spl.MinimalRaces <= Global.RacesPlayed 
                 && spl.MinimalStageUnlocked <= (storyProgress+1) 
-                && (int)(spl.ID) > lastpackId)
-            .OrderByDescending(spl => (int)(spl.ID))
+                && spl.ID > lastpackId)
+            .OrderByDescending(spl => spl.ID)
         );
         
         var lastIap = avilablePacks.FirstOrDefault();
@@ -3920,7 +3920,7 @@ public class InGameTSVManager : MonoBehaviour
             }
         }
 
-        if (lastIap != null && (availablePack == null || (int)(lastIap.ID) > (int)(availablePack.ID)))
+        if (lastIap != null && (availablePack == null || lastIap.ID > availablePack.ID))
         {
             availablePack = lastIap;
         }
@@ -4201,11 +4201,11 @@ public class InGameTSVManager : MonoBehaviour
 		{
             sc.counter = Mathf.Max(0, sc.counter - 1);
             
-            float spawnChanceMod = sc.counter == 0 ? sc.defaultSpawnChance : sc.spawnChanceMod;
+            float chance = sc.counter == 0 ? sc.defaultSpawnChance : sc.spawnChanceMod;
 
-            sum += spawnChanceMod;
+            sum += chance;
 
-			if (spawnChanceMod > 0 && sum >= randomNumber && result == -1)
+			if (chance > 0 && sum >= randomNumber && result == -1)
 			{
                 sc.counter = sc.spawnModNum;
 				result = i;
