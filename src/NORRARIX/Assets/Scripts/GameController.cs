@@ -413,8 +413,8 @@ public class GameController : MonoBehaviour
 			    resourcesPath += "Police";
 			}
 		}
-		GameObject tmp = Instantiate(Resources.Load<GameObject>(resourcesPath));
-		playerObj = tmp.GetComponent<PlayerCarControl>();
+		GameObject bikeObject = Instantiate(Resources.Load<GameObject>(resourcesPath));
+		playerObj = bikeObject.GetComponent<PlayerCarControl>();
 	}
 
     void LoadCarIndex()
@@ -438,8 +438,8 @@ public class GameController : MonoBehaviour
 			}
 			else
 			{
-			    var carsNum = CarsData.instance.cars.Length - 1;
-                LoadPlayerObjStats(carsNum);
+			    var lastCarIndex = CarsData.instance.cars.Length - 1;
+                LoadPlayerObjStats(lastCarIndex);
             }
 		}
 	}
@@ -692,7 +692,7 @@ public class GameController : MonoBehaviour
             if (gameReady)
             {
                 distanceTravelled = prevDistanceTravelled +
-                                    Mathf.RoundToInt((playerObj.transform.position.x - _startPlayerCarPosition) / 1.33f);
+                                    Mathf.RoundToInt((playerObj.transform.position.x - _startPlayerCarPosition) / Global.meter);
 
 				if(KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race)
 				{
@@ -884,15 +884,15 @@ public class GameController : MonoBehaviour
         for(int i = 0; i < tracks.Length; i++)
         {
             int trackNum = (randomTrack + i) % tracks.Length;
-            var pos = new Vector3(playerObj.transform.position.x + 1.33f * currentMultiplier, 1f, tracks[trackNum].GetLeft());
+            var pos = new Vector3(playerObj.transform.position.x + Global.meter * currentMultiplier, 1f, tracks[trackNum].GetLeft());
             var ray = new Ray(pos, tracks[trackNum].backward ? Vector3.left : Vector3.right);
             if (!Physics.Raycast(ray, out RaycastHit raycastLeftHit, 26.6f, 1 << playerObj.gameObject.layer))
             {
-                pos = new Vector3(playerObj.transform.position.x + 1.33f * currentMultiplier, 1, tracks[trackNum].GetCenter());
+                pos = new Vector3(playerObj.transform.position.x + Global.meter * currentMultiplier, 1, tracks[trackNum].GetCenter());
                 ray = new Ray(pos, tracks[trackNum].backward ? Vector3.left : Vector3.right);
                 if (!Physics.Raycast(ray, out RaycastHit raycastCenterHit, 26.6f, 1 << playerObj.gameObject.layer))
                 {
-                    pos = new Vector3(playerObj.transform.position.x + 1.33f * currentMultiplier, 1, tracks[trackNum].GetRight());
+                    pos = new Vector3(playerObj.transform.position.x + Global.meter * currentMultiplier, 1, tracks[trackNum].GetRight());
                     ray = new Ray(pos, tracks[trackNum].backward ? Vector3.left : Vector3.right);
                     if (!Physics.Raycast(ray, out RaycastHit raycastRightHit, 26.6f, 1 << playerObj.gameObject.layer))
                     {
@@ -907,7 +907,7 @@ public class GameController : MonoBehaviour
                             car.GetComponent<TrafficCar>().SetNightReflect();
                         }
 
-                        car.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * currentMultiplier, car.transform.position.y, tracks[trackNum].GetCenter());
+                        car.transform.position = new Vector3(playerObj.transform.position.x + Global.meter * currentMultiplier, car.transform.position.y, tracks[trackNum].GetCenter());
                         lastTrackIndex = trackNum;
                         car.GetComponent<TrafficCar>().trackIndex = trackNum;
                         carCount++;

@@ -442,7 +442,7 @@ public class GPSManager : MonoBehaviour
 
 		int value;
 		Int32.TryParse(buffer, out value);
-		return Convert.ToInt32(value);
+		return value;
 	}
 
 	public bool IsCurrentWeekActive

@@ -66,13 +66,13 @@ public class TimeGateController : MonoBehaviour
 	private void SpawnGate(float distance, GameObject gatePrefab, bool finish)
 	{
 		Vector3 startCarPos = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0f);
-		Vector3 timeGatePosition = startCarPos + Vector3.right * distance * 1.33f;
+		Vector3 timeGatePosition = startCarPos + Vector3.right * distance * Global.meter;
 
 		GameObject timeGate;
 
 		if(GameController.instance.timeGatesPool.Count == 0)
 		{
-			timeGate = Instantiate(gatePrefab, timeGatePosition, Quaternion.identity) as GameObject;
+			timeGate = Instantiate(gatePrefab, timeGatePosition, Quaternion.identity);
 			GameController.instance.timeGatesPoolInUse.Enqueue(timeGate);
 		}
 		else

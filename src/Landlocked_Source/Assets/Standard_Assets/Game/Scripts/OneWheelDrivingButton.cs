@@ -39,7 +39,7 @@ public class OneWheelDrivingButton : GameBoolButton
     {
         get
         {
-            return (GameController.instance.playerObj.transform.position.x - s_LastPosition) / 1.33f;
+            return (GameController.instance.playerObj.transform.position.x - s_LastPosition) / Global.meter;
         }
     }
     /// <summary>
@@ -109,7 +109,7 @@ public class OneWheelDrivingButton : GameBoolButton
 
         _IsOnOneWheel = false;
         
-        s_DistanceTravelled += (((GameController.instance.playerObj.transform.position.x - s_LastPosition) / 1.33f));
+        s_DistanceTravelled += (((GameController.instance.playerObj.transform.position.x - s_LastPosition) / Global.meter));
 
         StopAllCoroutines();
         timer = _ReactivationTime;
@@ -268,11 +268,11 @@ public class OneWheelDrivingButton : GameBoolButton
 
 	private void ShowPoints()
 	{
-		float distance = (s_SpeedingTime - _LastSpeedingTime) * s_OneWheelSpeedingScoreMod;
-		distance += (s_WrongWayTime - _LastWrongWayTime) * s_OneWheelWrongWayScoreMod;
-		distance += (s_NearMissScore - _LastNearMissScore);
+		float score = (s_SpeedingTime - _LastSpeedingTime) * s_OneWheelSpeedingScoreMod;
+		score += (s_WrongWayTime - _LastWrongWayTime) * s_OneWheelWrongWayScoreMod;
+		score += (s_NearMissScore - _LastNearMissScore);
 
-		int points = Mathf.RoundToInt(distance);
+		int points = Mathf.RoundToInt(score);
 		if(points > 100)
 		{
 			GameInterface.instance.ShowFloatingText(Vector3.zero, points, true, _ActiveColor);
