@@ -197,7 +197,7 @@ public class PlayerLevelManager : MonoBehaviour {
         int exp = GetExpForVipMode(stageId, won);
         AddExp(exp);
     }
-    delegate int AddExpForVipWinLose(int num);
+    delegate int AddExpForVipWinLose(int lvl);
     public static int GetExpForVipMode(int stageId, bool won) {
         int exp = 0;
         var addExpForVipWinLose = new AddExpForVipWinLose(InGameTSVManager.instance.GetExpVipWin);
@@ -330,8 +330,8 @@ public class PlayerLevelManager : MonoBehaviour {
             return;
         }
         var shopManagerIns = ShopManager.instance;
-        shopManagerIns.CreditBalance((decimal)reward.softAmmount, ShopManager.CurrencyType.soft);
-        shopManagerIns.CreditBalance((decimal)reward.hardAmmount, ShopManager.CurrencyType.hard);
+        shopManagerIns.CreditBalance(reward.softAmmount, ShopManager.CurrencyType.soft);
+        shopManagerIns.CreditBalance(reward.hardAmmount, ShopManager.CurrencyType.hard);
         if(MenuController.instance) {
             MenuController.instance.UpdateMoney();
         }
@@ -339,7 +339,7 @@ public class PlayerLevelManager : MonoBehaviour {
         if(reward.carId != 0) {
             if(CarsData.carsInfo[reward.carId].available) {    //check if car is already unlocked
                 int carPrice = InGameTSVManager.instance.GetCarPrice(reward.carId);
-                shopManagerIns.CreditBalance((decimal)carPrice, ShopManager.CurrencyType.soft);
+                shopManagerIns.CreditBalance(carPrice, ShopManager.CurrencyType.soft);
                 if(MenuController.instance) {
                     MenuController.instance.UpdateMoney();
                 }
