@@ -7,11 +7,11 @@ public class CameraController : MonoBehaviour
 		if (this.Cameras.Length == this.Time.Length)
 		{
 			this.RealTime = new float[this.Time.Length];
-			float num = 0f;
+			float elapsed = 0f;
 			for (int i = 0; i < this.Time.Length; i++)
 			{
-				num += this.Time[i];
-				this.RealTime[i] = num;
+				elapsed += this.Time[i];
+				this.RealTime[i] = elapsed;
 				if (i > 0)
 				{
 					this.Cameras[i].gameObject.SetActive(false);

@@ -73,17 +73,17 @@ public class CarCamera : MonoBehaviour
 		{
 			return;
 		}
-		float num = GameController.instance.playerObj.SpeedRatio * this._MaxShakeRotation;
-		this.shakeCam.rotationShakeRange = new Vector3(num, num, num);
-		num = GameController.instance.playerObj.SpeedRatio * this._MaxShakePosition;
-		this.shakeCam.positionShakeRange = new Vector3(num, num, num);
+		float range = GameController.instance.playerObj.SpeedRatio * this._MaxShakeRotation;
+		this.shakeCam.rotationShakeRange = new Vector3(range, range, range);
+		range = GameController.instance.playerObj.SpeedRatio * this._MaxShakePosition;
+		this.shakeCam.positionShakeRange = new Vector3(range, range, range);
 	}
 
 	public void Turn(float turn)
 	{
 		Vector3 localEulerAngles = base.transform.localEulerAngles;
-		float num = this._MaxAngle * this._TurnRotation.Evaluate(GameController.instance.playerObj.SpeedRatio);
-		localEulerAngles.z = turn * num;
+		float angle = this._MaxAngle * this._TurnRotation.Evaluate(GameController.instance.playerObj.SpeedRatio);
+		localEulerAngles.z = turn * angle;
 		base.transform.localEulerAngles = localEulerAngles;
 		if (OneWheelDrivingButton.IsOnOneWheel)
 		{

@@ -31,14 +31,14 @@ public class CurveWorldManager : MonoBehaviour
 		this.flat_chance = InGameTSVManager.instance.WorldFlatChance(ID);
 		this.init_time_min = InGameTSVManager.instance.WorldInitTimeRange(ID, 0);
 		this.init_time_max = InGameTSVManager.instance.WorldInitTimeRange(ID, 1);
-		this.min_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID, 0);
-		this.max_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID, 1);
-		this.min_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID, 0);
-		this.max_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID, 1);
-		this.min_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID, 0);
-		this.max_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID, 1);
-		this.min_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID, 0);
-		this.max_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID, 1);
+		this.min_up_angle = InGameTSVManager.instance.WorldUpAngleRange(ID, 0);
+		this.max_up_angle = InGameTSVManager.instance.WorldUpAngleRange(ID, 1);
+		this.min_down_angle = InGameTSVManager.instance.WorldDownAngleRange(ID, 0);
+		this.max_down_angle = InGameTSVManager.instance.WorldDownAngleRange(ID, 1);
+		this.min_right_angle = InGameTSVManager.instance.WorldRightAngleRange(ID, 0);
+		this.max_right_angle = InGameTSVManager.instance.WorldRightAngleRange(ID, 1);
+		this.min_left_angle = InGameTSVManager.instance.WorldLeftAngleRange(ID, 0);
+		this.max_left_angle = InGameTSVManager.instance.WorldLeftAngleRange(ID, 1);
 		this.min_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 0);
 		this.max_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 1);
 		this._CurveSpeedFactor = InGameTSVManager.instance.BendMod(ID);
@@ -106,18 +106,18 @@ public class CurveWorldManager : MonoBehaviour
 
 	private void RandomBendDirection(CurveWorldManager.BendType type, params float[] values)
 	{
-		float num = UnityEngine.Random.value;
-		float num2 = 0f;
-		float num3 = 0f;
-		foreach (float num4 in values)
+		float pick = UnityEngine.Random.value;
+		float total = 0f;
+		float cumulative = 0f;
+		foreach (float value in values)
 		{
-			num2 += num4;
+			total += value;
 		}
-		num *= num2;
+		pick *= total;
 		for (int j = 0; j < values.Length; j++)
 		{
-			num3 += values[j];
-			if (num < num3)
+			cumulative += values[j];
+			if (pick < cumulative)
 			{
 				this.SetBend(type, j);
 				break;
@@ -127,38 +127,38 @@ public class CurveWorldManager : MonoBehaviour
 
 	private void SetBend(CurveWorldManager.BendType type, int bendDirection)
 	{
-		float num = 0f;
+		float angle = 0f;
 		if (type == CurveWorldManager.BendType.RightLeft)
 		{
 			if (bendDirection == 0)
 			{
-				num = UnityEngine.Random.Range(this.min_p_j, this.max_p_j);
+				angle = UnityEngine.Random.Range(this.min_right_angle, this.max_right_angle);
 			}
 			else if (bendDirection == 1)
 			{
-				num = 0f;
+				angle = 0f;
 			}
 			else if (bendDirection == 2)
 			{
-				num = UnityEngine.Random.Range(this.min_l_t, this.max_l_t);
+				angle = UnityEngine.Random.Range(this.min_left_angle, this.max_left_angle);
 			}
-			this._BendingVector.x = num;
+			this._BendingVector.x = angle;
 		}
 		else if (type == CurveWorldManager.BendType.UpDown)
 		{
 			if (bendDirection == 0)
 			{
-				num = UnityEngine.Random.Range(this.min_m_k, this.max_m_k);
+				angle = UnityEngine.Random.Range(this.min_up_angle, this.max_up_angle);
 			}
 			else if (bendDirection == 1)
 			{
-				num = 0f;
+				angle = 0f;
 			}
 			else if (bendDirection == 2)
 			{
-				num = UnityEngine.Random.Range(this.min_z_n, this.max_z_n);
+				angle = UnityEngine.Random.Range(this.min_down_angle, this.max_down_angle);
 			}
-			this._BendingVector.y = num;
+			this._BendingVector.y = angle;
 		}
 	}
 
@@ -236,21 +236,21 @@ public class CurveWorldManager : MonoBehaviour
 
 	private float init_time_max;
 
-	private float min_m_k;
+	private float min_up_angle;
 
-	private float max_m_k;
+	private float max_up_angle;
 
-	private float min_z_n;
+	private float min_down_angle;
 
-	private float max_z_n;
+	private float max_down_angle;
 
-	private float min_p_j;
+	private float min_right_angle;
 
-	private float max_p_j;
+	private float max_right_angle;
 
-	private float min_l_t;
+	private float min_left_angle;
 
-	private float max_l_t;
+	private float max_left_angle;
 
 	private float min_time_next;
 

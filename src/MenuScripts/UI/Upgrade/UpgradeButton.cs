@@ -82,7 +82,7 @@ public class UpgradeButton : Button {
 		for (int i = 1; i <= CountUpgrade (carIndex); i++) {
 			if (upgradeLevel >= i) {
 				pagination [i-1].sprite = buy;
-			} else if (i == upgradeLevel+1 && (decimal)CountCost (carIndex, i-1) <= ShopManager.instance.GetMoney (ShopManager.CurrencyType.soft)) {
+			} else if (i == upgradeLevel+1 && CountCost (carIndex, i-1) <= ShopManager.instance.GetMoney (ShopManager.CurrencyType.soft)) {
 				pagination [i - 1].sprite = canBuy;
 			} else
 				pagination [i - 1].sprite = notBuy;
