@@ -240,18 +240,17 @@ public class GameInterface : MonoBehaviour
 		{
 			this.visibleStats.Enqueue(this.visibleStats.Dequeue());
 			this.HideDequeue(false);
-			bool flag = false;
-			GameInterface.BonusType[] array = this.allStats;
-			for (int i = 0; i < array.Length; i++)
+			bool hidOther = false;
+			for (int i = 0; i < this.allStats.Length; i++)
 			{
-				GameInterface.BonusType bonusType = array[i];
+				GameInterface.BonusType bonusType = this.allStats[i];
 				if (bonusType != peek && bonusType != stat && this.StatShowed(bonusType))
 				{
-					flag = true;
+					hidOther = true;
 					this.SetHidden(bonusType, true);
 				}
 			}
-			if (!flag)
+			if (!hidOther)
 			{
 				this.MoveBonus(peek, GameInterface.MoveType.up);
 			}
@@ -367,17 +366,17 @@ public class GameInterface : MonoBehaviour
 		}
 		
 		
-		int num = GameController.instance.playerObj.overTaked * Global.dailyReward;
+		int moneyCount = GameController.instance.playerObj.overTaked * Global.dailyReward;
 		
 		
 		if (PlayerPrefs.GetInt("doubleMoney", 0) == 1 || PlayerPrefs.GetInt("doubleMoneyNoAds", 0) == 1)
 		{
-			num *= 2;
+			moneyCount *= 2;
 		}
 		if (Global.sceneType == Global.SceneType.night_city) {
-			num *= 2;
+			moneyCount *= 2;
 		}
-		this.statTexts[5].text = num.ToString();
+		this.statTexts[5].text = moneyCount.ToString();
 		if (!GameController.instance.gameOver)
 			timeText.text = GameInterface.ChangeFloat(Mathf.Max(0, GameController.instance.gameTime), 1f) + " s";
 	}
@@ -409,24 +408,24 @@ public class GameInterface : MonoBehaviour
 
 	private void ResetBonusPosition(GameInterface.BonusType bonusType)
 	{
-		GameObject gameObject = null;
+		GameObject bonusObject = null;
 		if (bonusType == GameInterface.BonusType.opposite)
 		{
-			gameObject = oppositeObject;
+			bonusObject = oppositeObject;
 		}
 		else if (bonusType == GameInterface.BonusType.over100)
 		{
-			gameObject = over100Object;
+			bonusObject = over100Object;
 		}
 		else if (bonusType == GameInterface.BonusType.combo)
 		{
-			gameObject = combo;
+			bonusObject = combo;
 		}
 		else if (bonusType == GameInterface.BonusType.oneWheel)
 		{
-			gameObject = oneWheelObject;
+			bonusObject = oneWheelObject;
 		}
-		gameObject.transform.position = this.startPosition;
+		bonusObject.transform.position = this.startPosition;
 	}
 
 	private void RepeatMoveBonus()
@@ -435,27 +434,27 @@ public class GameInterface : MonoBehaviour
 
 	private void MoveBonus(GameInterface.BonusType bonusType, GameInterface.MoveType moveType)
 	{
-		GameObject gameObject = null;
+		GameObject bonusObject = null;
 		if (bonusType == GameInterface.BonusType.opposite)
 		{
-			gameObject = oppositeObject;
+			bonusObject = oppositeObject;
 		}
 		else if (bonusType == GameInterface.BonusType.over100)
 		{
-			gameObject = over100Object;
+			bonusObject = over100Object;
 		}
 		else if (bonusType == GameInterface.BonusType.combo)
 		{
-			gameObject = combo;
+			bonusObject = combo;
 		}
 		else if (bonusType == GameInterface.BonusType.oneWheel)
 		{
-			gameObject = oneWheelObject;
+			bonusObject = oneWheelObject;
 		}
-		if (gameObject != null)
+		if (bonusObject != null)
 		{
 			float time = 1f;
-			Vector3 pos = gameObject.transform.position;
+			Vector3 pos = bonusObject.transform.position;
 			if (bonusType != GameInterface.BonusType.combo)
 			{
 				if (moveType == GameInterface.MoveType.left)
@@ -495,14 +494,14 @@ public class GameInterface : MonoBehaviour
 			{
 				pos.y -= 83f;
 			}
-			iTween.MoveTo(gameObject, pos, time);
+			iTween.MoveTo(bonusObject, pos, time);
 		}
 	}
 
 	public static float ChangeFloat(float value, float count = 2f)
 	{
-		int num = (int)(value * Mathf.Pow(10f, count));
-		return (float)num / Mathf.Pow(10f, count);
+		int truncated = (int)(value * Mathf.Pow(10f, count));
+		return truncated / Mathf.Pow(10f, count);
 	}
 
 	public void EnableInterface()
@@ -513,38 +512,38 @@ public class GameInterface : MonoBehaviour
 
 	private void EnablingInterface()
 	{
-		int num = PlayerPrefs.GetInt("acceleration", 0);
-		int num2 = PlayerPrefs.GetInt("steering", 0);
-		this.throttleButton.gameObject.SetActive(num == 1);
-		if (this.throttleButton.gameObject.activeSelf && num2 == 0)
+		int accelerationMode = PlayerPrefs.GetInt("acceleration", 0);
+		int steeringMode = PlayerPrefs.GetInt("steering", 0);
+		this.throttleButton.gameObject.SetActive(accelerationMode == 1);
+		if (this.throttleButton.gameObject.activeSelf && steeringMode == 0)
 		{
 			BoxCollider component = this.throttleButton.GetComponent<BoxCollider>();
-			float num3 = Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x);
-			float num4 = num3 / 2f;
-			component.size = new Vector3(num4, component.size.y, component.size.z);
-			float num5 = Mathf.Abs(MultiTouchManager.instance.rightBottom.x - component.bounds.max.x);
-			component.center = new Vector3(component.center.x - num5, component.center.y, component.center.z);
+			float touchWidth = Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x);
+			float halfTouchWidth = touchWidth / 2f;
+			component.size = new Vector3(halfTouchWidth, component.size.y, component.size.z);
+			float rightGap = Mathf.Abs(MultiTouchManager.instance.rightBottom.x - component.bounds.max.x);
+			component.center = new Vector3(component.center.x - rightGap, component.center.y, component.center.z);
 		}
-		if (this.throttleButton.gameObject.activeSelf && num2 != 0)
+		if (this.throttleButton.gameObject.activeSelf && steeringMode != 0)
 		{
 			this.throttleButton.GetComponent<BoxCollider>().center = colliderThrottlePos;
 			this.throttleButton.GetComponent<BoxCollider>().size = colliderThrottleSize;
 		}
-		this.brakeButton.gameObject.SetActive(!(num2 == 1 && num == 0));
+		this.brakeButton.gameObject.SetActive(!(steeringMode == 1 && accelerationMode == 0));
 		if (this.brakeButton.gameObject.activeSelf)
 		{
-			bool enabled = this.brakeButton.GetComponent<BoxCollider>().enabled;
+			bool brakeColliderEnabled = this.brakeButton.GetComponent<BoxCollider>().enabled;
 			this.brakeButton.GetComponent<BoxCollider>().enabled = true;
-			if (num2 == 0)
+			if (steeringMode == 0)
 			{
 				this.brakeButton.transform.localPosition = new Vector3(-this.throttleButton.transform.localPosition.x, this.brakeButton.transform.localPosition.y, this.brakeButton.transform.localPosition.z);
 				this.brakeButton.transform.localScale = Vector3.one;
 				BoxCollider component2 = this.brakeButton.GetComponent<BoxCollider>();
-				float num6 = Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x);
-				float num7 = num6 / 2f;
-				component2.size = new Vector3(num7, component2.size.y, component2.size.z);
-				float num8 = Mathf.Abs(MultiTouchManager.instance.leftTop.x - component2.bounds.min.x);
-				component2.center = new Vector3(component2.center.x + num8, component2.center.y, component2.center.z);
+				float touchWidth = Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x);
+				float halfTouchWidth = touchWidth / 2f;
+				component2.size = new Vector3(halfTouchWidth, component2.size.y, component2.size.z);
+				float leftGap = Mathf.Abs(MultiTouchManager.instance.leftTop.x - component2.bounds.min.x);
+				component2.center = new Vector3(component2.center.x + leftGap, component2.center.y, component2.center.z);
 			}
 			else
 			{
@@ -554,13 +553,13 @@ public class GameInterface : MonoBehaviour
 				this.brakeButton.transform.position = new Vector3(x, this.brakeButton.transform.position.y, this.brakeButton.transform.position.z);
 				this.brakeButton.transform.localScale = new Vector3(-1f, 1f, 1f);
 			}
-			this.brakeButton.GetComponent<BoxCollider>().enabled = enabled;
+			this.brakeButton.GetComponent<BoxCollider>().enabled = brakeColliderEnabled;
 		}
-		this.leftArrow.SetActive(num2 == 1);
-		bool enabled2 = this.leftArrow.GetComponent<BoxCollider>().enabled;
+		this.leftArrow.SetActive(steeringMode == 1);
+		bool arrowColliderEnabled = this.leftArrow.GetComponent<BoxCollider>().enabled;
 		this.leftArrow.GetComponent<BoxCollider>().enabled = true;
-		this.rightArrow.SetActive(num2 == 1);
-		if (num == 1)
+		this.rightArrow.SetActive(steeringMode == 1);
+		if (accelerationMode == 1)
 		{
 			float x2 = this.leftArrow.GetComponent<BoxCollider>().bounds.max.x + 30f + this.rightArrow.GetComponent<BoxCollider>().bounds.size.x / 2f;
 			this.rightArrow.transform.position = new Vector3(x2, this.rightArrow.transform.position.y, this.rightArrow.transform.position.z);
@@ -569,36 +568,36 @@ public class GameInterface : MonoBehaviour
 		{
 			this.rightArrow.transform.localPosition = new Vector3(-this.leftArrow.transform.localPosition.x, this.rightArrow.transform.localPosition.y, this.rightArrow.transform.localPosition.z);
 		}
-		this.leftArrow.GetComponent<BoxCollider>().enabled = enabled2;
-		this.bigBrakeButton.gameObject.SetActive(num == 0);
+		this.leftArrow.GetComponent<BoxCollider>().enabled = arrowColliderEnabled;
+		this.bigBrakeButton.gameObject.SetActive(accelerationMode == 0);
 		if (this.bigBrakeButton.gameObject.activeSelf)
 		{
-			if (num2 == 0)
+			if (steeringMode == 0)
 			{
 				this.bigBrakeButton.GetComponent<BoxCollider>().size = colliderBigBrakeSize;
 				this.bigBrakeButton.transform.localPosition = new Vector3(0f, this.bigBrakeButton.transform.localPosition.y, this.bigBrakeButton.transform.localPosition.z);
 			}
-			else if (num2 == 1)
+			else if (steeringMode == 1)
 			{
 				BoxCollider component3 = this.bigBrakeButton.GetComponent<BoxCollider>();
-				float z = Mathf.Abs(this.leftArrow.GetComponent<BoxCollider>().bounds.max.x - this.rightArrow.GetComponent<BoxCollider>().bounds.min.x) - 20f;
-				component3.size = new Vector3(z, component3.size.y, component3.size.z);
+				float colliderWidth = Mathf.Abs(this.leftArrow.GetComponent<BoxCollider>().bounds.max.x - this.rightArrow.GetComponent<BoxCollider>().bounds.min.x) - 20f;
+				component3.size = new Vector3(colliderWidth, component3.size.y, component3.size.z);
 				this.bigBrakeButton.transform.localPosition = new Vector3(0f, this.bigBrakeButton.transform.localPosition.y, this.bigBrakeButton.transform.localPosition.z);
 			}
 			else
 			{
 				BoxCollider component4 = this.bigBrakeButton.GetComponent<BoxCollider>();
-				float num9 = Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x);
-				float z2 = component4.size.x * num9 / 2f;
-				component4.size = new Vector3(z2, component4.size.y, component4.size.z);
-				float num10 = MultiTouchManager.instance.leftTop.x + Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x) * 0.75f;
-				this.bigBrakeButton.transform.position = new Vector3(num10, this.bigBrakeButton.transform.position.y, this.bigBrakeButton.transform.position.z);
+				float touchWidth = Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x);
+				float colliderWidth = component4.size.x * touchWidth / 2f;
+				component4.size = new Vector3(colliderWidth, component4.size.y, component4.size.z);
+				float bigBrakeX = MultiTouchManager.instance.leftTop.x + Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x) * 0.75f;
+				this.bigBrakeButton.transform.position = new Vector3(bigBrakeX, this.bigBrakeButton.transform.position.y, this.bigBrakeButton.transform.position.z);
 			}
 		}
-		this.swipe.SetActive(num2 == 2);
+		this.swipe.SetActive(steeringMode == 2);
 		this.hornButton.gameObject.SetActive(true);
 		Vector3 localPosition = this.hornButton.transform.localPosition;
-		localPosition.y = ((num == 0 && num2 == 0) ? this.throttleButton.transform.localPosition.y : -39f);
+		localPosition.y = ((accelerationMode == 0 && steeringMode == 0) ? this.throttleButton.transform.localPosition.y : -39f);
 		this.hornButton.transform.localPosition = localPosition;
 		this.pauseButton.SetActive(true);
 		this.statistics.SetActive(true);
@@ -650,12 +649,12 @@ public class GameInterface : MonoBehaviour
 			{
 				this.optionWindow.SetActive(false);
 				languagePopup.SetActive(false);
-				int num = PlayerPrefs.GetInt("acceleration", 0);
-				int num2 = PlayerPrefs.GetInt("steering", 0);
+				int accelerationMode = PlayerPrefs.GetInt("acceleration", 0);
+				int steeringMode = PlayerPrefs.GetInt("steering", 0);
 				GameController.instance.playerObj.maxCarRot = CarRotationValue;
 				if (tutorialController != null) 
 				{
-					if (currentAccelerationMode != num || currentSteeringMode != num2 ) 
+					if (currentAccelerationMode != accelerationMode || currentSteeringMode != steeringMode ) 
 					{
 						if (Global.playModeType != Global.PlayModeType.daily_race)
 						{
@@ -862,14 +861,14 @@ public class GameInterface : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = Object.Instantiate(point ? this.pointsFloatingText : this.cashFloatingText) as GameObject;
-		FloatingText component = gameObject.GetComponent<FloatingText>();
+		GameObject textObject = Object.Instantiate(point ? this.pointsFloatingText : this.cashFloatingText);
+		FloatingText component = textObject.GetComponent<FloatingText>();
 		component.textMesh.text = "+ " + count;
 		component.SetColor(textColor);
 		Vector3 position = MultiTouchManager.instance.interfaceCamera.ViewportToWorldPoint(screenPos);
 		position.x += 350f;
 		position.y = 0;
-		gameObject.transform.position = position;
+		textObject.transform.position = position;
 	}
 
 	public void ShowFloatingTextTimer(string count)
@@ -880,14 +879,14 @@ public class GameInterface : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = Object.Instantiate(this.timeFloatingText) as GameObject;
-		FloatingText component = gameObject.GetComponent<FloatingText>();
+		GameObject textObject = Object.Instantiate(this.timeFloatingText);
+		FloatingText component = textObject.GetComponent<FloatingText>();
 		component.textMesh.text = "+ " + count + "s";
 		component.SetColor(textColor);
 		Vector3 position = MultiTouchManager.instance.interfaceCamera.ViewportToWorldPoint(screenPos);
 		position.x += 350f;
 		position.y = 0;
-		gameObject.transform.position = position;
+		textObject.transform.position = position;
 	}
 
 	public void SetComboCount(int count)
