@@ -50,7 +50,7 @@ public class ArrowIndicator : MonoBehaviour
                 _RotateAngle = GameController.instance.playerObj.CurrentRPM / _MaxRPM;
                 break;
             case ValueRefference.GEAR:
-                _RotateAngle = ((float)GameController.instance.playerObj.GetCurrentGear() / (float)_GearsCount);
+                _RotateAngle = ((float)GameController.instance.playerObj.GetCurrentGear() / _GearsCount);
                 break;
             default:
                 break;

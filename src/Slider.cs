@@ -151,8 +151,7 @@ public class Slider : MonoBehaviour {
 		}
 		else if (sliderMode == SliderMode.fx)
 		{
-			int value2 = 1;
-			int fxLvl = PlayerPrefs.GetInt("fxEnabled", value2);
+			int fxLvl = PlayerPrefs.GetInt("fxEnabled", 1);
 			switch (fxLvl) {
 				case 0 :
 				value = xMin;

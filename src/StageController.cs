@@ -74,7 +74,7 @@ public class StageController : MonoBehaviour {
 		}
 		CheckFreeBike();
 		int missionID = InGameTSVManager.instance.GetObjectiv(_StageID);
-		int mID = InGameTSVManager.instance.GetObjectivesType(missionID);
+		int objectiveType = InGameTSVManager.instance.GetObjectivesType(missionID);
 
 		if (MenuController.instance != null)
 		{
@@ -83,10 +83,10 @@ public class StageController : MonoBehaviour {
 				icon.sprite = completed;
 			}
 			else
-				icon.sprite = MenuController.instance.GetObjectiveSprite(mID);
+				icon.sprite = MenuController.instance.GetObjectiveSprite(objectiveType);
 		}
 
-		if (mID == 5)
+		if (objectiveType == 5)
 		{
 			icon.gameObject.transform.position+= new Vector3(0,1,0);
 		}
@@ -205,7 +205,7 @@ public class StageController : MonoBehaviour {
 
 		if (Global.isStoryMode)
 		{
-            s_MissionsController.SetProgress(MissionType.ONE_WHEEL, OneWheelDrivingButton.s_DistanceTravelled + (OneWheelDrivingButton.IsOnOneWheel ? ( GameController.instance.playerObj.transform.position.x - OneWheelDrivingButton.s_LastPosition) / 1.33f : 0));
+            s_MissionsController.SetProgress(MissionType.ONE_WHEEL, OneWheelDrivingButton.s_DistanceTravelled + (OneWheelDrivingButton.IsOnOneWheel ? ( GameController.instance.playerObj.transform.position.x - OneWheelDrivingButton.s_LastPosition) / Global.meter : 0));
 			s_MissionsController.SetProgress(MissionType.WRONG_WAY, GameController.instance.wrongWayDistance);
 		}
 	}
@@ -402,9 +402,9 @@ public class StageController : MonoBehaviour {
 
     void SpawnGate(float distance, GameObject gatePrefab, bool finish)  
     {
-        Vector3 carStartingTransform = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0);
+        Vector3 carStartPosition = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0);
 
-        Vector3 checkPointPosition = carStartingTransform + Vector3.right * distance * 1.33f;
+        Vector3 checkPointPosition = carStartPosition + Vector3.right * distance * Global.meter;
 
         GameObject gate = null;
 

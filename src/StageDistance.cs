@@ -68,7 +68,7 @@ public class StageDistance : MonoBehaviour {
 	public AIPin CreateAIPin(string avatarNameFile) {
 		pinAICount += 1;
 		
-		AIPin pin = ((AIPin)Instantiate(pinAI, Vector3.zero, Quaternion.identity));
+		AIPin pin = Instantiate(pinAI, Vector3.zero, Quaternion.identity);
 		pin.gameObject.SetActive(true);
 		pin.transform.SetParent(transform);
 		pin.transform.localPosition = Vector3.zero;
@@ -116,11 +116,11 @@ public class StageDistance : MonoBehaviour {
 		float segmentWidth = _Right.position.x - _Left.position.x;
 		
 		for (int i = 0; i < gatesDistances.Length; i++) {
-			GameObject gameObject = (GameObject)Instantiate(_MidPoint);
-			gameObject.transform.parent = transform;
-			gameObject.transform.localPosition = new Vector3(segmentWidth*gatesDistances[i]/stageDistance,0,-3) + new Vector3(0,16.2f,0);
-			gameObject.transform.localScale = new Vector3(0.5f,0.5f,0.5f);
-			gameObject.SetActive(true);
+			GameObject midPoint = Instantiate(_MidPoint);
+			midPoint.transform.parent = transform;
+			midPoint.transform.localPosition = new Vector3(segmentWidth*gatesDistances[i]/stageDistance,0,-3) + new Vector3(0,16.2f,0);
+			midPoint.transform.localScale = new Vector3(0.5f,0.5f,0.5f);
+			midPoint.SetActive(true);
 		}
 	}
 	
