@@ -138,13 +138,13 @@ public class CarsData : MonoBehaviour
     {
         get
         {
-            int temp = 0;
+            int count = 0;
             foreach (var ci in carsInfo)
             {
                 if (ci.available)
-                    temp++;
+                    count++;
             }
-            return temp;
+            return count;
         }
     }
 

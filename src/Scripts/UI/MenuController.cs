@@ -981,11 +981,11 @@ public class MenuController : MonoBehaviour {
             }
             else
             {
-                bool[] temp = new[] { true, true, false, false };
-                temp[2] = PlayerPrefs.GetInt("" + Global.SceneType.snow, 0) == 1;
-                temp[3] = PlayerPrefs.GetInt("" + Global.SceneType.night_city, 0) == 1;
+                bool[] sceneAvailable = new[] { true, true, false, false };
+                sceneAvailable[2] = PlayerPrefs.GetInt("" + Global.SceneType.snow, 0) == 1;
+                sceneAvailable[3] = PlayerPrefs.GetInt("" + Global.SceneType.night_city, 0) == 1;
                 int nr = UnityEngine.Random.Range(0, 4);
-                while (!temp[nr])
+                while (!sceneAvailable[nr])
                 {
                     nr = UnityEngine.Random.Range(0, 4);
                 }

@@ -27,11 +27,11 @@ public class TouchManager : MonoBehaviour {
 				RaycastHit hit;
 
 				if (Physics.Raycast (ray, out hit, 2000, 1 << this.gameObject.layer)) {
-					Touchable temp = hit.collider.gameObject.GetComponent<Touchable> ();
+					Touchable touchable = hit.collider.gameObject.GetComponent<Touchable> ();
 
-					if (temp != null) {
-						temp.OnTouchDown(Input.touches[0].position);
-						buttonPressed = temp;
+					if (touchable != null) {
+						touchable.OnTouchDown(Input.touches[0].position);
+						buttonPressed = touchable;
 					}
 				}
 			}

@@ -67,12 +67,12 @@ public class VipModeWindows : MonoBehaviour {
 
 	public void Refresh ()
 	{
-		int container_VipModeWindowsButton = InGameTSVManager.instance.GetMaxLvlVipMode ();
+		int maxLvl = InGameTSVManager.instance.GetMaxLvlVipMode ();
 
 		if (playerAmountLvl == 0)
 			playersDifficultyLvl = 0;
 
-		for (int i = 0; i < container_VipModeWindowsButton; i++) {
+		for (int i = 0; i < maxLvl; i++) {
 			stageLenghtButtonList [i].Selected (stageLenghtLvl < i);
 			turnnsAmountButtonList [i].Selected (turnnsAmountLvl < i);
 			playerAmountButtonList [i].Selected (playerAmountLvl < i);

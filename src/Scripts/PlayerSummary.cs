@@ -44,24 +44,24 @@ public class PlayerSummary : MonoBehaviour {
 
     public void SetPos(int i)
     {
-        string pos = string.Empty;
+        string placeId = string.Empty;
         if (i == 0)
         {
-            pos = "1_st";
+            placeId = "1_st";
         }
         else if (i == 1)
         {
-            pos = "2_nd";
+            placeId = "2_nd";
         }
         else if (i == 2)
         {
-            pos = "3_rd";
+            placeId = "3_rd";
         }
         else if (i == 3)
         {
-            pos = "4_th";
+            placeId = "4_th";
         }
-        this.pos.localizationId = pos;
+        this.pos.localizationId = placeId;
         this.pos.Refresh();
     }
 
