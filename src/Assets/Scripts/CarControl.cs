@@ -150,7 +150,7 @@ public class CarControl : MonoBehaviour
     {
         availableTrack.Clear();
         float distance = 0;
-        bool addLeftTrack = false;
+        bool sideBlocked = false;
         availableTrack.Add(new AvailableTrack(busyTrack[0], frontCollisionObject.distance > 0 ? frontCollisionObject.distance : 9999f));
         int? leftTrack = GetLeftTrack();
         if (leftTrack != null)
@@ -163,11 +163,11 @@ public class CarControl : MonoBehaviour
                     DetectCollisionFrontTrack(i, GetDistanceNeededForTrackChanges(trakcJump(i)), out distance, leftFrontLocal, rightFrontLocal, centerFrontLocal);
                     if (distance < GetDistanceNeededForTrackChanges(trakcJump(i)) && distance < frontCollisionObject.distance && distance > 0)
                     {
-                        addLeftTrack = true;
+                        sideBlocked = true;
                     }
                     else
                     {
-                        if (!addLeftTrack)
+                        if (!sideBlocked)
                         {
                             availableTrack.Add(new AvailableTrack(i, distance));
                         }
@@ -175,12 +175,12 @@ public class CarControl : MonoBehaviour
                 }
                 else
                 {
-                    addLeftTrack = true;
+                    sideBlocked = true;
                 }
             }
         }
 
-        addLeftTrack = false;
+        sideBlocked = false;
         int? rightTrack = GetRightTrack();
         if (rightTrack != null)
         {
@@ -192,11 +192,11 @@ public class CarControl : MonoBehaviour
                     DetectCollisionFrontTrack(i, GetDistanceNeededForTrackChanges(trakcJump(i)), out distance, leftFrontLocal, rightFrontLocal, centerFrontLocal);
                     if (distance < GetDistanceNeededForTrackChanges(trakcJump(i)) && distance < frontCollisionObject.distance && distance > 0)
                     {
-                        addLeftTrack = true;
+                        sideBlocked = true;
                     }
                     else
                     {
-                        if (!addLeftTrack)
+                        if (!sideBlocked)
                         {
                             availableTrack.Add(new AvailableTrack(i, distance));
                         }
@@ -204,7 +204,7 @@ public class CarControl : MonoBehaviour
                 }
                 else
                 {
-                    addLeftTrack = true;
+                    sideBlocked = true;
                 }
             }
         }

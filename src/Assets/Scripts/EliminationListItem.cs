@@ -78,23 +78,23 @@ public class EliminationListItem : MonoBehaviour
         posText.text = pos + " " + postfix;
         nameText.text = car.GetName().ToUpper();
 
-        float t3xtPosX = 0f;
+        float textPosX = 0f;
         float spritePosX = 0f;
 
         float maxMoveInThisFrame = 50f * Time.deltaTime;
 
         if (car.IsLocalPlayer())
         {
-            t3xtPosX = Mathf.MoveTowards(posText.transform.position.x, posTextStartLocalX, maxMoveInThisFrame);
+            textPosX = Mathf.MoveTowards(posText.transform.position.x, posTextStartLocalX, maxMoveInThisFrame);
             spritePosX = Mathf.MoveTowards(spriteRenderer.transform.position.x, spriteRendererStartLocalX, maxMoveInThisFrame);
         }
         else
         {
-            t3xtPosX = Mathf.MoveTowards(posText.transform.position.x, posTextStartX, maxMoveInThisFrame);
+            textPosX = Mathf.MoveTowards(posText.transform.position.x, posTextStartX, maxMoveInThisFrame);
             spritePosX = Mathf.MoveTowards(spriteRenderer.transform.position.x, spriteRendererStartX, maxMoveInThisFrame);
         }
 
-        posText.transform.position = new Vector3(t3xtPosX, posText.transform.position.y, posText.transform.position.z);
+        posText.transform.position = new Vector3(textPosX, posText.transform.position.y, posText.transform.position.z);
         spriteRenderer.transform.position = new Vector3(spritePosX, spriteRenderer.transform.position.y, spriteRenderer.transform.position.z);
     }
 }

@@ -32,11 +32,11 @@ public class FieldUI : MonoBehaviour
         name_txt.text = playername + (score > 0 ? " - " + score.ToString("N0") : string.Empty);
     } 
     
-    public void Select(bool enabled)
+    public void Select(bool selected)
     {
-        selection.SetActive(enabled);
-        GetComponent<BoxCollider>().enabled = enabled;
-        name_txt.color = enabled ? Color.white : new Color(0.88f, 0.51f, 0.07f); 
+        selection.SetActive(selected);
+        GetComponent<BoxCollider>().enabled = selected;
+        name_txt.color = selected ? Color.white : new Color(0.88f, 0.51f, 0.07f); 
     }
 
     public void UpdateAvatar(Texture2D image)

@@ -175,7 +175,7 @@ public class PlayerCarControl : PlayerCarControlEngine {
 	void Start()
 	{
 		EngineSoundController.instance.StartEngine(1000);
-		GameObject f = (GameObject)Instantiate(Resources.Load<GameObject>("flareNew"));
+		GameObject f = Instantiate(Resources.Load<GameObject>("flareNew"));
 		Vector3 locPos = f.transform.localPosition;
 		Quaternion locRot = f.transform.localRotation;
 		f.transform.SetParent(carBody.transform);
@@ -310,9 +310,9 @@ public class PlayerCarControl : PlayerCarControlEngine {
 							float distLeft = Mathf.Abs(carCollider.bounds.min.z - carCtrl.carCollider.bounds.max.z);
 							float distRight = Mathf.Abs(carCollider.bounds.max.z - carCtrl.carCollider.bounds.min.z);
 
-							float dist = (distLeft < distRight) ? distLeft : distRight;
+							float sideDistance = (distLeft < distRight) ? distLeft : distRight;
 
-							if(dist < 1.33f*overTakingDistance)
+							if(sideDistance < Global.meter*overTakingDistance)
 							{
 								overTakingCar = carCtrl;
 								overTaking = true;
@@ -489,13 +489,13 @@ public class PlayerCarControl : PlayerCarControlEngine {
 		GameController.instance.gameOver = true;
 		SoundManager.instance.StopHornSound();
 		PlayerPrefs.SetInt("deadCount", PlayerPrefs.GetInt("deadCount", 0) + 1);
-		GameObject expl = (GameObject)Instantiate(explosive);
+		GameObject expl = Instantiate(explosive);
 		Vector3 pos = gameObject.transform.position;
 		pos.y = carCollider.bounds.max.y*0.75f;
 		pos.x -= carCollider.bounds.size.x*0.4f;
 		expl.transform.position = pos;
 		
-		expl = (GameObject)Instantiate(explosive);
+		expl = Instantiate(explosive);
 		pos = trafficCar.GetGameObject().transform.position;
 		pos.y = trafficCar.GetCollider().bounds.max.y*0.75f;
 		pos.x -= trafficCar.GetCollider().bounds.size.x*0.4f;
@@ -757,8 +757,8 @@ public class PlayerCarControl : PlayerCarControlEngine {
 
 	private void SetAccelerationAnim() {
 		if(_Animator != null) {
-			bool accelerating = (Mathf.Abs(_AccelerationValue) > 0.05f);
-			_Animator.SetFloat("Accelerate", (accelerating) ? _AccelerationValue : 0f);
+			bool showAcceleration = (Mathf.Abs(_AccelerationValue) > 0.05f);
+			_Animator.SetFloat("Accelerate", (showAcceleration) ? _AccelerationValue : 0f);
 			if(_AccelerationValue < -0.05) {
 				(GameInterface.instance.hornButton as OneWheelDrivingButton).Deactivate();
 			}

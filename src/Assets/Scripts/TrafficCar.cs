@@ -455,7 +455,7 @@ public class TrafficCar : CarController, CarIE
 	{
 		Ray ray = new Ray(position, direction);
 		RaycastHit hit;
-		if (Physics.Raycast(ray, out hit, distance * 1.33f, 1 << base.gameObject.layer))
+		if (Physics.Raycast(ray, out hit, distance * Global.meter, 1 << base.gameObject.layer))
 		{
 			return hit.collider.gameObject.GetComponent<TrafficCar>();
 		}
@@ -504,7 +504,7 @@ public class TrafficCar : CarController, CarIE
 		if (this.jumping)
 		{
 			this.currentJumpSpeed -= Time.deltaTime * 10f;
-			float newY = base.transform.position.y + this.currentJumpSpeed * Time.deltaTime * 1.33f;
+			float newY = base.transform.position.y + this.currentJumpSpeed * Time.deltaTime * Global.meter;
 			if (newY <= 0f)
 			{
 				this.jumping = false;
@@ -553,7 +553,7 @@ public class TrafficCar : CarController, CarIE
 				}
 				else
 				{
-					this.turnValue += Time.deltaTime * (float)((this.changingTrack != TrafficCar.ChangeTrackType.left) ? 1 : -1);
+					this.turnValue += Time.deltaTime * ((this.changingTrack != TrafficCar.ChangeTrackType.left) ? 1 : -1);
 					if (this.turnValue > 1f)
 					{
 						this.turnValue = 1f;
@@ -573,7 +573,7 @@ public class TrafficCar : CarController, CarIE
 			}
 			else
 			{
-				this.turnValue += Time.deltaTime * (float)((this.changingTrack != TrafficCar.ChangeTrackType.left) ? 1 : -1);
+				this.turnValue += Time.deltaTime * ((this.changingTrack != TrafficCar.ChangeTrackType.left) ? 1 : -1);
 				if (this.turnValue > 1f)
 				{
 					this.turnValue = 1f;

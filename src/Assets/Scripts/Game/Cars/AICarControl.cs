@@ -200,10 +200,7 @@ public class AICarControl : PlayerCarControlEngine, CarIE
         this.nitroAvailable = (InGameTSVManager.instance.NitronAvaible(carID) && nitroMod > 0) ? true : false;
         nitro_mod = InGameTSVManager.instance.GetNitroUpgrade(carID);
         nitro_vmax_mod = InGameTSVManager.instance.GetNitroVmax(carID);
-        AICarControl aiCarControl = this;
-        float nitroTime;
-        this.nitroTime = nitroTime = InGameTSVManager.instance.GetNitroTime(carID, nitroMod);
-        aiCarControl.nitroMaxTime = nitroTime;
+        this.nitroMaxTime = this.nitroTime = InGameTSVManager.instance.GetNitroTime(carID, nitroMod);
         nitro_reg = InGameTSVManager.instance.GetNitroReg(carID);
         steering = InGameTSVManager.instance.GetCarSteering(carID, steerMod);
         this.carName = carName;
@@ -212,17 +209,16 @@ public class AICarControl : PlayerCarControlEngine, CarIE
         {
             for (int index = 0; index < crash_meter_start.Count(); index++)
             {
-                AICarCrash aiCarCrash = new AICarCrash();
-                aiCarCrash.min = crash_meter_start[index];
-                aiCarCrash.max = crash_meter_stop[index];
-                this.aiCarCrashList.Add(aiCarCrash);
+                AICarCrash crashRange = new AICarCrash();
+                crashRange.min = crash_meter_start[index];
+                crashRange.max = crash_meter_stop[index];
+                this.aiCarCrashList.Add(crashRange);
             }
         }
         this.gears = new Gear[InGameTSVManager.instance.GetGearsCount(carID)];
         this.turnDelay = turnDelay;
-        int cpu = speed;
         CarInfo carInfo = CarInfo.Load(CarsData.instance.cars[carID]);
-        carInfo.speed = cpu;
+        carInfo.speed = speed;
         this.gears = new Gear[InGameTSVManager.instance.GetGearsCount(carID)];
         for (int index = 0; index < this.gears.Length; index++)
             this.gears[index] = CarsData.instance.cars[carID].gears[index].Duplicate();
@@ -249,10 +245,7 @@ public class AICarControl : PlayerCarControlEngine, CarIE
 
         state = AIState.forward;
 
-        AICarControl aiCarControl2 = this;
-        float x;
-        this.carLastZ = x = this.transform.position.z;
-        aiCarControl2.carZ = x;
+        this.carLastZ = this.carZ = this.transform.position.z;
 
     }
 
@@ -524,13 +517,13 @@ public class AICarControl : PlayerCarControlEngine, CarIE
         }
         else
         {
-            var eff = Instantiate(explosive) as GameObject;
+            var eff = Instantiate(explosive);
             var transf = gameObject.transform.position;
             transf.y = carCollider.bounds.max.y * 0.75f;
             transf.x -= carCollider.bounds.size.x * 0.4f;
             eff.transform.position = transf;
 
-              eff = Instantiate(explosive) as GameObject;
+              eff = Instantiate(explosive);
             transf = trafficCar.GetGameObject().transform.position;
             transf.y = trafficCar.GetCollider().bounds.max.y * 0.75f;
             transf.x -= trafficCar.GetCollider().bounds.size.x * 0.4f;
@@ -636,7 +629,7 @@ public class AICarControl : PlayerCarControlEngine, CarIE
 
     public float GetDistance()
     {
-        return Mathf.Clamp((transform.position.x - startPosition.x) / 1.33f, 0, 999999);
+        return Mathf.Clamp((transform.position.x - startPosition.x) / Global.meter, 0, 999999);
     }
 
     public bool IsLocalPlayer()
