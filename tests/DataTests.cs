@@ -190,7 +190,7 @@ public class DataTests : GameTest
     {
         InGameTSVManager tables = Boot();
 
-        // "next stage" is offered while s_currentStageID < 59 (ResultWindow, StageSummery, SkipWindow): stages 0..59
+        // "next stage" is offered while s_currentStageID < 59 (ResultWindow, StageSummary, SkipWindow): stages 0..59
         Assert.Equal(60, tables.StagesCount);
         var maps = new HashSet<Global.SceneType>();
         for (int stage = 0; stage < tables.StagesCount; stage++)

@@ -32,8 +32,8 @@ public class FreeCaseIcon : MonoBehaviour
 
     public void Refresh()
     {
-        var p = InGameTSVManager.instance.GetFreeCase();
-        avalibleDate = p.SinceWhenAvailable();
+        var freeCase = InGameTSVManager.instance.GetFreeCase();
+        avalibleDate = freeCase.SinceWhenAvailable();
 
         icon.SetActive(avalibleDate != null && avalibleDate < System.DateTime.Now && InGameTSVManager.instance.GetVipModeLevelCap().free_box);
     }

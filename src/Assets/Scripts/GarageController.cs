@@ -547,7 +547,7 @@ public class GarageController : MonoBehaviour
         string toLoad = "Garage/";
         toLoad += CarsData.instance.cars[index].name;
         
-        GameObject carObject= (GameObject)GameObject.Instantiate ( Resources.Load<GameObject> (toLoad));
+        GameObject carObject= GameObject.Instantiate ( Resources.Load<GameObject> (toLoad));
 
         selectedCar = carObject.GetComponent<GarageCar>();
 		selectedCar.transform.parent = carsObject.transform;
@@ -678,11 +678,11 @@ public class GarageController : MonoBehaviour
         Color c = Color.white;
         selectedCar.renderer.material.SetTexture("_Decal", CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].DecalTexture);
 
-        Vector4 d = Vector4.zero;
-        d.x = CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].pos.x;
-        d.y = CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].pos.y;
+        Vector4 decalVector = Vector4.zero;
+        decalVector.x = CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].pos.x;
+        decalVector.y = CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].pos.y;
 
-        selectedCar.renderer.material.SetVector("_DecalVector", d);
+        selectedCar.renderer.material.SetVector("_DecalVector", decalVector);
         if (CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].DecalTexture == null) {
 
             if (ColorUtility.TryParseHtmlString("#FFFFFFFF", out c))
@@ -923,7 +923,7 @@ public class GarageController : MonoBehaviour
         barSteering.SetValue(speedBar / 1.6f);
 
         // NITRO
-        speedBar = (float)CarsData.carsInfo[selectedCarIndex].nitro / (float)InGameTSVManager.instance.GetNitroUpgradesCount(selectedCarIndex);
+        speedBar = (float)CarsData.carsInfo[selectedCarIndex].nitro / InGameTSVManager.instance.GetNitroUpgradesCount(selectedCarIndex);
         barNitro.SetValue(speedBar);
 
 
@@ -1111,12 +1111,12 @@ public class GarageController : MonoBehaviour
 			return;
 		int lastUsedCar = PlayerPrefs.GetInt ("car", 0);
 		int favouriteCarIndex = PlayerPrefs.GetInt ("favouriteCarIndex", 0);
-		int lastUsedCarRaces = CarsData.carsInfo [favouriteCarIndex].races;
+		int favouriteCarRaces = CarsData.carsInfo [favouriteCarIndex].races;
 		
 		CarsData.carsInfo[lastUsedCar].races++;
 		CarsData.carsInfo [lastUsedCar].Save ();
 
-		if (lastUsedCarRaces < CarsData.carsInfo [lastUsedCar].races)
+		if (favouriteCarRaces < CarsData.carsInfo [lastUsedCar].races)
 		{
 			PlayerPrefs.SetInt ("favouriteCarIndex", lastUsedCar);
 			PlayerPrefs.SetString ("favouriteCar", CarsData.instance.cars[lastUsedCar].displayName);

@@ -725,7 +725,7 @@ public class ResultWindow : MonoBehaviour
         }
         if (addingMoney)
 		{
-			addedMoney += (float)moneyCount / (float)addingFrameCount;
+			addedMoney += (float)moneyCount / addingFrameCount;
 			
 			if (addedMoney >= moneyCount)
 			{
@@ -886,16 +886,16 @@ public class ResultWindow : MonoBehaviour
 
 	void InvokeAfterCounting(string action)
 	{
-		float tmp = 0;
+		float delay = 0;
 		{
 			if (scorePhase != ScorePhase.none)
 			{
 				scorePhase = ScorePhase.breakCounting;
-				tmp = 0.5f;
+				delay = 0.5f;
 			}
 		}
 
-		Invoke(action, tmp);
+		Invoke(action, delay);
 	}
 
 	void Restart()

@@ -104,8 +104,8 @@ public class ShopItemSlot : MonoBehaviour {
     }
 
     public void InitCase (int caseID) {
-        var case_id = caseID - 1;
-        var premium = InGameTSVManager.instance.GetBoxType (case_id) == 1;
+        var caseIndex = caseID - 1;
+        var premium = InGameTSVManager.instance.GetBoxType (caseIndex) == 1;
 
         title.gameObject.SetActive (true);
         title.text = LocalizationManager.GetText (premium ? "shop_case_desc_1" : "standard_prizes");

@@ -20,14 +20,14 @@ public class StoreModeBar : MonoBehaviour
         if (StageController._CurentStageController == null) return;
 
 		int stageID = StageController._CurentStageController.StageID;
-        var typeOfBonus = InGameTSVManager.instance.GetBonusObjectiv(stageID);
-        int type13 = InGameTSVManager.instance.GetBonusObjType(typeOfBonus);
-		string bonusModeObjectiveDescription = MenuController.GetBonusDescriptModeObjective(type13);
-		string objAmount = InGameTSVManager.instance.GetObjAmount(typeOfBonus).ToString();
+        var bonusObjectiveID = InGameTSVManager.instance.GetBonusObjectiv(stageID);
+        int bonusObjType = InGameTSVManager.instance.GetBonusObjType(bonusObjectiveID);
+		string bonusModeObjectiveDescription = MenuController.GetBonusDescriptModeObjective(bonusObjType);
+		string objAmount = InGameTSVManager.instance.GetObjAmount(bonusObjectiveID).ToString();
 
 		description.localizationId = bonusModeObjectiveDescription;
 
-		if (type13 == 0 || type13 == 2)
+		if (bonusObjType == 0 || bonusObjType == 2)
 		{
 			description.localizationParams = new string[]
 			{

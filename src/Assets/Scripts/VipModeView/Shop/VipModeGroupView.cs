@@ -5,8 +5,8 @@ public class VipModeGroupView : MonoBehaviour {
 
     public void Init (VipModeLevel level) {
         freeCase.Init (level.free_box);
-        extraPurcheses.Init ((float) level.bonus_purchase);
-        extraRace.Init ((float) level.bonus_races);
+        extraPurcheses.Init (level.bonus_purchase);
+        extraRace.Init (level.bonus_races);
         noAds.Init (level.no_ads);
         vipMode.Init (level.vip_mode_unlock);
     }

@@ -206,9 +206,9 @@ public class StageSummary : MonoBehaviour
         }
         else if (scorePhase == ScorePhase.afterCounting)
         {
-            foreach (GameObject obj in buttons)
+            foreach (GameObject button in buttons)
             {
-                obj.SetActive(true);
+                button.SetActive(true);
             }
             scorePhase = ScorePhase.none;
         }
