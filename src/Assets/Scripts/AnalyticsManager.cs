@@ -274,8 +274,8 @@ public class AnalyticsManager : MonoBehaviour
         var carIndex = Mathf.Clamp(PlayerPrefs.GetInt("car", 0), 0, CarsData.carsInfo.Length);
         CarInfo car = CarInfo.Load(CarsData.instance.cars[carIndex]);
         int overall = GarageController.GetOverall(car.speed, car.acceleration, car.brake, car.steer, car.nitro);
-        int perfectedGear = InGameTSVManager.instance.StageGearRecommended(StageController.s_currentStageID);
-        if (overall > perfectedGear)
+        int recommendedOverall = InGameTSVManager.instance.StageGearRecommended(StageController.s_currentStageID);
+        if (overall > recommendedOverall)
         {
             ev.AddParameter("skill_factor_win", Global.GetLoseGameplay(StageController.s_currentStageID));
         }

@@ -50,11 +50,11 @@ public class DailyBonusController : MonoBehaviour
         else
         {
             string lastActivity = PlayerPrefs.GetString("lastActivity", string.Empty);
-            DateTime lastActivityDate;
-            DateTime.TryParse(lastDailyDate, out lastActivityDate);
+            DateTime lastRewardDate;
+            DateTime.TryParse(lastDailyDate, out lastRewardDate);
             if (lastActivity == string.Empty)
             {
-                if (lastActivityDate <= DateTime.Today)
+                if (lastRewardDate <= DateTime.Today)
                 {
                     showDailyBool = true;
                 }
@@ -64,7 +64,7 @@ public class DailyBonusController : MonoBehaviour
                 DateTime lastActivityTime;
                 DateTime.TryParse(lastActivity, out lastActivityTime);
 
-                if (lastActivityTime <= System.DateTime.Now && lastActivityDate <= System.DateTime.Today)
+                if (lastActivityTime <= System.DateTime.Now && lastRewardDate <= System.DateTime.Today)
                 {
                     showDailyBool = true;
                 }
@@ -170,9 +170,9 @@ public class DailyBonusController : MonoBehaviour
             {
                 PlayerPrefs.SetInt("dailyComboCount", comboCount + 1);
             }
-            CarInfo i = CarsData.carsInfo[GetReward(day % maxDays)];
-            i.available = true;
-            i.Save();
+            CarInfo car = CarsData.carsInfo[GetReward(day % maxDays)];
+            car.available = true;
+            car.Save();
         }
 
         PlayerPrefs.SetInt("dailyRewardCount", day + 1);

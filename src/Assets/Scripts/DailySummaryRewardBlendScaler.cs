@@ -24,10 +24,10 @@ public class DailySummaryRewardBlendScaler : MonoBehaviour {
     void ScaleObject()
     {
         var position = this.transform.position;
-        var scalePosition = this.transform.localScale;
+        var scale = this.transform.localScale;
         position.x = left.transform.position.x + (right.transform.position.x - left.transform.position.x) / 2;
-        scalePosition.x = right.transform.position.x - left.transform.position.x;
+        scale.x = right.transform.position.x - left.transform.position.x;
         this.transform.position = position;
-        this.transform.localScale = scalePosition;
+        this.transform.localScale = scale;
     }
 }

@@ -95,9 +95,9 @@ public class DailyQuestSummaryController : MonoBehaviour
         if (win)
         {
             var dailyRewards = DailyQuestsManager.GetDailyRewards();
-            var dayInRow = DailyQuestsManager.GetDailyRacersWinInDay();
-            ShopManager.instance.CreditBalance(dailyRewards[dayInRow].soft, ShopManager.CurrencyType.soft);
-            ShopManager.instance.CreditBalance(dailyRewards[dayInRow].hard, ShopManager.CurrencyType.hard);
+            var wins = DailyQuestsManager.GetDailyRacersWinInDay();
+            ShopManager.instance.CreditBalance(dailyRewards[wins].soft, ShopManager.CurrencyType.soft);
+            ShopManager.instance.CreditBalance(dailyRewards[wins].hard, ShopManager.CurrencyType.hard);
         }
 
         if (AnalyticsManager.Instance != null && AnalyticsManager.Instance.dailyTutorial)

@@ -50,18 +50,18 @@ public class DailyRewardController : MonoBehaviour
         }
     }
 
-    void SetViewForSoft(int amount)
+    void SetViewForSoft(int rewardValue)
     {
-        rewardAmount.text = amount.ToString();
+        rewardAmount.text = rewardValue.ToString();
         softSmall.SetActive(true);
         softBig.SetActive(true);
         hardSmall.SetActive(false);
         hardBig.SetActive(false);
     }
 
-    void SetViewForHard(int amount)
+    void SetViewForHard(int rewardValue)
     {
-        rewardAmount.text = amount.ToString();
+        rewardAmount.text = rewardValue.ToString();
         softSmall.SetActive(false);
         softBig.SetActive(false);
         hardSmall.SetActive(true);

@@ -67,10 +67,10 @@ public class DailyRewardsController : MonoBehaviour
 
         dailyRewardGameObjects = new GameObject[dailyRewards.Length];
 
-        var winRewards = DailyQuestsManager.GetDailyRacersWinInDay();
+        var wins = DailyQuestsManager.GetDailyRacersWinInDay();
 
-        currentIndex = winRewards;
-        centerIndex = winRewards;
+        currentIndex = wins;
+        centerIndex = wins;
 
         offsetx = 14;
 
@@ -97,16 +97,16 @@ public class DailyRewardsController : MonoBehaviour
                 tmpMargin = margin;
 
             Vector3 pos = new Vector3(tmpMargin + offsetx + distanceBetweenGO * (i - currentIndex), 15, 0);
-            dailyRewardGameObjects[i] = (GameObject)Instantiate(dailyRewardPrefab, Vector3.zero, Quaternion.identity);
+            dailyRewardGameObjects[i] = Instantiate(dailyRewardPrefab, Vector3.zero, Quaternion.identity);
             dailyRewardGameObjects[i].transform.parent = transform;
             dailyRewardGameObjects[i].transform.localPosition = pos;
-            dailyRewardGameObjects[i].GetComponent<DailyRewardController>().Init(i, dailyRewards[i], this, (i > winRewards), (i < winRewards));
+            dailyRewardGameObjects[i].GetComponent<DailyRewardController>().Init(i, dailyRewards[i], this, (i > wins), (i < wins));
         }
 
         if (win)
         {
-            indexToAnim = winRewards + 1;
-            dailyRewardGameObjects[winRewards].GetComponent<DailyRewardController>().Complete();
+            indexToAnim = wins + 1;
+            dailyRewardGameObjects[wins].GetComponent<DailyRewardController>().Complete();
 
             if (indexToAnim < dailyRewardGameObjects.Length)
             {

@@ -32,6 +32,6 @@ public class AnalyticsPrefs
 
     private void SavePrefs()
     {
-        PlayerPrefs.SetString("_AnalyticsPrefs", JsonUtility.ToJson(this));
+        PlayerPrefs.SetString(AnalyticsManager.settingsPrefix, JsonUtility.ToJson(this));
     }
 }

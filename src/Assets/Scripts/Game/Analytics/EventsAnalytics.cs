@@ -120,7 +120,7 @@ public class EventsAnalytics
 
     public void SendUnityAnalytics(bool log = true)
     {
-        UnityEngine.Analytics.Analytics.CustomEvent(this.eventName, this.sendParametersPlatform == EventsAnalytics.PlatformType.AllAnalytics || this.sendParametersPlatform == EventsAnalytics.PlatformType.UnityAnalytics ? this.parameters : (IDictionary<string, object>)null);
+        UnityEngine.Analytics.Analytics.CustomEvent(this.eventName, this.sendParametersPlatform == EventsAnalytics.PlatformType.AllAnalytics || this.sendParametersPlatform == EventsAnalytics.PlatformType.UnityAnalytics ? this.parameters : null);
         if (!log)
             return;
         this.LogConsole(EventsAnalytics.PlatformType.UnityAnalytics);

@@ -263,12 +263,12 @@ public class StageObjectives : MonoBehaviour
 
     void Update()
     {
-        int aux = 0;
-        if (bonusObjType == 0) aux = value.Value - ModeManager.Instance.objectivesController.nearMissCount;
-        if (bonusObjType == 2) aux = value.Value - (int)GameController.instance.raceTime;
+        int remaining = 0;
+        if (bonusObjType == 0) remaining = value.Value - ModeManager.Instance.objectivesController.nearMissCount;
+        if (bonusObjType == 2) remaining = value.Value - (int)GameController.instance.raceTime;
         if (bonusObjType == 0 || bonusObjType == 2)
         {
-            if (aux == 0)
+            if (remaining == 0)
             {
                 if (angle < 90)
                 {
@@ -291,7 +291,7 @@ public class StageObjectives : MonoBehaviour
                 }
             }
         }
-        description.localizationParams = new string[] { Mathf.Clamp(aux, 0, 999999).ToString() };
+        description.localizationParams = new string[] { Mathf.Clamp(remaining, 0, 999999).ToString() };
         description.Refresh();
     }
 }
