@@ -94,11 +94,11 @@ public static class Device
 
 	public static void SetScreenWidth(int width)
 	{
-		Screen.SetResolution(width, (int)((float)Screen.height / (float)Screen.width * (float)width), fullscreen: true);
+		Screen.SetResolution(width, (int)((float)Screen.height / (float)Screen.width * width), fullscreen: true);
 	}
 
 	public static void SetScreenHeight(int height)
 	{
-		Screen.SetResolution((int)((float)Screen.width / (float)Screen.height * (float)height), height, fullscreen: true);
+		Screen.SetResolution((int)((float)Screen.width / (float)Screen.height * height), height, fullscreen: true);
 	}
 }

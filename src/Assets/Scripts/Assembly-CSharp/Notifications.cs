@@ -61,53 +61,53 @@ public class Notifications : NotificationsBase<Notifications>
 
 	public NotificationsPrefs LoadNotificationsPrefs()
 	{
-		NotificationsPrefs notificationsPrefs = JsonUtility.FromJson<NotificationsPrefs>(PlayerPrefs.GetString("_NotificationsBase"));
-		if (notificationsPrefs == null)
+		NotificationsPrefs loadedPrefs = JsonUtility.FromJson<NotificationsPrefs>(PlayerPrefs.GetString(settingsPrefix));
+		if (loadedPrefs == null)
 		{
-			notificationsPrefs = new NotificationsPrefs();
+			loadedPrefs = new NotificationsPrefs();
 		}
-		return notificationsPrefs;
+		return loadedPrefs;
 	}
 
 	protected override void InitChannels()
 	{
-		NotificationChannel notificationChannel = new NotificationChannel("basic");
-		notificationChannel.DisplayName = "Basic notifications";
-		notificationChannel.Description = "All of the notifications";
-		notificationChannel.Importance = NotificationChannel.ChannelImportance.Default;
-		notificationChannel.VibrationEnabled = true;
-		notificationChannel.SoundEnabled = false;
-		NotificationChannel notificationChannel2 = new NotificationChannel("low_importance");
-		notificationChannel2.DisplayName = "Low importance notifications";
-		notificationChannel2.Description = "Only low importance notifs";
-		notificationChannel2.Importance = NotificationChannel.ChannelImportance.Low;
-		notificationChannel2.VibrationEnabled = false;
-		NotificationChannel notificationChannel3 = new NotificationChannel("high_importance");
-		notificationChannel3.DisplayName = "High importance notifications";
-		notificationChannel3.Description = "Only high importance notifs";
-		notificationChannel3.Importance = NotificationChannel.ChannelImportance.High;
-		notificationChannel3.VibrationEnabled = true;
-		notificationChannel3.SoundEnabled = true;
-		notificationChannel3.CustomSoundName = "custom_sound";
-		NotificationChannel notificationChannel4 = new NotificationChannel("s_low_importance");
-		notificationChannel4.DisplayName = "Super low importance notifications";
-		notificationChannel4.Description = "Only super low importance notifs";
-		notificationChannel4.Importance = NotificationChannel.ChannelImportance.Low;
-		NotificationChannel notificationChannel5 = new NotificationChannel("none_importance");
-		notificationChannel5.DisplayName = "The lowest importance notifications";
-		notificationChannel5.Description = "Only the lowest importance notifs";
-		notificationChannel5.Importance = NotificationChannel.ChannelImportance.None;
+		NotificationChannel basicChannel = new NotificationChannel(DefaultChannelId);
+		basicChannel.DisplayName = "Basic notifications";
+		basicChannel.Description = "All of the notifications";
+		basicChannel.Importance = NotificationChannel.ChannelImportance.Default;
+		basicChannel.VibrationEnabled = true;
+		basicChannel.SoundEnabled = false;
+		NotificationChannel lowChannel = new NotificationChannel(LowChannelId);
+		lowChannel.DisplayName = "Low importance notifications";
+		lowChannel.Description = "Only low importance notifs";
+		lowChannel.Importance = NotificationChannel.ChannelImportance.Low;
+		lowChannel.VibrationEnabled = false;
+		NotificationChannel highChannel = new NotificationChannel(HighChannelId);
+		highChannel.DisplayName = "High importance notifications";
+		highChannel.Description = "Only high importance notifs";
+		highChannel.Importance = NotificationChannel.ChannelImportance.High;
+		highChannel.VibrationEnabled = true;
+		highChannel.SoundEnabled = true;
+		highChannel.CustomSoundName = "custom_sound";
+		NotificationChannel superLowChannel = new NotificationChannel(SuperLowChannelId);
+		superLowChannel.DisplayName = "Super low importance notifications";
+		superLowChannel.Description = "Only super low importance notifs";
+		superLowChannel.Importance = NotificationChannel.ChannelImportance.Low;
+		NotificationChannel noneChannel = new NotificationChannel(NoneChannelId);
+		noneChannel.DisplayName = "The lowest importance notifications";
+		noneChannel.Description = "Only the lowest importance notifs";
+		noneChannel.Importance = NotificationChannel.ChannelImportance.None;
 		channels = new List<NotificationChannel>
 		{
-			notificationChannel3,
-			notificationChannel,
-			notificationChannel2,
-			notificationChannel4,
-			notificationChannel5
+			highChannel,
+			basicChannel,
+			lowChannel,
+			superLowChannel,
+			noneChannel
 		};
 	}
 
-	public DateTime CreateNotificationNextWeekday(DayOfWeek day, int hour, TimeSpan offset, string message = "Become Racing Legend", int id = 0)
+	public DateTime CreateNotificationNextWeekday(DayOfWeek day, int hour, TimeSpan offset, string message = defaultMessage, int id = 0)
 	{
 		DateTime dateTime = NearestDay(day, hour, offset);
 		if ((dateTime - DateTime.Now).TotalHours < 4.0)
@@ -120,12 +120,12 @@ public class Notifications : NotificationsBase<Notifications>
 
 	public void CreateNotification(DateTime time, string title, string message, int id = 0)
 	{
-		NotificationChannel channel = GetChannel("basic");
+		NotificationChannel channel = GetChannel(DefaultChannelId);
 		if (channel == null)
 		{
 			return;
 		}
-		Notification obj = new Notification(id, channel)
+		Notification notification = new Notification(id, channel)
 		{
 			TimeToFire = time,
 			MillisToRepeat = 0L,
@@ -135,7 +135,7 @@ public class Notifications : NotificationsBase<Notifications>
 			IconName = null,
 			ClearPreviousNotifications = false
 		};
-		SetNotification(obj);
+		SetNotification(notification);
 	}
 
 	public void CreateSpecialPackNotification(DateTime time, string iap_id)
@@ -144,7 +144,7 @@ public class Notifications : NotificationsBase<Notifications>
 		notificationsPrefs.notifications.RemoveAll((NotifPrefs x) => x.iap_id == iap_id);
 		if (notificationsPrefs.notifications.Count((NotifPrefs x) => x.date >= time.AddHours(-2.0) && x.date <= time) == 0)
 		{
-			NotificationChannel channel = GetChannel("basic");
+			NotificationChannel channel = GetChannel(DefaultChannelId);
 			if (channel == null)
 			{
 				return;
@@ -180,9 +180,8 @@ public class Notifications : NotificationsBase<Notifications>
 	private static DateTime NearestDay(DayOfWeek dayOfWeek, int hour, TimeSpan offset)
 	{
 		DateTime now = DateTime.Now;
-		int num = (int)(dayOfWeek - now.DayOfWeek + 7) % 7;
-		DateTime d = now.AddDays(num);
-		DateTime result = new DateTime(d.Year, d.Month, d.Day, hour, 0, 0).Add(offset);
-		return result;
+		int daysAhead = (dayOfWeek - now.DayOfWeek + 7) % 7;
+		DateTime d = now.AddDays(daysAhead);
+		return new DateTime(d.Year, d.Month, d.Day, hour, 0, 0).Add(offset);
 	}
 }

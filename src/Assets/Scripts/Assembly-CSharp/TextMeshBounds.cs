@@ -13,15 +13,14 @@ public class TextMeshBounds : MonoBehaviour
 
 	public static float GetWidth(TextMesh mesh)
 	{
-		float num = 0f;
-		char[] array = mesh.text.ToCharArray();
-		foreach (char c in array)
+		float width = 0f;
+		foreach (char c in mesh.text)
 		{
 			if (mesh.font.GetCharacterInfo(c, out CharacterInfo info, mesh.fontSize, mesh.fontStyle))
 			{
-				num += (float)info.advance;
+				width += info.advance;
 			}
 		}
-		return num * mesh.characterSize * 0.01f;
+		return width * mesh.characterSize * 0.01f;
 	}
 }

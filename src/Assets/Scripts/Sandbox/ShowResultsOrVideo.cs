@@ -45,8 +45,7 @@ public class ShowResultsOrVideo : MonoBehaviour {
 
     public void Show()
     {
-        bool ShowVideo = CheckRacesCountAndShowVideo();
-        if (!ShowVideo)
+        if (!CheckRacesCountAndShowVideo())
         {
             ShowResults();
         }

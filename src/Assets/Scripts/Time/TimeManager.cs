@@ -57,11 +57,11 @@ public class TimeManager : MonoBehaviour
         }
         else
         {
-            var currentBinary = Convert.ToInt64(oldResetTimeStr);
+            var oldResetTimeBinary = Convert.ToInt64(oldResetTimeStr);
 
-            var current = DateTime.FromBinary(currentBinary);
+            var oldResetTime = DateTime.FromBinary(oldResetTimeBinary);
 
-            if ((int)current.Subtract(DateTime.Now).TotalMinutes < 59)
+            if ((int)oldResetTime.Subtract(DateTime.Now).TotalMinutes < 59)
             {
                 Notifications.instance.RemoveNotification(0);
 

@@ -190,27 +190,27 @@ public class LoaderGameplay : MonoBehaviour
 			}
 		}
 
-		int s = 0;
+		int softReward = 0;
 		if (Global.isStoryMode)
 		{
-			s = InGameTSVManager.instance.GetReward(StageController.s_currentStageID, 3);
+			softReward = InGameTSVManager.instance.GetReward(StageController.s_currentStageID, 3);
 		}
 		else if (Global.isMultiplayerMode)
 		{
-			s = ModeManager.Instance.multiplayerController.GetRewordSoftWin();
+			softReward = ModeManager.Instance.multiplayerController.GetRewordSoftWin();
 		}
 		else if(Global.isVipMode)
         {
-			s = VipModeWindows.rewardWin;
+			softReward = VipModeWindows.rewardWin;
         }
 
-		int h = 0;
+		int hardReward = 0;
 
-		soft.gameObject.transform.parent.gameObject.SetActive(s > 0);
-		soft.text = s.ToString();
+		soft.gameObject.transform.parent.gameObject.SetActive(softReward > 0);
+		soft.text = softReward.ToString();
 
-		hard.gameObject.transform.parent.gameObject.SetActive(h > 0);
-		hard.text = h.ToString();
+		hard.gameObject.transform.parent.gameObject.SetActive(hardReward > 0);
+		hard.text = hardReward.ToString();
 	}
 
 
@@ -222,9 +222,9 @@ public class LoaderGameplay : MonoBehaviour
 		int acc = InGameTSVManager.instance.GetUpgradeLevelAcc(IDAI);
 		int brake = InGameTSVManager.instance.GetUpgradeLevelBrake(IDAI);
 		int nitro = InGameTSVManager.instance.GetUpgradeLevelNitro(IDAI);
-		int str = InGameTSVManager.instance.GetUpgradeLevelSteering(IDAI);
+		int steering = InGameTSVManager.instance.GetUpgradeLevelSteering(IDAI);
 
-		return GarageController.GetOverall(carID, speed, acc, brake, str, nitro);
+		return GarageController.GetOverall(carID, speed, acc, brake, steering, nitro);
 	}
 
 	void Update()

@@ -2,10 +2,10 @@ using UnityEngine;
 
 public class StrikethroughTextSprite : MonoBehaviour {
     public TextMesh text;
-    private MeshRenderer textMesh;
+    private MeshRenderer textRenderer;
 
     private void Awake () {
-        textMesh = text.GetComponent<MeshRenderer> ();
+        textRenderer = text.GetComponent<MeshRenderer> ();
     }
     private void OnEnable () {
         Refresh ();
@@ -17,13 +17,13 @@ public class StrikethroughTextSprite : MonoBehaviour {
     }
 
     private void Refresh () {
-        gameObject.transform.position = new Vector3 (textMesh.bounds.center.x, textMesh.bounds.center.y, -1f);
+        gameObject.transform.position = new Vector3 (textRenderer.bounds.center.x, textRenderer.bounds.center.y, -1f);
         transform.localScale = new Vector3 (text.text.Length == 3 ? 1f : 1.2f, 1f, 1f);
     }
 
     private void OnDrawGizmos()
     {
-        textMesh = text.GetComponent<MeshRenderer>();
+        textRenderer = text.GetComponent<MeshRenderer>();
         Refresh();
     }
 }
