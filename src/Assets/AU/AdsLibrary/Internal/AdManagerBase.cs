@@ -393,8 +393,7 @@ namespace MIVEFEN.Ads
                 Logger.LogError(LogTag, "Prefs not ready, ignoring save");
                 return;
             }
-            AdCounterStatus s = counterStatus;
-            string dataToSave = s.ToJson();
+            string dataToSave = counterStatus.ToJson();
 
             if (isUsingCustomPrefs)
             {
@@ -499,8 +498,7 @@ namespace MIVEFEN.Ads
                 bool conditionsSatisfied = possibleSubconfig.requiredCounters.TrueForAll(
                     r =>
                     {
-                        var result = IsConditionSatisfied(GetCounterValue(r.counterName), r.condition, r.value);
-                        return result;
+                        return IsConditionSatisfied(GetCounterValue(r.counterName), r.condition, r.value);
                     });
 
                 if (conditionsSatisfied)
@@ -769,11 +767,11 @@ namespace MIVEFEN.Ads
             this.enabled = enabled;
         }
 
-        public void SetSessionDurationTimings(float incrementTime, float refreshTime, float sendTime)
+        public void SetSessionDurationTimings(float incrementTime, float refreshTime, float saveTime)
         {
             sessionDurationInfo.incrementTime = incrementTime;
             sessionDurationInfo.configRefreshTime = refreshTime;
-            sessionDurationInfo.saveTime = sendTime;
+            sessionDurationInfo.saveTime = saveTime;
             sessionDurationInfo.Refresh();
         }
 
@@ -1188,8 +1186,7 @@ namespace MIVEFEN.Ads
 
         private void RewardedVideoShown()
         {
-            string result = "true";
-            Logger.Log(LogTag, "Rewarded video finished with success status = " + result + ", adUnitId: " + Parameters.rewardedVideoAdUnitId);
+            Logger.Log(LogTag, "Rewarded video finished with success status = true, adUnitId: " + Parameters.rewardedVideoAdUnitId);
             if (RewardedVideoShownEvent != null)
             {
                 RewardedVideoShownEvent();
