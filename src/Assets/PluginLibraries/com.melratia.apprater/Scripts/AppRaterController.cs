@@ -377,11 +377,7 @@ namespace MIVEFEN.Rater.Controller
 		/// <param name="vals">Value.</param>
 		private static string GetReviewUrl(Dictionary<string, string> vals)
 		{
-			var url = string.Empty;
-
-			url = vals["apprater_link"];
-
-			return url;
+			return vals["apprater_link"];
 		}
 
 		/// <summary>

@@ -19,9 +19,9 @@ namespace MIVEFEN.Rater.Standard
 
 		private static T CreateNew()
 		{
-			var newInstance = new GameObject("StandardRater");
-			DontDestroyOnLoad(newInstance);
-			return newInstance.AddComponent<T>();
+			var raterObject = new GameObject("StandardRater");
+			DontDestroyOnLoad(raterObject);
+			return raterObject.AddComponent<T>();
 		}
 
 		#endregion

@@ -21,8 +21,7 @@ namespace MIVEFEN.Notifications.Internal
 
         static NotificationsAndroid()
         {
-            var start = new DateTime(1970, 1, 1);
-            startTime = start;
+            startTime = new DateTime(1970, 1, 1);
         }
 
         public static void Init(bool logsEnabled)

@@ -89,14 +89,14 @@ namespace MIVEFEN.ProjectPluginParameters
         {
             var platformId = GetCurrentPlatformString();
             var assetPath = ResourceConfigPath + platformId;
-            var configText = Resources.Load<TextAsset>(assetPath);
-            if (!configText)
+            var configAsset = Resources.Load<TextAsset>(assetPath);
+            if (!configAsset)
             {
                 return null;
             }
 
-            var config = ParameterConfig.FromJson(configText.text);
-            Resources.UnloadAsset(configText);
+            var config = ParameterConfig.FromJson(configAsset.text);
+            Resources.UnloadAsset(configAsset);
             return config;
         }
     }

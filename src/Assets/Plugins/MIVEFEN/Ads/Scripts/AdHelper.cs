@@ -71,10 +71,10 @@ namespace MIVEFEN.Ads
 				screenDpi = 170.00f;
 			}
 
-			float screenInchHeight = Mathf.Pow (Screen.height / screenDpi, 2);
-			float screenInchWidth = Mathf.Pow (Screen.width / screenDpi, 2);
+			float heightSquared = Mathf.Pow (Screen.height / screenDpi, 2);
+			float widthSquared = Mathf.Pow (Screen.width / screenDpi, 2);
 
-			float screenInchSize = Mathf.Sqrt (screenInchHeight + screenInchWidth);
+			float screenInchSize = Mathf.Sqrt (heightSquared + widthSquared);
 
 			return screenInchSize;
 		}

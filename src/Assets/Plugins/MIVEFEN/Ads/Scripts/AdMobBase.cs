@@ -34,9 +34,9 @@ namespace MIVEFEN.Ads.Internal
 
 		public static void Create()
 		{ 
-			GameObject ticketPurchaserGO = new GameObject(typeof(T).Name); 
-			DontDestroyOnLoad(ticketPurchaserGO); 
-			instance = ticketPurchaserGO.AddComponent<T>(); 
+			GameObject managerGO = new GameObject(typeof(T).Name); 
+			DontDestroyOnLoad(managerGO); 
+			instance = managerGO.AddComponent<T>(); 
 		}
 
 		public static event System.Action onInterstitialReceivedEvent;

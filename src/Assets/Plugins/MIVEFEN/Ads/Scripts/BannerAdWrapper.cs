@@ -79,8 +79,8 @@ namespace MIVEFEN.Ads.Wrappers
 				AdRequest.Builder requestBuilder = new AdRequest.Builder ();
 
 				if (AdHelper.testModeEnabled) {
-					foreach (string id in AdHelper.testDevices) {
-						requestBuilder.AddTestDevice (id);
+					foreach (string deviceId in AdHelper.testDevices) {
+						requestBuilder.AddTestDevice (deviceId);
 					}
 
 				}
